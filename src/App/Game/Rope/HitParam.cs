@@ -1,0 +1,9 @@
+namespace LansaNo.App.Game.Rope
+{
+    /// <summary>
+    /// Has no data. Cutter passes one shared instance to every hit.
+    /// </summary>
+    public class HitParam
+    {
+    }
+}

@@ -1,0 +1,207 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UniRx;
+using UniRx.Triggers;
+using LansaNo.App.Manager;
+using LansaNo.Ext;
+using LansaNo.Data;
+
+namespace LansaNo.App.Presenter
+{
+    /// <summary>
+    /// SkinÈ†ÖÁõÆ
+    /// </summary>
+    public class SkinItem : MonoBehaviour
+	{
+		public DataAvatar.SkinData Data { get; set; }
+
+		// Ëß£Â∏ÉÊÉÖÂ†±
+		[SerializeField] private Transform _Unlock;
+		// ÂÆüÁ∏æËß£Êîæ
+		[SerializeField] private Transform _Special;
+		// ÈÄöÂ∏∏„Éá„Éê„ÉÉ„ÇØ
+		[SerializeField] private Transform _UnlockMesh;
+		// Áâπ„Éá„Éê„ÉÉ„ÇØ
+		[SerializeField] private Transform _SpecialMesh;
+		// Áâπ„Éá„Éê„ÉÉ„Ç∞ÔºàÊ™ªÔºâ
+		[SerializeField] private Transform _SpecialCage;
+		// Ë£ÖÂÇô‰∏≠
+		[SerializeField] private Transform _Active;
+		// „É≠„ÉÉ„ÇØ
+		[SerializeField] private Image _Lock;
+		// „Ç´„Çπ„Çø„É†„Ç∑„Çß„Éº„ÉÄ„ÉºÔºà„Ç∑„É´„Ç®„ÉÉ„ÉàÊèèÁîªÔºâ
+		[SerializeField] private Shader _Shader;
+		// ÁîªÂÉèÔºàËß£ÊîæÔºâ
+		[SerializeField] private Sprite _SpriteUnlockSp;
+		// ÁîªÂÉèÔºàÈççÂ∫ßÔºâ
+		[SerializeField] private Sprite _SpriteLockSp;
+
+		private void Start()
+		{
+			var save = SaveManager.Instance;
+
+			var btn = GetComponentInChildren<Button>();
+			btn
+				.OnClickAsObservable()
+				.Subscribe(_ =>
+				{
+					// Equipping saves at once. The EquipNo observer below then refreshes every
+					// card.
+					save.Game.AvatarSkin.EquipNo = Data.No;
+					save.Save();
+				});
+
+			// Skins with no prefab stop here, so the mesh, lock, equip and culling handling below
+			// is never set up for them.
+			if (Data.Prefab == null)
+			{
+				gameObject.SetActiveChild(false);
+				return;
+			}
+
+			{
+				// ÈÄöÂ∏∏„Éá„Éê„ÉÉ„ÇØ
+				var mesh = Instantiate(Data.Prefab, _UnlockMesh.parent);
+				mesh.transform.localPosition = _UnlockMesh.localPosition;
+				mesh.transform.localRotation = _UnlockMesh.localRotation;
+				mesh.transform.localScale = _UnlockMesh.localScale;
+
+				// Only the first renderer's materials get the silhouette shader.
+				mesh.GetComponentInChildren<Renderer>().materials.ToList().ForEach(x =>
+				{
+					x.shader = _Shader;
+				});
+
+				// The placeholder is removed only after its transform has been copied.
+				DestroyImmediate(_UnlockMesh.gameObject);
+
+				var anim = mesh.GetComponentInChildren<Animator>();
+				var caught = new App.Game.Actor.Parameter<int>(anim, "Caught");
+				float caughtTimer = 1.5f;
+				anim.keepAnimatorControllerStateOnDisable = true;
+				// Caught flips between 0 and 1. The first flip comes after 1.5 s, and each later
+				// one after a random 2 to 3 s.
+				this.UpdateAsObservable()
+					.Do(_=> 
+					{
+						caughtTimer -= Time.deltaTime;
+					})
+					.Where(_=> caughtTimer <= 0f)
+					.Subscribe(_ =>
+					{
+						switch (caught.Value)
+						{
+							case 0:
+								caught.Set(1);
+								caughtTimer = UnityEngine.Random.Range(2f, 3f);
+								break;
+							case 1:
+								caught.Set(0);
+								caughtTimer = UnityEngine.Random.Range(2f, 3f);
+								break;
+						}
+					});
+			}
+
+			// ÂÆüÁ∏æËß£Êîæ
+			if (Data.Lock == DataAvatar.LockType.Special)
+			{
+				// ÂÆüÁ∏æËß£Êîæ
+				// „Éá„Éê„ÉÉ„ÇØ
+				var mesh = Instantiate(Data.Prefab, _SpecialMesh.parent);
+				mesh.transform.localPosition = _SpecialMesh.localPosition;
+				mesh.transform.localRotation = _SpecialMesh.localRotation;
+				mesh.transform.localScale = _SpecialMesh.localScale;
+
+				// Ê™ª
+				mesh.GetComponentInChildren<Renderer>().materials.ToList().ForEach(x =>
+				{
+					x.shader = _Shader;
+				});
+				// The cage renderers get the same shader so they draw like the mesh.
+				_SpecialCage.GetComponentsInChildren<Renderer>().ToList().ForEach(y => 
+				{
+					y.materials.ToList().ForEach(x =>
+					{
+						x.shader = _Shader;
+					});
+				});
+
+				DestroyImmediate(_SpecialMesh.gameObject);
+
+				// ÁîªÂÉè
+				_Lock.sprite = _SpriteLockSp;
+				btn.GetComponent<Image>().sprite = _SpriteUnlockSp;
+
+				UnityEngine.Events.UnityAction setAnimation = () =>
+				{
+					// ÂàùÊúüÂåñ
+					Animator anim = mesh.GetComponentInChildren<Animator>();
+					if (anim != null)
+					{
+						anim.keepAnimatorControllerStateOnDisable = true;
+					}
+					var caged = new App.Game.Actor.Parameter<App.Game.Actor.trigger>(anim, "Cage");
+					caged.Set(App.Game.Actor.trigger.Off);
+				};
+				// Cage is switched off one frame after start and again one frame after each
+				// re-enable. keepAnimatorControllerStateOnDisable keeps the state while the card
+				// is hidden.
+				Observable.ReturnUnit()
+					.DelayFrame(1)
+					.Subscribe(_ =>
+					{
+						setAnimation();
+					}).AddTo(this);
+				this.OnEnableAsObservable()
+					.DelayFrame(1)
+					.Subscribe(_ =>
+					{
+						setAnimation();
+					}).AddTo(this);
+			}
+
+			var pageItem = GetComponentInParent<PageItem>();
+			save.Game
+				.ObserveEveryValueChanged(x => x.AvatarSkin.EquipNo)
+				.Subscribe(x =>
+				{
+					bool isLock = false;
+					// LockType.None is always unlocked. Other types stay locked until their number
+					// is in the owned skins list.
+					if (Data.Lock != DataAvatar.LockType.None)
+					{
+						// Ë≥ºÂÖ•Ê∏à„Åø„Åã
+						isLock = !save.Game.AvatarSkin.Skins.Any(y => y.No == Data.No);
+					}
+
+					_Unlock.gameObject.SetActive(!isLock);
+					_Special.gameObject.SetActive(isLock && Data.Lock == DataAvatar.LockType.Special);
+					_Lock.gameObject.SetActive(isLock);
+					_Active.gameObject.SetActive(x == Data.No);
+					btn.gameObject.SetActive(!isLock);
+					// The equipped card asks its page for focus, which makes the scroll view snap
+					// to it.
+					if (Data.No == x)
+					{
+						pageItem.OnFocus();
+					}
+				}).AddTo(this);
+
+			// Marks the equipped skin's page as the one the scroll view starts on.
+			if (save.Game.AvatarSkin.EquipNo == Data.No)
+			{
+				pageItem.FirstCursor = true;
+			}
+
+			// Culling toggles this card's own active state.
+			pageItem
+				.OnCullingObservable()
+				.Subscribe(x =>
+				{
+					gameObject.SetActive(x);
+				});
+		}
+	}
+}
