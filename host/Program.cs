@@ -1,0 +1,67 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    /// <summary>
+    /// Plays the game as a player does: build index 0 first, then the frame loop, driven by one
+    /// command a line from standard input until `quit` or its end.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            for (int i = 0; i + 1 < args.Length; i++)
+                if (args[i] == "--data") Android.Device.Root = Path.GetFullPath(args[i + 1]);
+            Application.persistentDataPath = Path.Combine(Android.Device.Root, "persistent");
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+            Engine.Run(0.5f);
+            string line;
+            while (!Engine.QuitRequested && (line = Console.In.ReadLine()) != null)
+            {
+                var words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0) continue;
+                if (words[0] == "quit") break;
+                try { Command(words); }
+                catch (Exception e) { Console.WriteLine("? " + e.Message); }
+            }
+            return 0;
+        }
+
+        static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+        static void Command(string[] w)
+        {
+            switch (w[0])
+            {
+                case "wait": Engine.Run(F(w[1])); break;
+                case "show": Show(); break;
+                default: Console.WriteLine("? unknown command: " + w[0]); break;
+            }
+        }
+
+        /// <summary>Prints the loaded scenes and their active objects.</summary>
+        static void Show()
+        {
+            for (int i = 0; i < SceneManager.sceneCount; i++)
+            {
+                var scene = SceneManager.GetSceneAt(i);
+                Console.WriteLine("scene " + scene.name + " (" + scene.buildIndex + ")");
+                foreach (var root in scene.GetRootGameObjects()) Show(root.transform, 1);
+            }
+        }
+
+        static void Show(Transform t, int depth)
+        {
+            if (!t.gameObject.activeSelf) return;
+            var text = t.GetComponent<UnityEngine.UI.Text>();
+            Console.WriteLine(new string(' ', depth * 2) + t.name + (text != null ? " \"" + text.text + "\"" : ""));
+            foreach (Transform c in t) Show(c, depth + 1);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>A fresh start of the player for each test: the host's scenes, an empty device, the log.</summary>
+    public abstract class Play : IDisposable
+    {
+        protected readonly List<string> Log = new List<string>();
+        protected readonly string DeviceRoot = Path.Combine(Path.GetTempPath(), "lansano-test-" + Guid.NewGuid().ToString("N"));
+
+        protected Play()
+        {
+            Engine.Reset();
+            Android.Device.Root = DeviceRoot;
+            Application.persistentDataPath = Path.Combine(DeviceRoot, "persistent");
+            Application.logMessageReceived += OnLog;
+            Host.Scenes.Register();
+        }
+
+        void OnLog(string text, string stack, LogType type) => Log.Add(type == LogType.Log ? text : type + ": " + text);
+
+        protected static void Load(int buildIndex)
+        {
+            SceneManager.LoadScene(buildIndex);
+            Engine.Step();
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            Engine.Reset();
+            try { Directory.Delete(DeviceRoot, true); } catch (IOException) { }
+        }
+    }
+}
