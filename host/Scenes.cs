@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using LansaNo.App.Manager;
 using LansaNo.App.Scene;
 
 namespace Host
@@ -21,11 +22,13 @@ namespace Host
             Engine.RegisterScene("Stage", 1, BuildStage);
         }
 
-        /// <summary>Build index 0: the camera and the Init object that checks the signature.</summary>
+        /// <summary>Build index 0: the camera, the Init object that checks the signature, and the save
+        /// data, kept with DontDestroyOnLoad for the scenes after it.</summary>
         static void BuildInit()
         {
             MainCamera();
             new GameObject("Init", typeof(Init));
+            new GameObject("SaveManager", typeof(SaveManager));
         }
 
         /// <summary>Build index 1: the stage scene.</summary>

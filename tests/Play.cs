@@ -17,10 +17,16 @@ namespace Tests
 
         protected Play()
         {
+            Application.logMessageReceived += OnLog;
+            Restart();
+        }
+
+        /// <summary>Stops the player and starts it again on the same device.</summary>
+        protected void Restart()
+        {
             Engine.Reset();
             Android.Device.Root = DeviceRoot;
             Application.persistentDataPath = Path.Combine(DeviceRoot, "persistent");
-            Application.logMessageReceived += OnLog;
             Host.Scenes.Register();
         }
 

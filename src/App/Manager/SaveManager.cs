@@ -27,9 +27,9 @@ namespace LansaNo.App.Manager
 
         #region オーバーライド
 
-        protected override string AesIV { get { return "AES_IV_PLACEHOLDER"; } }
+        protected override string AesIV { get { return "AES_IV_16_BYTES_"; } }
 
-        protected override string AesKey { get { return "AES_KEY_PLACEHOLDER"; } }
+        protected override string AesKey { get { return "AES_KEY_16_BYTES"; } }
 
         /// <summary>
         /// インスタンス
