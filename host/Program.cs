@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -41,8 +42,17 @@ namespace Host
             {
                 case "wait": Engine.Run(F(w[1])); break;
                 case "show": Show(); break;
+                case "click": Click(string.Join(" ", w, 1, w.Length - 1)); break;
                 default: Console.WriteLine("? unknown command: " + w[0]); break;
             }
+        }
+
+        /// <summary>Taps the active button of that name, as a finger does.</summary>
+        static void Click(string name)
+        {
+            var button = Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == name);
+            if (button == null || !UnityEngine.EventSystems.EventSystem.Tap(button.gameObject)) Console.WriteLine("? no button to press: " + name);
+            Engine.Step();
         }
 
         /// <summary>Prints the loaded scenes and their active objects.</summary>

@@ -1,4 +1,8 @@
-// Stand-in for UnityEngine.UI: the components hold their data; nothing is drawn.
+// Stand-in for UnityEngine.UI and UnityEngine.EventSystems: the components hold their data and
+// nothing is drawn; a tap reaches the pointer handlers of the object it lands on, as the event
+// system sends them.
+using System.Linq;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -19,6 +23,64 @@ namespace UnityEngine.UI
         public int fontSize = 14;
         public Font font;
     }
+
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1;
+    }
+
+    public struct ColorBlock
+    {
+        public Color normalColor, highlightedColor, pressedColor, disabledColor;
+        public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.gray, disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) };
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+        public ColorBlock colors = ColorBlock.defaultColorBlock;
+        /// <summary>Interactable itself and under every CanvasGroup above it.</summary>
+        public bool IsInteractable() => interactable && GetComponentsInParent<CanvasGroup>().All(g => g.interactable);
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && IsInteractable()) onClick.Invoke();
+        }
+    }
+
+    public class CanvasScaler : UIBehaviour
+    {
+        public Vector2 referenceResolution = new Vector2(800, 600);
+        public float matchWidthOrHeight;
+    }
+
+    public abstract class BaseMeshEffect : UIBehaviour { }
+    public class Shadow : BaseMeshEffect { }
+    public class Outline : Shadow { }
+}
+
+namespace UnityEngine
+{
+    public class Canvas : Behaviour
+    {
+        public Camera worldCamera;
+        public int sortingOrder;
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1;
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
+    }
+
+    public class Sprite : Object { }
 }
 
 namespace UnityEngine.EventSystems
@@ -30,6 +92,54 @@ namespace UnityEngine.EventSystems
         protected virtual void Start() { }
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+
+    public class BaseEventData { }
+    public class PointerEventData : BaseEventData
+    {
+        public Vector2 position;
+        public GameObject pointerPress;
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current => FindObjectOfType<EventSystem>();
+
+        /// <summary>
+        /// A tap on the object, as the input module sends it (stand-in only): pointer down, up and
+        /// click, each to the nearest object up the hierarchy that handles it. Nothing happens
+        /// unless the object is active, its scene's EventSystem is enabled and no CanvasGroup
+        /// above it blocks raycasts.
+        /// </summary>
+        public static bool Tap(GameObject target)
+        {
+            if (target == null || !target.activeInHierarchy) return false;
+            var es = target.scene.GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<EventSystem>(true)).FirstOrDefault();
+            if (es == null || !es.isActiveAndEnabled) return false;
+            if (target.GetComponentsInParent<CanvasGroup>().Any(g => !g.blocksRaycasts)) return false;
+            var data = new PointerEventData { position = Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(target.transform.position) : Vector2.zero, pointerPress = target };
+            Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            Execute<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            Execute<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+            return true;
+        }
+
+        static void Execute<T>(GameObject target, System.Action<T> send)
+        {
+            for (var t = target.transform; t != null; t = t.parent)
+            {
+                var handlers = t.GetComponents<T>().Where(h => ((Behaviour)(object)h).isActiveAndEnabled).ToList();
+                if (handlers.Count == 0) continue;
+                handlers.ForEach(send);
+                return;
+            }
+        }
     }
 }
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using LansaNo.Core.UI;
-using LansaNo.Core.Sound;
 using LansaNo.Core;
 using System;
 using LansaNo.Ext;
@@ -10,7 +9,6 @@ using LansaNo.App.Manager;
 using LansaNo.Utility;
 using UniRx;
 using UniRx.Triggers;
-using DG.Tweening;
 
 namespace LansaNo.App.Presenter
 {
