@@ -1,7 +1,11 @@
 using System;
+using System.IO;
+using System.Reflection;
 using UnityEngine;
 using LansaNo.App.Manager;
 using LansaNo.App.Scene;
+using LansaNo.Core;
+using LansaNo.Utility;
 
 namespace Host
 {
@@ -42,6 +46,38 @@ namespace Host
             var go = new GameObject("Main Camera") { tag = "MainCamera" };
             go.transform.position = new Vector3(0, 0, -10);
             return go.AddComponent<Camera>();
+        }
+    
+        /// <summary>The text table (Content/Text.json), as the TextAsset TextData reads.</summary>
+        public static TextAsset TextTable() => new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Content", "Text.json"))) { name = "Text" };
+
+        /// <summary>The text table's holder.</summary>
+        public static TextData TextData(Transform parent) => Build.Go("TextData", parent, typeof(TextData)).GetComponent<TextData>().Set("_Json", TextTable());
+
+        /// <summary>The sound manager with its pools (as SoundManager.Se and Bgm name them) of blank clips, and a straight fade curve.</summary>
+        public static LansaNo.App.Manager.SoundManager SoundManager(Transform parent)
+        {
+            var go = Build.Go("SoundManager", parent);
+            go.SetActive(false);
+            var sound = go.AddComponent<LansaNo.App.Manager.SoundManager>();
+            sound.Set("_BgmCurve", AnimationCurve.Linear(0, 0, 1, 1));
+            sound.Set("_PoolSe", Pools(Enum.GetNames(typeof(LansaNo.App.Manager.SoundManager.Se)), 2, false, 0.5f));
+            sound.Set("_PoolBgm", Pools(Enum.GetNames(typeof(LansaNo.App.Manager.SoundManager.Bgm)), 1, true, 60));
+            go.SetActive(true);
+            return sound;
+        }
+
+        static Array Pools(string[] names, int num, bool loop, float length)
+        {
+            var type = typeof(SoundSystem).GetNestedType("SoundPool", BindingFlags.NonPublic);
+            var pools = Array.CreateInstance(type, names.Length);
+            for (int i = 0; i < names.Length; i++)
+            {
+                var pool = Activator.CreateInstance(type, true);
+                pool.Set("Clip", AudioClip.Create(names[i], length)).Set("Num", num).Set("IsLoop", loop);
+                pools.SetValue(pool, i);
+            }
+            return pools;
         }
     }
 }

@@ -82,10 +82,13 @@ namespace UnityEngine
 
     public static class Screen
     {
+        internal static void Reset() { width = 640; height = 1136; _safeArea = null; }
         public static int width { get; set; } = 640;
         public static int height { get; set; } = 1136;
         public static float dpi { get; set; } = 326;
-        public static Rect safeArea => new Rect(0, 0, width, height);
+        static Rect? _safeArea;
+        /// <summary>The whole screen unless the host or a test sets a notched device's area.</summary>
+        public static Rect safeArea { get => _safeArea ?? new Rect(0, 0, width, height); set => _safeArea = value; }
     }
 
     public static class Resources

@@ -52,6 +52,7 @@ namespace UnityEngine
             _scenes.Add(_active);
             Time.Reset();
             Input.Reset();
+            Screen.Reset();
             ResetHooks?.Invoke();
         }
         internal static event Action ResetHooks;

@@ -50,7 +50,7 @@ namespace UnityEngine
         static T Instantiate<T>(T original, Transform parent, bool worldPositionStays, Action<Transform> place) where T : Object
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is ScriptableObject so) return (T)(Object)Cloner.CloneAsset(so);
+            if (!(original is Component) && !(original is GameObject)) return (T)Cloner.CloneAsset(original);
             var srcGo = original is Component c ? c.gameObject : (GameObject)(Object)original;
             var copy = Cloner.CloneTree(srcGo, out var map);
             copy.name = srcGo.name + "(Clone)";
@@ -97,9 +97,9 @@ namespace UnityEngine
             return t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false);
         }
 
-        internal static ScriptableObject CloneAsset(ScriptableObject src)
+        internal static Object CloneAsset(Object src)
         {
-            var copy = (ScriptableObject)Activator.CreateInstance(src.GetType(), true);
+            var copy = (Object)Activator.CreateInstance(src.GetType(), true);
             copy.name = src.name + "(Clone)";
             CopyFields(src, copy, new Dictionary<Object, Object>());
             return copy;

@@ -23,3 +23,24 @@ namespace UnityEngine
         public Color startColor = Color.white, endColor = Color.white;
     }
 }
+
+namespace UnityEngine
+{
+    public class MeshRenderer : Renderer { }
+
+    public class TextMesh : Component
+    {
+        public string text = "";
+        public int fontSize;
+    }
+}
+
+namespace TMPro
+{
+    public class TMP_Text : UnityEngine.EventSystems.UIBehaviour
+    {
+        public string text { get; set; } = "";
+    }
+
+    public class TextMeshPro : TMP_Text { }
+}

@@ -91,7 +91,7 @@ namespace LansaNo.App.Manager
         /// <param name="time">フェード時間</param>
         public void StopBgm(Bgm id, float time = 1.0f)
         {
-            this.StopBgm((int) id, time);
+            if (this.PlayingBgm == (int) id) this.StopBgm(-1, time);
         }
 
         #endregion
