@@ -43,6 +43,7 @@ namespace Host
                 case "wait": Engine.Run(F(w[1])); break;
                 case "show": Show(); break;
                 case "click": Click(string.Join(" ", w, 1, w.Length - 1)); break;
+                case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
                 default: Console.WriteLine("? unknown command: " + w[0]); break;
             }
         }
@@ -52,6 +53,15 @@ namespace Host
         {
             var button = Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == name);
             if (button == null || !UnityEngine.EventSystems.EventSystem.Tap(button.gameObject)) Console.WriteLine("? no button to press: " + name);
+            Engine.Step();
+        }
+
+        /// <summary>Presses and releases a key, a frame each.</summary>
+        static void Key(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            Engine.Step();
+            Input.SetKey(key, false);
             Engine.Step();
         }
 

@@ -26,7 +26,7 @@ public class PlatformAndroid : PlatformInterface
             // Registers the listener before any ad is shown, so reward callbacks from the Java
             // side have a receiver.
             PlatformAndroid.AdAdapter.CallStatic("SetAdCallBack", new object[] { new AdListener() });
-            new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            this.m_curActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
         }
     }
 

@@ -13,11 +13,15 @@ namespace Tests
     public abstract class Play : IDisposable
     {
         protected readonly List<string> Log = new List<string>();
+        /// <summary>What the program printed, the device's calls included.</summary>
+        protected readonly StringWriter Output = new StringWriter();
+        readonly TextWriter _console = Console.Out;
         protected readonly string DeviceRoot = Path.Combine(Path.GetTempPath(), "lansano-test-" + Guid.NewGuid().ToString("N"));
 
         protected Play()
         {
             Application.logMessageReceived += OnLog;
+            Console.SetOut(Output);
             Restart();
         }
 
@@ -41,6 +45,7 @@ namespace Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
+            Console.SetOut(_console);
             Engine.Reset();
             try { Directory.Delete(DeviceRoot, true); } catch (IOException) { }
         }

@@ -64,3 +64,13 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base((object)null, ClassOf(className)) { }
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>A C# object that the device's Java side calls back by method name.</summary>
+    public class AndroidJavaProxy
+    {
+        public readonly string javaInterface;
+        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+    }
+}

@@ -28,6 +28,7 @@ namespace UnityEngine
         internal static readonly List<SceneData> _scenes = new List<SceneData>();
         static SceneData _dontDestroy, _active, _loading;
         static readonly List<Action> _sceneOps = new List<Action>();
+        static readonly List<Action> _posted = new List<Action>();
         static readonly List<(float time, Object obj)> _destroyQueue = new List<(float, Object)>();
         static int _deferAwake;
 
@@ -46,7 +47,7 @@ namespace UnityEngine
         {
             foreach (var s in _scenes.ToList()) foreach (var r in s.roots.ToList()) Silently(() => DestroyNow(r));
             _scenes.Clear(); _byName.Clear(); _byIndex.Clear(); _resources.Clear(); _loadedResources.Clear();
-            _sceneOps.Clear(); _destroyQueue.Clear();
+            _sceneOps.Clear(); _posted.Clear(); _destroyQueue.Clear();
             _dontDestroy = null; _loading = null; _deferAwake = 0; BuildingAsset = false; QuitRequested = false;
             _active = new SceneData { name = "Untitled" };
             _scenes.Add(_active);
@@ -279,11 +280,15 @@ namespace UnityEngine
             c._destroyed = true;
         }
 
+        /// <summary>Runs work at the start of the next frame, as messages from the device arrive.</summary>
+        public static void Post(Action work) => _posted.Add(work);
+
         // ---------------------------------------------------------------- frame loop
         /// <summary>Runs one frame: scene loads, time, Start, FixedUpdate and physics, Update, LateUpdate, end of frame, destruction.</summary>
         public static void Step()
         {
             foreach (var op in _sceneOps.ToList()) { _sceneOps.Remove(op); op(); }
+            foreach (var p in _posted.ToList()) { _posted.Remove(p); p(); }
             Time.Advance(FrameTime);
             var live = AllComponents().OfType<MonoBehaviour>().ToList();
             foreach (var b in live) if (b.isActiveAndEnabled && !b._started) { b._started = true; Call(b, "Start"); }

@@ -54,6 +54,13 @@ namespace UnityEngine.UI
         }
     }
 
+    public class InputField : Selectable
+    {
+        public class SubmitEvent : UnityEvent<string> { }
+        public string text { get; set; } = "";
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+    }
+
     public class CanvasScaler : UIBehaviour
     {
         public Vector2 referenceResolution = new Vector2(800, 600);
