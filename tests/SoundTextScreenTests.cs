@@ -88,6 +88,8 @@ namespace Tests
                 Build.Ui("Label", null, typeof(Text), typeof(TextSetter)).GetComponent<TextSetter>().Set("_VariableName", "Common_Ok");
                 Build.Go("Sign", null, typeof(TextMesh), typeof(GameLanguage)).GetComponent<GameLanguage>().Set("isTextMesh", true).Set("name", "StageNo");
                 Build.Go("Banner", null, typeof(TMPro.TextMeshPro), typeof(GameLanguage)).GetComponent<GameLanguage>().Set("isTextMeshPro", true).Set("name", "Bonus");
+                Build.Ui("Flag", null, typeof(Image), typeof(ImageSetter)).GetComponent<ImageSetter>()
+                    .Set("_Sprite_cn", new Sprite { name = "cn" }).Set("_Sprite_en", new Sprite { name = "en" });
             });
             UnityEngine.SceneManagement.SceneManager.LoadScene("Texts");
             Engine.Step();
@@ -98,6 +100,7 @@ namespace Tests
             Assert.Equal("确定", GameObject.Find("Label").GetComponent<Text>().text);
             Assert.Equal("第{x}关", GameObject.Find("Sign").GetComponent<TextMesh>().text);
             Assert.Equal("奖励\n关卡", GameObject.Find("Banner").GetComponent<TMPro.TextMeshPro>().text);
+            Assert.Equal("cn", GameObject.Find("Flag").GetComponent<Image>().sprite.name);
         }
     }
 

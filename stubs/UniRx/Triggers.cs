@@ -23,6 +23,68 @@ namespace UniRx.Triggers
         public IObservable<Unit> UpdateAsObservable() => Stream(ref _update);
     }
 
+    public class ObservableFixedUpdateTrigger : ObservableTriggerBase
+    {
+        Subject<Unit> _s;
+        void FixedUpdate() => _s?.OnNext(Unit.Default);
+        public IObservable<Unit> FixedUpdateAsObservable() => Stream(ref _s);
+    }
+
+    public class ObservableLateUpdateTrigger : ObservableTriggerBase
+    {
+        Subject<Unit> _s;
+        void LateUpdate() => _s?.OnNext(Unit.Default);
+        public IObservable<Unit> LateUpdateAsObservable() => Stream(ref _s);
+    }
+
+    public class ObservableEnableTrigger : ObservableTriggerBase
+    {
+        Subject<Unit> _enable, _disable;
+        void OnEnable() => _enable?.OnNext(Unit.Default);
+        void OnDisable() => _disable?.OnNext(Unit.Default);
+        public IObservable<Unit> OnEnableAsObservable() => Stream(ref _enable);
+        public IObservable<Unit> OnDisableAsObservable() => Stream(ref _disable);
+    }
+
+    public class ObservableTriggerTrigger : ObservableTriggerBase
+    {
+        Subject<Collider> _enter, _exit;
+        void OnTriggerEnter(Collider other) => _enter?.OnNext(other);
+        void OnTriggerExit(Collider other) => _exit?.OnNext(other);
+        public IObservable<Collider> OnTriggerEnterAsObservable() => Stream(ref _enter);
+        public IObservable<Collider> OnTriggerExitAsObservable() => Stream(ref _exit);
+    }
+
+    public class ObservableCollisionTrigger : ObservableTriggerBase
+    {
+        Subject<Collision> _enter, _stay, _exit;
+        void OnCollisionEnter(Collision c) => _enter?.OnNext(c);
+        void OnCollisionStay(Collision c) => _stay?.OnNext(c);
+        void OnCollisionExit(Collision c) => _exit?.OnNext(c);
+        public IObservable<Collision> OnCollisionEnterAsObservable() => Stream(ref _enter);
+        public IObservable<Collision> OnCollisionStayAsObservable() => Stream(ref _stay);
+        public IObservable<Collision> OnCollisionExitAsObservable() => Stream(ref _exit);
+    }
+
+    /// <summary>A state machine behaviour that streams its callbacks.</summary>
+    public class ObservableStateMachineTrigger : StateMachineBehaviour
+    {
+        public class OnStateInfo
+        {
+            public Animator Animator { get; }
+            public AnimatorStateInfo StateInfo { get; }
+            public int LayerIndex { get; }
+            public OnStateInfo(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { Animator = animator; StateInfo = stateInfo; LayerIndex = layerIndex; }
+        }
+        Subject<OnStateInfo> _enter, _update, _exit;
+        public override void OnStateEnter(Animator a, AnimatorStateInfo s, int l) => _enter?.OnNext(new OnStateInfo(a, s, l));
+        public override void OnStateUpdate(Animator a, AnimatorStateInfo s, int l) => _update?.OnNext(new OnStateInfo(a, s, l));
+        public override void OnStateExit(Animator a, AnimatorStateInfo s, int l) => _exit?.OnNext(new OnStateInfo(a, s, l));
+        public IObservable<OnStateInfo> OnStateEnterAsObservable() => _enter ??= new Subject<OnStateInfo>();
+        public IObservable<OnStateInfo> OnStateUpdateAsObservable() => _update ??= new Subject<OnStateInfo>();
+        public IObservable<OnStateInfo> OnStateExitAsObservable() => _exit ??= new Subject<OnStateInfo>();
+    }
+
     public class ObservableDestroyTrigger : ObservableTriggerBase
     {
         bool _destroyed;
@@ -45,6 +107,16 @@ namespace UniRx.Triggers
 
         public static IObservable<Unit> UpdateAsObservable(this Component component) => component == null ? Rx.Empty<Unit>() : Trigger<ObservableUpdateTrigger>(component.gameObject).UpdateAsObservable();
         public static IObservable<Unit> UpdateAsObservable(this GameObject gameObject) => UpdateAsObservable(gameObject.transform);
+        public static IObservable<Unit> FixedUpdateAsObservable(this Component component) => Trigger<ObservableFixedUpdateTrigger>(component.gameObject).FixedUpdateAsObservable();
+        public static IObservable<Unit> LateUpdateAsObservable(this Component component) => Trigger<ObservableLateUpdateTrigger>(component.gameObject).LateUpdateAsObservable();
+        public static IObservable<Unit> OnEnableAsObservable(this Component component) => Trigger<ObservableEnableTrigger>(component.gameObject).OnEnableAsObservable();
+        public static IObservable<Unit> OnDisableAsObservable(this Component component) => Trigger<ObservableEnableTrigger>(component.gameObject).OnDisableAsObservable();
+        public static IObservable<Collider> OnTriggerEnterAsObservable(this Component component) => Trigger<ObservableTriggerTrigger>(component.gameObject).OnTriggerEnterAsObservable();
+        public static IObservable<Collider> OnTriggerEnterAsObservable(this GameObject gameObject) => Trigger<ObservableTriggerTrigger>(gameObject).OnTriggerEnterAsObservable();
+        public static IObservable<Collider> OnTriggerExitAsObservable(this Component component) => Trigger<ObservableTriggerTrigger>(component.gameObject).OnTriggerExitAsObservable();
+        public static IObservable<Collision> OnCollisionEnterAsObservable(this Component component) => Trigger<ObservableCollisionTrigger>(component.gameObject).OnCollisionEnterAsObservable();
+        public static IObservable<Collision> OnCollisionStayAsObservable(this Component component) => Trigger<ObservableCollisionTrigger>(component.gameObject).OnCollisionStayAsObservable();
+        public static IObservable<Collision> OnCollisionExitAsObservable(this Component component) => Trigger<ObservableCollisionTrigger>(component.gameObject).OnCollisionExitAsObservable();
         public static IObservable<Unit> OnDestroyAsObservable(this Component component) => component == null ? Observable.ReturnUnit() : Trigger<ObservableDestroyTrigger>(component.gameObject).OnDestroyAsObservable();
     }
 }

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using LansaNo.App.Manager;
-using LansaNo.Util;
 
 namespace LansaNo.App.Game
 {

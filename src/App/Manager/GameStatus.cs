@@ -13,6 +13,13 @@ namespace LansaNo.App.Manager
 		Complete,
 		Result,
 		Reward,
-		Reset
+		Reset,
+
+		/// <summary>
+		/// Upper bounds compared with <=: through Play the stage is running, so moving platforms
+		/// move until it is over.
+		/// </summary>
+		Auto = Play,
+		Quest = Play,
 	}
 }

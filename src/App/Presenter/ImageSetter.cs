@@ -4,7 +4,6 @@ using LansaNo.Core;
 using LansaNo.Ext;
 using UniRx;
 using LansaNo.App.Manager;
-using DG.Tweening;
 
 namespace LansaNo.App.Presenter
 {

@@ -33,7 +33,7 @@ namespace LansaNo.App.Game.Actor
         public Vector3 TargetPos { get; set; }
         
         /// <summary>ターゲット有効範囲取得のコライダー</summary>
-        public Collider Collider { get; set; }
+        public UnityEngine.Collider Collider { get; set; }
 
         /// <summary>アクション開始チェック</summary>
         public bool IsStarted { get; set; }

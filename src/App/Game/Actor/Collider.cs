@@ -3,7 +3,6 @@ using UniRx;
 using UniRx.Triggers;
 using System.Linq;
 using System.Collections.Generic;
-using LansaNo.App.Game.Space;
 using LansaNo.App.Game.Collision;
 
 

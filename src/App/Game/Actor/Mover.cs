@@ -5,7 +5,6 @@ using LansaNo.Core;
 using LansaNo.App.Manager;
 using UniRx;
 using UniRx.Triggers;
-using UnityEngine.AI;
 
 namespace LansaNo.App.Game.Actor
 {

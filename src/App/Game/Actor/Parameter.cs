@@ -6,7 +6,7 @@ namespace LansaNo.App.Game.Actor
     public class Parameter<T>
     {
         private int _ID;
-        private Animator _Anim;
+        private UnityEngine.Animator _Anim;
         private bool _IsValid;
         
         public T Value { get; private set; }
@@ -14,16 +14,21 @@ namespace LansaNo.App.Game.Actor
         /// <summary>
         /// A name missing from the animator makes every Set a silent no-op, Value included.
         /// </summary>
-        public Parameter(Animator anim, string name, T defaultValue = default)
+        public Parameter(UnityEngine.Animator anim, string name, T defaultValue = default)
         {
             _Anim = anim;
-            _ID = Animator.StringToHash(name);
+            _ID = UnityEngine.Animator.StringToHash(name);
             _IsValid = _Anim.parameters.Any(x => x.nameHash == _ID);
             // Triggers are not fired on construction; other types push the default once.
             if (!(defaultValue is trigger))
             {
                 Set(defaultValue);
             }
+        }
+
+        public void Set()
+        {
+            Set(default);
         }
 
         public void Set(T value)

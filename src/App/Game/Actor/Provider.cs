@@ -23,7 +23,7 @@ namespace LansaNo.App.Game.Actor
             Rigid = GetComponent<Rigidbody>();
             // Only a BoxCollider is picked up; any other collider type leaves this null.
             Collider = GetComponent<BoxCollider>();
-            Anim = GetComponentInChildren<Animator>();
+            Anim = GetComponentInChildren<UnityEngine.Animator>();
             _SkinChanger = GetComponent<SkinChanger>();
             
             if (_SkinChanger != null)
@@ -33,7 +33,7 @@ namespace LansaNo.App.Game.Actor
                     {
                         // A new skin brings a new Animator, looked up under the new Root joint;
                         // null if the skin has no Root joint.
-                        Anim = JointSetter.GetJoint(gameObject, JointName.Root)?.GetComponentInChildren<Animator>(); 
+                        Anim = JointSetter.GetJoint(gameObject, JointName.Root)?.GetComponentInChildren<UnityEngine.Animator>(); 
                     });
             }
         }
@@ -44,13 +44,13 @@ namespace LansaNo.App.Game.Actor
             private set;
         }
 
-        public Collider Collider
+        public UnityEngine.Collider Collider
         {
             get;
             private set;
         }
 
-        public Animator Anim
+        public UnityEngine.Animator Anim
         {
             get;
             private set;
@@ -78,11 +78,11 @@ namespace LansaNo.App.Game.Actor
             get => _Identifier == Identifier.Human;
         }
 
-        public List<Collider> ContactTriggerColliders
+        public List<UnityEngine.Collider> ContactTriggerColliders
         {
             get;
             set;
-        } = new List<Collider>();
+        } = new List<UnityEngine.Collider>();
 
         // ダメージストリーム
         private const int DefaultVitality = 1;

@@ -21,7 +21,7 @@ namespace LansaNo.App.Game.Actor
             var prov = GetComponent<Provider>();
             bool isRelease = false;
             var rigid = _Rope.GetComponent<Rigidbody>();
-            var collider = _Rope.GetComponent<Collider>();
+            var collider = _Rope.GetComponent<UnityEngine.Collider>();
 
             // The first time a Fine actor starts moving, the rope is released, and only once.
             prov.OnActionStatusObservable

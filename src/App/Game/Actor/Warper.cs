@@ -13,7 +13,7 @@ namespace LansaNo.App.Game.Actor
         public Vector3 EnterE;
         public Vector3 ExitS;
         public Vector3 ExitE;
-        public Collider Collider;
+        public UnityEngine.Collider Collider;
     }
 
     public class Warper : MonoBehaviour, IWarp

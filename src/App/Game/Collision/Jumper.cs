@@ -5,7 +5,7 @@ using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
 using LansaNo.App.Game.Actor;
-using LansaNo.Core.Override;
+using Animator = UnityEngine.Animator;
 
 namespace LansaNo.App.Game.Collision
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using LansaNo.App.Game.Actor;
+using Collider = UnityEngine.Collider;
 
 namespace LansaNo.App.Game.Enemy
 {

@@ -1,12 +1,12 @@
 using UnityEngine;
 using UniRx;
-using engine;
 using LansaNo.App.Game.Actor;
 using LansaNo.App.Game.Collision;
 using LansaNo.App.Game.Weapon;
 using System;
 using System.Linq;
 using LansaNo.Ext;
+using Collider = UnityEngine.Collider;
 
 namespace LansaNo.App.Game.Enemy
 {
@@ -62,7 +62,7 @@ namespace LansaNo.App.Game.Enemy
         void Start()
         {
             var prov = GetComponent<Provider>();
-            var anim = GetComponentInChildren<Animator>();
+            var anim = GetComponentInChildren<UnityEngine.Animator>();
             var attack = new Parameter<trigger>(anim, "Action", default);
             var back = new Parameter<trigger>(anim, "Back", default);
 

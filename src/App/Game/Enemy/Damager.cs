@@ -2,6 +2,7 @@ using System.Linq;
 using UniRx;
 using LansaNo.App.Game.Actor;
 using LansaNo.App.Game.Collision;
+using LansaNo.Ext;
 using Attr = LansaNo.App.Game.Collision.Attr;
 
 namespace LansaNo.App.Game.Enemy

@@ -5,7 +5,7 @@ using LansaNo.App.Game.Actor;
 using LansaNo.App.Game.Collision;
 using LansaNo.App.Game.Weapon;
 using System.Linq;
-using engine;
+using Collider = UnityEngine.Collider;
 
 namespace LansaNo.App.Game.Enemy
 {
@@ -203,7 +203,7 @@ namespace LansaNo.App.Game.Enemy
                 })
                 ;
 
-            var anim = GetComponentInChildren<Animator>();
+            var anim = GetComponentInChildren<UnityEngine.Animator>();
             Vector3 target = Vector3.zero;
             Vector3 dir = Vector3.zero;
             Vector3 pos = Vector3.zero;

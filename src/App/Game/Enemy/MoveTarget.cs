@@ -1,5 +1,7 @@
 using UniRx;
 using UnityEngine;
+using LansaNo.App.Game.Actor;
+using LansaNo.App.Game.Gimmick;
 
 namespace LansaNo.App.Game.Enemy
 {

@@ -4,8 +4,6 @@ using UnityEngine;
 using LansaNo.App.Game.Actor;
 using LansaNo.App.Manager;
 using LansaNo.Core;
-using LansaNo.Core.Extension;
-using LansaNo.Core.Override;
 
 namespace LansaNo.App.Game.Enemy
 {

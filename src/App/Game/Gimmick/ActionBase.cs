@@ -5,9 +5,6 @@ using System.Linq;
 using System;
 using LansaNo.App.Game.Actor;
 using LansaNo.App.Game.Collision;
-using LansaNo.App.Game.Battle;
-using LansaNo.App.Service;
-using LansaNo.App.Extension;
 using Collider = UnityEngine.Collider;
 
 namespace LansaNo.App.Game.Gimmick

@@ -6,6 +6,7 @@ namespace LansaNo.App.Game.Gimmick
     using LansaNo.App.Game.Collision;
     using UniRx;
     using UniRx.Triggers;
+    using Collider = UnityEngine.Collider;
 
 
     /// <summary>

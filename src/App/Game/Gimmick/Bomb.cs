@@ -8,6 +8,8 @@ namespace LansaNo.App.Game.Gimmick
     using LansaNo.App.Game.Rope;
     using UniRx;
     using UniRx.Triggers;
+    using Animator = UnityEngine.Animator;
+    using Collider = UnityEngine.Collider;
 
     /// <summary>
     /// Detonates once on its first qualifying contact, spawning _PrefabShell and freeing itself

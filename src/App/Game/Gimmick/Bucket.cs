@@ -8,6 +8,8 @@ namespace LansaNo.App.Game.Gimmick
     using LansaNo.App.Game.Rope;
     using UniRx;
     using UniRx.Triggers;
+    using Animator = UnityEngine.Animator;
+    using Collider = UnityEngine.Collider;
 
     /// <summary>
     /// Tips over once when it lands on something from above, spawning _PrefabShell just below its

@@ -10,6 +10,8 @@ namespace LansaNo.App.Game.Gimmick
     using LansaNo.Utility;
     using UniRx;
     using UniRx.Triggers;
+    using Animator = UnityEngine.Animator;
+    using Collider = UnityEngine.Collider;
 
     /// <summary>
     /// Cage holding the bonus avatar: landing on top opens it, it shakes until its rope is cut, and

@@ -4,9 +4,7 @@ namespace LansaNo.App.Game.Gimmick
     using System.Linq;
     using UnityEngine;
     using LansaNo.App.Game.Collision;
-    using LansaNo.App.Game.Component;
     using LansaNo.App.Game.Rope;
-    using LansaNo.App.Util;
     using UniRx;
     using UniRx.Triggers;
 

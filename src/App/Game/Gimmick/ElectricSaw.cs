@@ -6,8 +6,6 @@ using LansaNo.Ext;
 using LansaNo.App.Game.Rope;
 /// <summary>	エニミー	</summary>
 using Enemy = LansaNo.App.Game.Enemy;
-using Player = LansaNo.App.Game.Player;
-using PlayerData = LansaNo.App.Data.PlayerData;
 
 namespace LansaNo.App.Game.Gimmick
 {

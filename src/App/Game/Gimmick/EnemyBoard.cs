@@ -5,8 +5,6 @@ using UniRx.Triggers;
 using LansaNo.Ext;
 /// <summary>	エニミー	</summary>
 using Enemy = LansaNo.App.Game.Enemy;
-using Player = LansaNo.App.Game.Player;
-using PlayerData = LansaNo.App.Data.PlayerData;
 
 namespace LansaNo.App.Game.Gimmick
 {

@@ -7,8 +7,6 @@ using LansaNo.App.Game.Collision;
 using LansaNo.App.Game.Rope;
 /// <summary>	エニミー	</summary>
 using Enemy = LansaNo.App.Game.Enemy;
-using Player = LansaNo.App.Game.Player;
-using PlayerData = LansaNo.App.Data.PlayerData;
 
 namespace LansaNo.App.Game.Gimmick
 {
@@ -31,7 +29,7 @@ namespace LansaNo.App.Game.Gimmick
 		protected override void Start()
 		{
 			// Set before base.Start so the Attacker setup uses Contact damage.
-			_Param = new HitParam()
+			_Param = new Collision.HitParam()
 			{
 				Type = DamageType.Contact
 			};

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UniRx;
-using engine;
 using System.Linq;
 
 namespace LansaNo.App.Game.Gimmick

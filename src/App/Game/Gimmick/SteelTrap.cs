@@ -4,6 +4,7 @@ using UniRx;
 using UnityEngine;
 using LansaNo.App.Game.Actor;
 using LansaNo.App.Game.Collision;
+using Collider = UnityEngine.Collider;
 
 namespace LansaNo.App.Game.Gimmick
 {

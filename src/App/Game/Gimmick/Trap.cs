@@ -4,6 +4,7 @@ using UniRx.Triggers;
 using UnityEngine;
 using LansaNo.App.Game.Actor;
 using LansaNo.App.Game.Collision;
+using Animator = UnityEngine.Animator;
 
 namespace LansaNo.App.Game.Gimmick
 {

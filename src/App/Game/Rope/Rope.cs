@@ -7,6 +7,7 @@ using LansaNo.Ext;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine.Events;
+using Collider = UnityEngine.Collider;
 
 namespace LansaNo.App.Game.Rope
 {

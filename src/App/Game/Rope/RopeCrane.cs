@@ -3,8 +3,6 @@ using UniRx;
 using UniRx.Triggers;
 using LansaNo.App.Game.Actor;
 using LansaNo.App.Game.Collision;
-using LansaNo.App.Game.Object;
-using LansaNo.App.Extension;
 using System.Collections.Generic;
 using System.Linq;
 

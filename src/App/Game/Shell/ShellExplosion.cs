@@ -4,7 +4,6 @@ using UniRx;
 using UniRx.Triggers;
 using LansaNo.App.Game.Collision;
 using System.Linq;
-using LansaNo.App.Game.DestructibleSystem;
 
 namespace LansaNo.App.Game.Shell
 {

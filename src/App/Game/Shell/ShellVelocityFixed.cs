@@ -5,6 +5,7 @@ using UniRx;
 using UniRx.Triggers;
 using LansaNo.App.Game.Collision;
 using LansaNo.App.Game.Actor;
+using Collider = UnityEngine.Collider;
 
 namespace LansaNo.App.Game.Shell
 {
@@ -83,7 +84,7 @@ namespace LansaNo.App.Game.Shell
 
             // Trigger colliders and colliders marked ForeWall never count as hits. A collider with
             // no IAttribute does count.
-            var attrForeWall = new [] { Attr.ForeWall }.Get();
+            var attrForeWall = AttrUtil.Get(Attr.ForeWall);
             IAttribute attr = null;
 
             // 手前の壁以外へヒット
@@ -91,7 +92,7 @@ namespace LansaNo.App.Game.Shell
                 .Where(_ => !isHit)
                 .Where(x => !x.isTrigger)
                 .Do(x => attr = x.GetComponent<IAttribute>())
-                .Where(_ => (attr == null) || !attr.Attr().Check(attrForeWall))
+                .Where(_ => (attr == null) || !AttrUtil.Check(attr.Attr(), attrForeWall))
                 .Subscribe(x => _HitStream.OnNext(x));
         }
     }
