@@ -43,6 +43,8 @@ namespace Host
                 case "wait": Engine.Run(F(w[1])); break;
                 case "show": Show(); break;
                 case "click": Click(string.Join(" ", w, 1, w.Length - 1)); break;
+                case "drag": Drag(new Vector3(F(w[1]), F(w[2])), new Vector3(F(w[3]), F(w[4]))); break;
+                case "tap": Drag(new Vector3(F(w[1]), F(w[2])), new Vector3(F(w[1]), F(w[2]))); break;
                 case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
                 default: Console.WriteLine("? unknown command: " + w[0]); break;
             }
@@ -53,6 +55,20 @@ namespace Host
         {
             var button = Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == name);
             if (button == null || !UnityEngine.EventSystems.EventSystem.Tap(button.gameObject)) Console.WriteLine("? no button to press: " + name);
+            Engine.Step();
+        }
+
+        /// <summary>A finger pressed at one screen point, moved to another over ten frames, and lifted.</summary>
+        static void Drag(Vector3 from, Vector3 to)
+        {
+            Input.SetMouse(0, true, from);
+            Engine.Step();
+            for (int i = 1; i <= 10; i++)
+            {
+                Input.mousePosition = Vector3.Lerp(from, to, i / 10f);
+                Engine.Step();
+            }
+            Input.SetMouse(0, false, to);
             Engine.Step();
         }
 

@@ -1,9 +1,13 @@
 using System;
+using Object = UnityEngine.Object;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
 using LansaNo.App.Manager;
+using LansaNo.App.Game.Rope;
 using LansaNo.App.Scene;
+using LansaNo.Data;
+using LansaNo.Touch;
 using LansaNo.Core;
 using LansaNo.Utility;
 
@@ -22,6 +26,9 @@ namespace Host
         public static void Register()
         {
             for (int i = 0; i < Layers.Length; i++) LayerMask.Define(Layers[i], 8 + i);
+            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Rope"), LayerMask.NameToLayer("Rope"));
+            Engine.RegisterResource("Rope/Rope", RopePrefab);
+            Engine.RegisterResource("Rope/Chain", ChainPrefab);
             Engine.RegisterScene("Init", 0, BuildInit);
             Engine.RegisterScene("Stage", 1, BuildStage);
         }
@@ -35,13 +42,58 @@ namespace Host
             new GameObject("SaveManager", typeof(SaveManager));
         }
 
-        /// <summary>Build index 1: the stage scene.</summary>
+        /// <summary>Build index 1: the stage scene: its camera, game status, the rope cutter driven by drags, and the stage.</summary>
         static void BuildStage()
         {
             MainCamera();
+            new GameObject("GameController", typeof(LansaNo.App.Manager.GameController));
+            Cutter();
+            Object.Instantiate(Stage1());
         }
 
-        static Camera MainCamera()
+        /// <summary>The cutter: drags on the z = 0 plane, with its trail.</summary>
+        public static void Cutter()
+        {
+            var go = new GameObject("Cutter", typeof(DragPerspective), typeof(Cutter));
+            go.GetComponent<DragPerspective>().Set("_PlaneNormal", Vector3.back);
+            var trail = Build.Go("Trail", go.transform, typeof(TrailRenderer));
+            go.GetComponent<Cutter>().Set("_Trail", trail);
+        }
+
+        /// <summary>A stage: a crate hanging from a rope above the floor.</summary>
+        static GameObject Stage1() => Engine.Asset("Stage1", stage =>
+        {
+            Build.Go("Floor", stage.transform, typeof(BoxCollider)).GetComponent<BoxCollider>().size = new Vector3(10, 1, 2);
+            stage.transform.Find("Floor").localPosition = new Vector3(0, -4, 0);
+            var crate = Build.Go("Crate", stage.transform, typeof(Rigidbody), typeof(BoxCollider));
+            crate.transform.localPosition = new Vector3(0, 1.3f, 0);
+            var rope = Object.Instantiate(RopePrefab(), stage.transform);
+            rope.name = "Rope";
+            rope.transform.localPosition = new Vector3(0, 3, 0);
+            rope.GetComponent<Rope>().Set("_PostJoint", crate);
+        });
+
+        /// <summary>Resources "Rope/Rope": a rope's root, kinematic until a cut sets a part loose.</summary>
+        static GameObject RopePrefab() => Engine.Asset("Rope", go =>
+        {
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            go.AddComponent<MeshFilter>();
+            go.AddComponent<MeshRenderer>().materials = new[] { new Material((Shader)null) };
+            go.AddComponent<RopeRenderer>();
+            go.AddComponent<Rope>().Set("_ChainWaveRange", new MinMaxDataFloat { Min = 0, Max = 0.05f });
+        });
+
+        /// <summary>Resources "Rope/Chain": one link, on the Rope layer that the cutter looks for.</summary>
+        static GameObject ChainPrefab() => Engine.Asset("Chain", go =>
+        {
+            go.layer = LayerMask.NameToLayer("Rope");
+            go.AddComponent<Rigidbody>();
+            go.AddComponent<HingeJoint>().useLimits = true;
+            go.AddComponent<SphereCollider>().radius = 0.1f;
+            go.AddComponent<RopeChain>();
+        });
+
+        public static Camera MainCamera()
         {
             var go = new GameObject("Main Camera") { tag = "MainCamera" };
             go.transform.position = new Vector3(0, 0, -10);

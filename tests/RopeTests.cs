@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using LansaNo.App.Game.Rope;
+using LansaNo.App.Manager;
+using UniRx;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>A swipe cuts a rope: the host's stage scene and ropes made from the host's Resources.</summary>
+    public class RopeTests : Play
+    {
+        public RopeTests() => GameController.Transition = GameController.TransitionType.None;
+
+        /// <summary>A finger pressed, moved over ten frames and lifted across the z = 0 plane, between two world points.</summary>
+        static void Swipe(float x1, float y1, float x2, float y2)
+        {
+            Vector3 from = Camera.main.WorldToScreenPoint(new Vector3(x1, y1, 0)), to = Camera.main.WorldToScreenPoint(new Vector3(x2, y2, 0));
+            UnityEngine.Input.SetMouse(0, true, from);
+            Engine.Step();
+            for (int i = 1; i <= 10; i++) { UnityEngine.Input.mousePosition = Vector3.Lerp(from, to, i / 10f); Engine.Step(); }
+            UnityEngine.Input.SetMouse(0, false, to);
+            Engine.Step();
+        }
+
+        static GameObject Rope(string name, float x, GameObject post)
+        {
+            var rope = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"));
+            rope.name = name;
+            rope.transform.position = new Vector3(x, 3, 0);
+            rope.GetComponent<Rope>().Set("_PostJoint", post);
+            return rope;
+        }
+
+        /// <summary>A scene with the cutter, a floor and what the test hangs in it.</summary>
+        void Ropes(System.Action build)
+        {
+            Engine.RegisterScene("Ropes", -1, () =>
+            {
+                Scenes.MainCamera();
+                new GameObject("GameController", typeof(GameController));
+                Scenes.Cutter();
+                var floor = new GameObject("Floor", typeof(BoxCollider));
+                floor.GetComponent<BoxCollider>().size = new Vector3(10, 1, 2);
+                floor.transform.position = new Vector3(0, -4, 0);
+                build();
+            });
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Ropes");
+            Engine.Run(0.5f);
+        }
+
+        static GameObject Crate(float x) => new GameObject("Crate", typeof(Rigidbody), typeof(BoxCollider)) { transform = { position = new Vector3(x, 1.3f, 0) } };
+
+        [Fact]
+        public void SwipeAcrossTheRopeCutsItAndTheCrateFalls()
+        {
+            Load(0);
+            Load(1);
+            Engine.Run(0.5f);
+            var rope = GameObject.Find("Rope");
+            var crate = GameObject.Find("Crate");
+            crate.AddComponent<CutRopeLayer>().Set("_Layer", 2);
+            var cuts = new List<GameObject>();
+            rope.GetComponent<ICut>().OnCutObservable().Subscribe(cuts.Add);
+            Assert.Equal(1.3f, crate.transform.position.y, 3);
+
+            Swipe(-1, 3.5f, 1, 3.5f);
+            Assert.Empty(cuts);
+            Swipe(-1, 2.5f, 1, 2.5f);
+            Assert.Equal(new[] { rope }, cuts);
+            Assert.Equal(2, crate.layer);
+            var loose = GameObject.Find("Rope(Clone)");
+            Assert.True(loose.GetComponent<Rope>().IsDisableRope);
+            Assert.Equal(crate.GetComponent<Rigidbody>(), loose.GetComponent<HingeJoint>().connectedBody);
+            Assert.Equal(2, rope.GetComponentsInChildren<RopeChain>().Length);
+            Engine.Run(3);
+            Assert.False(loose.activeSelf);
+            Assert.Equal(-3f, crate.transform.position.y, 2);
+        }
+
+        [Fact]
+        public void CutRopeWithNothingAtItsTipLetsItsLowerPartGo()
+        {
+            Ropes(() => Rope("Bare", 0, null));
+            var rope = GameObject.Find("Bare");
+            var tip = rope.GetComponentsInChildren<RopeChain>().Last().transform;
+            Swipe(-1, 2.5f, 1, 2.5f);
+            var loose = Object.FindObjectsOfType<Rope>().Where(r => r.IsCutRope).ToList();
+            Assert.Equal(3, loose.Sum(r => r.GetComponentsInChildren<RopeChain>().Length));
+            Assert.Equal(2, rope.GetComponentsInChildren<RopeChain>().Length);
+            Assert.All(loose, r => Assert.Null(r.GetComponent<HingeJoint>()));
+            var y = tip.position.y;
+            Engine.Run(0.5f);
+            Assert.True(tip.position.y < y - 0.5f);
+        }
+
+        [Fact]
+        public void DetachedCutLeavesTheLoosePartUnhinged()
+        {
+            Ropes(() =>
+            {
+                var crate = Crate(0);
+                crate.AddComponent<RopeCutAttr>().Attr = RopeCutAttr.AttrType.Detach;
+                Rope("Rope", 0, crate);
+            });
+            var crate = GameObject.Find("Crate");
+            Swipe(-1, 2.5f, 1, 2.5f);
+            Assert.Null(GameObject.Find("Rope(Clone)").GetComponent<HingeJoint>());
+            Assert.Null(crate.GetComponent<FixedJoint>());
+            Engine.Run(3);
+            Assert.Equal(-3f, crate.transform.position.y, 2);
+        }
+
+        [Fact]
+        public void CutOfOneOfTwoWeldedRopesSetsTheOtherLooseButKeepsTheCrate()
+        {
+            Ropes(() =>
+            {
+                var crate = Crate(0);
+                Rope("Left", -1, crate);
+                Rope("Right", 1, crate);
+            });
+            var right = GameObject.Find("Right").GetComponentsInChildren<RopeChain>(true);
+            Assert.False(right.Last().GetComponent<Collider>().enabled);
+            Swipe(-1.5f, 2.5f, -0.5f, 2.5f);
+            Assert.NotNull(GameObject.Find("Rope(Clone)"));
+            Assert.True(right.Last().GetComponent<Collider>().enabled);
+            Engine.Run(2);
+            Assert.Equal(1.3f, GameObject.Find("Crate").transform.position.y, 2);
+        }
+    }
+}
