@@ -42,6 +42,17 @@ namespace Tests
             Engine.Step();
         }
 
+        /// <summary>A finger pressed, moved over ten frames and lifted across the z = 0 plane, between two world points.</summary>
+        protected static void Swipe(float x1, float y1, float x2, float y2)
+        {
+            Vector3 from = Camera.main.WorldToScreenPoint(new Vector3(x1, y1, 0)), to = Camera.main.WorldToScreenPoint(new Vector3(x2, y2, 0));
+            Input.SetMouse(0, true, from);
+            Engine.Step();
+            for (int i = 1; i <= 10; i++) { Input.mousePosition = Vector3.Lerp(from, to, i / 10f); Engine.Step(); }
+            Input.SetMouse(0, false, to);
+            Engine.Step();
+        }
+
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;

@@ -217,7 +217,7 @@ namespace UnityEngine
                 c._awoken = true;
                 if (c is MonoBehaviour) Call(c, "Awake");
             }
-            if (c is Behaviour b && b.enabled && !b._live) { b._live = true; if (c is MonoBehaviour) Call(c, "OnEnable"); }
+            if (c is Behaviour b && b.enabled && !b._live && !c._destroyed && c.gameObject.activeInHierarchy) { b._live = true; if (c is MonoBehaviour) Call(c, "OnEnable"); }
         }
 
         internal static void ComponentAdded(Component c)

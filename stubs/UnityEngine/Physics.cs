@@ -402,6 +402,9 @@ namespace UnityEngine
                 var b = c.WorldBox;
                 b.size += halfExtents * 2;
                 var t = RayBox(origin, d, b, out var n);
+                // As in Unity, a cast does not see the colliders it starts inside.
+                var inside = Vector3.Min(origin - b.min, b.max - origin);
+                if (Math.Min(inside.x, Math.Min(inside.y, inside.z)) > 1e-3f) continue;
                 if (t is float dist && dist <= maxDistance)
                     yield return new RaycastHit { collider = c, distance = dist, normal = n, point = c.ClosestPoint(origin + d * dist) };
             }
