@@ -391,7 +391,8 @@ namespace UnityEngine
                 tmax = Math.Min(tmax, t2);
                 if (tmin > tmax) return null;
             }
-            return tmin;
+            // A ray that only leaves the box at its origin does not hit it.
+            return tmax <= 1e-6f ? (float?)null : tmin;
         }
 
         static IEnumerable<RaycastHit> Cast(Vector3 origin, Vector3 halfExtents, Vector3 direction, float maxDistance, int mask, QueryTriggerInteraction q)
