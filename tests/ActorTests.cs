@@ -86,5 +86,135 @@ namespace Tests
             Assert.Equal(new[] { ActionStatus.Caught, ActionStatus.Air, ActionStatus.Ground, ActionStatus.Move, ActionStatus.Air, ActionStatus.Ground, ActionStatus.Move }, actions);
             Assert.Equal(-3.5f, Human.transform.position.y, 2);
         }
+    
+        /// <summary>A Move gimmick's zone around the landing point.</summary>
+        static void MoveZone(Transform stage, Vector3 target, bool isRange = false)
+        {
+            var zone = Prefabs.Zone("MoveZone", stage, new Vector3(0, 0, 0), new Vector3(2, 1.2f, 2), typeof(Move));
+            var t = Build.Go("Target", zone.transform).transform;
+            t.position = target;
+            zone.GetComponent<Move>().Set("_Target", t).Set("_IsRange", isRange);
+        }
+
+        [Fact]
+        public void MoveGimmickSendsTheCaptiveToItsTarget()
+        {
+            Stage(0, stage => MoveZone(stage, new Vector3(0.8f, -0.5f, 0)));
+            Cut();
+            Engine.Run(3);
+            Assert.InRange(Human.transform.position.x, 0.65f, 0.8f);
+            Assert.True(Human.transform.forward.x > 0.9f);
+        }
+
+        [Fact]
+        public void JumpPointLaunchesTheCaptiveAndItLandsAgain()
+        {
+            Stage(0, stage => Prefabs.Zone("JumpPoint", stage, new Vector3(0.6f, -0.2f, 0), new Vector3(0.2f, 0.6f, 2), typeof(JumpPoint))
+                .GetComponent<JumpPoint>().Set("_Power", new Vector3(2, 5, 0)));
+            var actions = new System.Collections.Generic.List<ActionStatus>();
+            Cut();
+            Engine.Run(1.5f);
+            Prov.OnActionStatusObservable.Subscribe(actions.Add);
+            ((IAction)Human.GetComponent<Mover>()).SetAction(new LansaNo.App.Game.Actor.ActionData { TargetPos = new Vector3(0.9f, -0.5f, 0) });
+            var top = float.MinValue;
+            for (int i = 0; i < 180; i++) { Engine.Step(); top = Math.Max(top, Human.transform.position.y); }
+            Assert.Equal(new[] { ActionStatus.Move, ActionStatus.Gimmick, ActionStatus.Jump, ActionStatus.Air, ActionStatus.Ground, ActionStatus.Move }, actions);
+            Assert.True(top > 0.5f);
+            Assert.Equal(-3.5f, Human.transform.position.y, 2);
+        }
+
+        /// <summary>A spring pad: its trigger on a child body, the mesh it squashes, and the attributes it launches.</summary>
+        static LansaNo.App.Game.Collision.Jumper Spring(Transform stage, Vector3 position, Attr target)
+        {
+            var pad = Build.Go("Spring", stage);
+            pad.SetActive(false);
+            pad.transform.position = position;
+            var jumper = pad.AddComponent<LansaNo.App.Game.Collision.Jumper>();
+            Prefabs.Zone("Trigger", pad.transform, Vector3.zero, new Vector3(0.4f, 0.6f, 2));
+            jumper.Set("_Power", new Vector3(0, 6, 0)).Set("_Mesh", Build.Go("Mesh", pad.transform)).Set("_Root", pad)
+                .Set("_WayDatas", new System.Collections.Generic.List<object>().Count == 0 ? Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(typeof(LansaNo.App.Game.Collision.Jumper).GetNestedType("WayData", System.Reflection.BindingFlags.NonPublic))) : null)
+                .Set("_TargetAttrs", new[] { target }).Set("_ResistanceAttrs", new Attr[0]);
+            pad.SetActive(true);
+            return jumper;
+        }
+
+        [Theory]
+        [InlineData(Attr.BodyS, true)]
+        [InlineData(Attr.BodyM, false)]
+        public void SpringPadLaunchesBodiesOfItsSize(Attr target, bool launches)
+        {
+            Stage(0, stage => Spring(stage, new Vector3(0.6f, -0.2f, 0), target));
+            Cut();
+            Engine.Run(1.5f);
+            ((IAction)Human.GetComponent<Mover>()).SetAction(new LansaNo.App.Game.Actor.ActionData { TargetPos = new Vector3(0.9f, -0.5f, 0) });
+            var top = float.MinValue;
+            for (int i = 0; i < 120; i++) { Engine.Step(); top = Math.Max(top, Human.transform.position.y); }
+            Assert.Equal(launches, top > 0.5f);
+        }
+
+        [Fact]
+        public void PipeWarpsTheCaptiveThroughItsEnds()
+        {
+            Stage(0, stage =>
+            {
+                var pipe = Build.Go("Pipe", stage, typeof(Pipe));
+                var enter = Prefabs.Zone("Enter", pipe.transform, new Vector3(0.5f, 0, 0), new Vector3(1, 1, 2));
+                var exit = Prefabs.Zone("Exit", pipe.transform, new Vector3(5, -3, 0), new Vector3(1, 1, 2));
+                Transform Point(string name, Vector3 p) { var t = Build.Go(name, pipe.transform).transform; t.position = p; return t; }
+                pipe.GetComponent<Pipe>().Set("_Enter", enter.GetComponent<Rigidbody>()).Set("_Exit", exit.GetComponent<Rigidbody>())
+                    .Set("_EnterT", Point("EnterT", new Vector3(0.7f, -0.5f, 0))).Set("_EnterU", Point("EnterU", new Vector3(0.7f, -0.5f, 1)))
+                    .Set("_ExitU", Point("ExitU", new Vector3(5, -3.5f, 1))).Set("_ExitT", Point("ExitT", new Vector3(5, -3.5f, 0)));
+            });
+            var actions = new System.Collections.Generic.List<ActionStatus>();
+            Prov.OnActionStatusObservable.Subscribe(actions.Add);
+            Cut();
+            Engine.Run(2);
+            Assert.Contains(ActionStatus.Warp, actions);
+            Assert.True(Prov.Rigid.isKinematic);
+            Engine.Run(3);
+            Assert.Equal(ActionStatus.Move, actions.Last());
+            Assert.False(Prov.Rigid.isKinematic);
+            Assert.Equal(5f, Human.transform.position.x, 1);
+            Assert.Equal(-3.5f, Human.transform.position.y, 1);
+        }
+
+        /// <summary>An animator whose Action trigger plays Fire, whose event at its end sends AnimEvent's Attack.</summary>
+        static AnimatorController Fuse() => new AnimatorController
+        {
+            parameters = { new AnimatorControllerParameter { name = "Action", type = AnimatorControllerParameterType.Trigger } },
+            states =
+            {
+                new AnimatorState { name = "Idle", loop = true, transitions = { new AnimatorTransition { trigger = "Action", to = "Fire" } } },
+                new AnimatorState { name = "Fire", length = 1, events = { new AnimatorEvent { time = 1, functionName = "SendEvent", intParameter = (int)AnimEvent.EventType.Attack } } },
+            },
+        };
+
+        [Fact]
+        public void DynamiteHoldsTheCaptiveUntilItsBombGoesOff()
+        {
+            Stage(0, stage =>
+            {
+                var dynamite = Prefabs.Zone("Dynamite", stage, new Vector3(0, 0, 0), new Vector3(2, 1.2f, 2), typeof(Dynamite));
+                var sw = Build.Go("Switch", dynamite.transform, typeof(Animator));
+                sw.GetComponent<Animator>().runtimeAnimatorController = Fuse();
+                var bomb = Build.Go("Bomb", stage, typeof(Rigidbody), typeof(Animator), typeof(AnimEvent));
+                bomb.transform.position = new Vector3(5, -3.5f, 0);
+                bomb.GetComponent<Rigidbody>().isKinematic = true;
+                bomb.GetComponent<Animator>().runtimeAnimatorController = Fuse();
+                var blast = Engine.Asset("Blast", _ => { });
+                dynamite.GetComponent<Dynamite>().Set("_PrefabShell", blast).Set("_Switch", sw.transform).Set("_Bombs", new System.Collections.Generic.List<Transform> { bomb.transform });
+                MoveZone(stage, new Vector3(0.8f, -0.5f, 0));
+            });
+            Cut();
+            Engine.Run(1);
+            Assert.True(Prov.IsStopMove);
+            Assert.Null(GameObject.Find("Blast(Clone)"));
+            Assert.Equal(0f, Human.transform.position.x, 2);
+            Engine.Run(1.5f);
+            Assert.False(Prov.IsStopMove);
+            Assert.NotNull(GameObject.Find("Blast(Clone)"));
+            Engine.Run(2);
+            Assert.InRange(Human.transform.position.x, 0.65f, 0.8f);
+        }
     }
 }

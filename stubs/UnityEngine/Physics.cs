@@ -65,7 +65,7 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        bool _enabled = true;
+        [SerializeField] bool _enabled = true;
         public bool enabled { get => _enabled; set => _enabled = value; }
         public bool isTrigger;
         public PhysicMaterial material { get; set; }
@@ -314,7 +314,7 @@ namespace UnityEngine
                     if (ra == null && rb == null || !Pairs(a, b)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
-                    if (!Overlap(a.WorldBox, b.WorldBox, trigger ? 0 : Touch)) continue;
+                    if (!Overlap(a.WorldBox, b.WorldBox, trigger ? -1e-4f : Touch)) continue;
                     var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
                     now[key] = trigger;
                 }
