@@ -12,6 +12,7 @@ using UniRx;
 using UnityEngine;
 using Xunit;
 using Animator = UnityEngine.Animator;
+using Collider = UnityEngine.Collider;
 using Object = UnityEngine.Object;
 
 namespace Tests
@@ -215,6 +216,85 @@ namespace Tests
             Assert.NotNull(GameObject.Find("Blast(Clone)"));
             Engine.Run(2);
             Assert.InRange(Human.transform.position.x, 0.65f, 0.8f);
+        }
+
+        [Fact]
+        public void GoalCompletesTheStage()
+        {
+            Stage(0, stage => Prefabs.Goal(stage, new Vector3(0.5f, 0, 0)));
+            Cut();
+            Engine.Run(2.5f);
+            Assert.Equal(GameStatus.Complete, Status());
+            Assert.True(GameObject.Find("GoalGround(Clone)").activeSelf);
+            Assert.Equal(180f, Human.transform.eulerAngles.y, 1);
+            Assert.True(Prov.Anim.IsTriggerSet("Complete"));
+            Assert.True(Prov.Rigid.isKinematic);
+        }
+
+        [Fact]
+        public void DeadlyHitKillsTheCaptiveAndEndsTheGame()
+        {
+            Stage(0, stage => Prefabs.Spikes(stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2)));
+            Cut();
+            Engine.Run(1);
+            Assert.Equal(LansaNo.App.Game.Actor.Status.Dead, Prov.GetStatus);
+            Assert.Equal(GameStatus.GameOver, Status());
+            Assert.False(Prov.Collider.enabled);
+            var pelvis = JointSetter.GetRigidbody(Human, JointName.Pelvis);
+            Assert.False(pelvis.isKinematic);
+            Assert.True(pelvis.GetComponent<Collider>().enabled);
+            Assert.True(GameObject.Find("DeadBlood(Clone)").activeSelf);
+            Assert.False(Prov.Anim.enabled);
+        }
+
+        [Theory]
+        [InlineData(DamageType.Contact, false)]
+        [InlineData(DamageType.Head, true)]
+        [InlineData(DamageType.Explosion, true)]
+        public void OnlyKillingHitsKill(DamageType type, bool kills)
+        {
+            Stage(0, stage => Prefabs.Zone("Hazard", stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2), typeof(Damage)).GetComponent<Damage>().Set("_DamageType", type));
+            Cut();
+            Engine.Run(1);
+            Assert.Equal(kills, !Prov.IsAlive);
+            Assert.Equal(kills ? GameStatus.GameOver : GameStatus.Play, Status());
+        }
+
+        [Fact]
+        public void GoalEnteredByAnEnemyCompletesNothing()
+        {
+            Stage(3, stage =>
+            {
+                Prefabs.Goal(stage, new Vector3(-3, -3, 0));
+                var enemy = Build.Go("Enemy", stage, typeof(Rigidbody), typeof(BoxCollider), typeof(LansaNo.App.Game.Enemy.Provider), typeof(LansaNo.App.Game.Enemy.Controller), typeof(LansaNo.App.Game.Enemy.Mover));
+                enemy.transform.position = new Vector3(-3, -3.5f, 0);
+                enemy.GetComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
+            });
+            Engine.Run(1);
+            Assert.True(GameObject.Find("Door").GetComponent<Animator>().enabled);
+            Assert.Equal(GameStatus.Play, Status());
+        }
+
+        [Fact]
+        public void EquippedSkinReplacesTheModel()
+        {
+            Stage(0);
+            var before = JointSetter.GetJoint(Human, JointName.Root);
+            Assert.Equal("Skin0(Clone)", before.name);
+            SaveManager.Instance.Game.AvatarSkin.EquipNo = 3;
+            Engine.Step();
+            var model = JointSetter.GetJoint(Human, JointName.Root);
+            Assert.Equal("Skin3(Clone)", model.name);
+            Assert.True(before == null);
+            Assert.All(model.GetComponentsInChildren<Transform>(), t => Assert.Equal(LayerMask.NameToLayer("Human"), t.gameObject.layer));
+            Assert.Same(model.GetComponent<Animator>(), Prov.Anim);
+            Assert.All(model.GetComponentsInChildren<Rigidbody>(), r => Assert.True(r.isKinematic));
+            Assert.All(model.GetComponentsInChildren<Collider>(), c => Assert.False(c.enabled));
+
+            SaveManager.Instance.Game.AvatarSkin.EquipNo = 42;
+            Engine.Step();
+            Assert.Same(model, JointSetter.GetJoint(Human, JointName.Root));
+            Assert.Equal(LansaNo.App.Game.Actor.Status.Caught, Prov.GetStatus);
         }
     }
 }
