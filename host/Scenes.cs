@@ -27,6 +27,7 @@ namespace Host
         {
             for (int i = 0; i < Layers.Length; i++) LayerMask.Define(Layers[i], 8 + i);
             Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Rope"), LayerMask.NameToLayer("Rope"));
+            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Rope"), LayerMask.NameToLayer("Human"));
             Engine.RegisterResource("Rope/Rope", RopePrefab);
             Engine.RegisterResource("Rope/Chain", ChainPrefab);
             Engine.RegisterScene("Init", 0, BuildInit);

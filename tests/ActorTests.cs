@@ -17,8 +17,8 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    /// <summary>The captive's jobs, on a small stage made of the host's prefabs: it hangs from a rope above a ledge and a floor.</summary>
-    public class ActorTests : Play
+    /// <summary>A small stage made of the host's prefabs: the captive hangs from a rope above a ledge and a floor.</summary>
+    public abstract class StageTests : Play
     {
         protected GameObject Human;
         protected Provider Prov => Human.GetComponent<Provider>();
@@ -62,7 +62,11 @@ namespace Tests
 
         /// <summary>Cuts the human's rope with a swipe above its hands.</summary>
         protected void Cut() => Swipe(Human.transform.position.x - 1, 2.5f, Human.transform.position.x + 1, 2.5f);
+    }
 
+    /// <summary>The captive's jobs.</summary>
+    public class ActorTests : StageTests
+    {
         [Fact]
         public void CutCaptiveFallsLandsAndWalksOffAnEdge()
         {
