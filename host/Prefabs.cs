@@ -14,6 +14,7 @@ using ActorAnimator = LansaNo.App.Game.Actor.Animator;
 using ActorCollider = LansaNo.App.Game.Actor.Collider;
 using Animator = UnityEngine.Animator;
 using Identifier = LansaNo.App.Game.Actor.Identifier;
+using Attribute = LansaNo.App.Game.Collision.Attribute;
 using Object = UnityEngine.Object;
 
 namespace Host
@@ -38,7 +39,7 @@ namespace Host
         }
 
         /// <summary>The human's animator: the parameters Actor.Animator and SkinController drive, one idle state.</summary>
-        static AnimatorController HumanController() => Controller(new[] { "Release", "Release2", "Complete", "Jump" }, new[] { "Grounded", "Dead" }, new[] { "Caught" }, new[] { "MoveSpeed" });
+        static AnimatorController HumanController() => Controller(new[] { "Release", "Release2", "Complete", "Jump", "Cage", "Action", "Reward" }, new[] { "Grounded", "Dead" }, new[] { "Caught" }, new[] { "MoveSpeed" });
 
         /// <summary>A character model as a skin: its animator on the Root joint, with head, pelvis (ragdoll bodies) and blood joints.</summary>
         public static GameObject Skin(string name) => Engine.Asset(name, model =>
@@ -145,6 +146,29 @@ namespace Host
             var eyes = Build.Go("Eyes", enemy.transform);
             eyes.transform.localPosition = new Vector3(0, 0.7f, 0);
             enemy.AddComponent<LansaNo.App.Game.Enemy.Attacker>().Set("_Eyes", eyes.transform).Set("_Direction", new List<Vector3> { Vector3.left, Vector3.right });
+        });
+
+        /// <summary>An explosion: a trigger sphere that hits with Explosion for a moment, then goes.</summary>
+        public static GameObject Explosion() => Engine.Asset("Explosion", go =>
+        {
+            go.layer = LayerMask.NameToLayer("Shell");
+            go.AddComponent<Attribute>().Set("_Attrs", new[] { Attr.Explosion });
+            go.AddComponent<LansaNo.App.Game.Shell.ShellExplosion>().Set("_Sec", 0.2f);
+            var sphere = Build.Go("Blast", go.transform, typeof(SphereCollider)).GetComponent<SphereCollider>();
+            sphere.radius = 1.5f;
+            sphere.isTrigger = true;
+        });
+
+        /// <summary>The bonus stage's cage: it hangs from a rope, shows the bonus avatar and opens when it lands.</summary>
+        public static GameObject Cage(DataAvatar avatars) => Engine.Asset("Cage", cage =>
+        {
+            cage.layer = LayerMask.NameToLayer("Cage");
+            cage.AddComponent<Rigidbody>();
+            cage.AddComponent<Animator>().runtimeAnimatorController = Controller(new[] { "Action" }, new string[0], new string[0], new string[0]);
+            var bars = Build.Go("Bars", cage.transform, typeof(BoxCollider));
+            bars.GetComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
+            var dummy = Build.Go("DummyAvatar", cage.transform);
+            cage.AddComponent<Cage>().Set("_DataAvatar", avatars).Set("_DummyAvatar", dummy.transform);
         });
 
         /// <summary>An effect: a particle system that plays for a second.</summary>

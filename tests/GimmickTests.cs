@@ -1,0 +1,192 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using LansaNo.App.Game.Actor;
+using LansaNo.App.Game.Collision;
+using LansaNo.App.Game.Gimmick;
+using LansaNo.App.Game.Rope;
+using LansaNo.App.Manager;
+using LansaNo.Core;
+using UniRx;
+using UnityEngine;
+using Xunit;
+using Animator = UnityEngine.Animator;
+using IHit = LansaNo.App.Game.Collision.IHit;
+using HitParam = LansaNo.App.Game.Collision.HitParam;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>The other gimmicks, each triggered as in the game.</summary>
+    public class GimmickTests : StageTests
+    {
+        static AnimatorController Actions() => new AnimatorController
+        {
+            parameters = { new AnimatorControllerParameter { name = "Action", type = AnimatorControllerParameterType.Trigger }, new AnimatorControllerParameter { name = "Back", type = AnimatorControllerParameterType.Trigger } },
+            states = { new AnimatorState { name = "Idle", loop = true } },
+        };
+
+        [Fact]
+        public void BombLandsExplodesAndKillsWhatItsBlastReaches()
+        {
+            Stage(0);
+            Cut();
+            Engine.Run(1.5f);
+            var bomb = (GameObject)Object.Instantiate(Engine.Asset("Bomb", go =>
+            {
+                go.AddComponent<Rigidbody>();
+                go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                go.AddComponent<Animator>().runtimeAnimatorController = Actions();
+                go.AddComponent<Bomb>().Set("_PrefabShell", Prefabs.Explosion());
+            }), new Vector3(0.7f, 1, 0), Quaternion.identity);
+            Engine.Run(0.6f);
+            Assert.True(bomb.GetComponent<Animator>().IsTriggerSet("Action"));
+            Assert.True(bomb.GetComponent<Rigidbody>().isKinematic);
+            Assert.False(Prov.IsAlive);
+            Engine.Run(0.5f);
+            Assert.Null(GameObject.Find("Explosion(Clone)"));
+        }
+
+        [Fact]
+        public void WallShieldsFromTheBlast()
+        {
+            Stage(0, stage => Prefabs.Block("Wall", stage, new Vector3(0.8f, 0, 0), new Vector3(0.2f, 1, 2)));
+            Cut();
+            Engine.Run(1.5f);
+            Object.Instantiate(Prefabs.Explosion(), new Vector3(1.5f, -0.2f, 0), Quaternion.identity);
+            Engine.Run(0.5f);
+            Assert.True(Prov.IsAlive);
+            Object.Instantiate(Prefabs.Explosion(), new Vector3(-1, -0.2f, 0), Quaternion.identity);
+            Engine.Run(0.5f);
+            Assert.False(Prov.IsAlive);
+        }
+
+        [Fact]
+        public void CageOpensWhenCutDownAndGivesTheReward()
+        {
+            Stage(4, stage =>
+            {
+                new GameObject("UIManager", typeof(UIManager));
+                var cage = (GameObject)Object.Instantiate(Prefabs.Cage(Avatars), stage);
+                cage.name = "Cage";
+                cage.transform.position = new Vector3(-3, 0.8f, 0);
+                var rope = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), stage);
+                rope.transform.position = new Vector3(-3, 3, 0);
+                rope.GetComponent<Rope>().Set("_PostJoint", cage);
+                SaveManager.Instance.Game.AvatarSkin.BonusAvatarNo = 8;
+            });
+            var avatar = GameObject.Find("Skin8(Clone)");
+            Assert.True(avatar.GetComponent<Animator>().IsTriggerSet("Cage"));
+            Assert.False(UIManager.Instance.IsReward);
+            Swipe(-4, 2.5f, -2, 2.5f);
+            Assert.True(UIManager.Instance.IsReward);
+            Assert.Single(Log, "GAUtility.SendBonusBreak -1 8");
+            Assert.True(SaveManager.Instance.GetStageData(GameMode.Normal, 0).Analytics.IsGABonusBreak);
+            Engine.Run(3);
+            Assert.False(GameObject.Find("Bars") != null);
+            Assert.True(avatar.GetComponent<Animator>().IsTriggerSet("Action"));
+            Assert.False(avatar.activeSelf);
+        }
+
+        [Fact]
+        public void CannonFiresAtTheCaptiveInFrontOfIt()
+        {
+            Stage(0, stage =>
+            {
+                var cannon = Build.Go("Cannon", stage, typeof(Animator), typeof(Cannon));
+                cannon.transform.position = new Vector3(-4, 0, 0);
+                cannon.GetComponent<Animator>().runtimeAnimatorController = Actions();
+                var muzzle = Build.Go("Muzzle", cannon.transform).transform;
+                muzzle.rotation = Quaternion.LookRotation(Vector3.right);
+                cannon.GetComponent<Cannon>().Set("_Muzzle", muzzle).Set("_PrefabShell", Prefabs.Bullet()).Set("_Interval", 10f);
+            });
+            var cannon = GameObject.Find("Cannon").GetComponent<Animator>();
+            Engine.Run(0.5f);
+            Assert.False(cannon.IsTriggerSet("Action"));
+            Cut();
+            Engine.Run(1.5f);
+            Assert.True(cannon.IsTriggerSet("Action"));
+            Assert.False(Prov.IsAlive);
+        }
+
+        [Fact]
+        public void BoardBreaksOnlyUnderExplosions()
+        {
+            Stage(4, stage =>
+            {
+                var board = Build.Go("Board", stage, typeof(Rigidbody), typeof(BoxCollider), typeof(BreakBoard));
+                board.GetComponent<Rigidbody>().isKinematic = true;
+                Build.Go("Mesh", board.transform);
+                board.GetComponent<BreakBoard>().Set("_PrefabEffect", Engine.Asset("Debris", d => d.AddComponent<ParticleSystem>()));
+            });
+            var board = GameObject.Find("Board");
+            ((IHit)board.GetComponent<BreakBoard>()).OnHit(new HitParam { Type = DamageType.Death });
+            Engine.Run(0.1f);
+            Assert.True(board != null);
+            Object.Instantiate(Prefabs.Explosion(), new Vector3(0, 0.5f, 0), Quaternion.identity);
+            Engine.Run(0.2f);
+            Assert.True(board == null);
+            Assert.NotNull(GameObject.Find("Debris(Clone)"));
+        }
+
+        [Fact]
+        public void PlatformMovesWhilePlayingOnly()
+        {
+            Stage(4, stage =>
+            {
+                var platform = Build.Go("Platform", stage, typeof(MovePingpong));
+                platform.transform.position = new Vector3(-3, 2, 0);
+                var body = Build.Go("Body", platform.transform, typeof(Rigidbody), typeof(BoxCollider)).GetComponent<Rigidbody>();
+                body.useGravity = false;
+                platform.GetComponent<MovePingpong>().Set("_Speed", 1f).Set("_MoveSec", 1f);
+            });
+            var body = GameObject.Find("Body").transform;
+            var x0 = body.position.x;
+            Engine.Run(0.3f);
+            Assert.Equal(x0 + 0.3f, body.position.x, 1);
+            GameController.Instance.SetStatus(GameStatus.GameOver);
+            Engine.Step();
+            var x = body.position.x;
+            Engine.Run(0.5f);
+            Assert.Equal(x, body.position.x);
+        }
+
+        [Fact]
+        public void TrapSnapsAtTheLivingAndResets()
+        {
+            Stage(0, stage =>
+            {
+                var trap = Prefabs.Zone("Trap", stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2), typeof(Animator), typeof(Trap));
+                trap.GetComponent<Animator>().runtimeAnimatorController = Actions();
+                var dead = Prefabs.Zone("Jaws", trap.transform, Vector3.zero, new Vector3(2, 0.4f, 2), typeof(Dead));
+                trap.GetComponent<Trap>().Set("_Dead", dead).Set("_AttackIdleSec", 0.5f);
+            });
+            var jaws = GameObject.Find("Trap").transform.Find("Jaws").gameObject;
+            Assert.False(jaws.activeSelf);
+            Cut();
+            Engine.Run(0.7f);
+            Assert.True(GameObject.Find("Trap").GetComponent<Animator>().IsTriggerSet("Action"));
+            Assert.False(Prov.IsAlive);
+            Engine.Run(0.5f);
+            Assert.False(jaws.activeSelf);
+            Assert.True(GameObject.Find("Trap").GetComponent<Animator>().IsTriggerSet("Back"));
+        }
+
+        [Fact]
+        public void EffectPoolRentsPlaysAndTakesBack()
+        {
+            Stage(4);
+            var manager = EffectManager.Instance;
+            var first = manager.Activate(EffectType.Rain, new Vector3(1, 2, 0), Quaternion.identity);
+            Assert.True(first.activeSelf);
+            Assert.Equal(new Vector3(1, 2, 0), first.transform.position);
+            Assert.True(first.GetComponent<ParticleSystem>().isPlaying);
+            var second = manager.Activate(EffectType.Rain, Vector3.zero, Quaternion.identity);
+            Assert.NotSame(first, second);
+            Engine.Run(2.5f);
+            Assert.False(first.activeSelf);
+            Assert.Same(manager.transform, first.transform.parent);
+            Assert.Contains(manager.Activate(EffectType.Rain, Vector3.zero, Quaternion.identity), new[] { first, second });
+        }
+    }
+}
