@@ -7,6 +7,8 @@ using UniRx;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
+using Animator = UnityEngine.Animator;
+using Attribute = LansaNo.App.Game.Collision.Attribute;
 
 namespace Tests
 {
@@ -75,6 +77,60 @@ namespace Tests
             Engine.Run(1.5f);
             Assert.Equal(lands, Prov.IsGrounded);
             Assert.Equal(lands ? ActionStatus.Move : ActionStatus.Air, Prov.GetActionStatus);
+        }
+
+        /// <summary>A dog that follows food: an enemy with a Follower, whose animator walks in an Eat state while Eat is on.</summary>
+        static GameObject Dog() => Engine.Asset("Dog", dog =>
+        {
+            dog.layer = LayerMask.NameToLayer("Enemy");
+            var body = dog.AddComponent<Rigidbody>();
+            var box = dog.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, 0.25f, 0);
+            box.size = new Vector3(0.6f, 0.5f, 0.3f);
+            dog.AddComponent<LansaNo.App.Game.Enemy.Provider>().Set("_Identifier", Identifier.Dog);
+            foreach (var t in new[] { typeof(LansaNo.App.Game.Enemy.Controller), typeof(LansaNo.App.Game.Actor.Collider), typeof(LansaNo.App.Game.Enemy.Mover), typeof(LansaNo.App.Game.Enemy.Animator) })
+                dog.AddComponent(t);
+            var model = Build.Go("Model", dog.transform, typeof(JointSetter), typeof(Animator));
+            model.GetComponent<Animator>().runtimeAnimatorController = new AnimatorController
+            {
+                parameters = { new AnimatorControllerParameter { name = "Eat", type = AnimatorControllerParameterType.Bool }, new AnimatorControllerParameter { name = "MoveSpeed", type = AnimatorControllerParameterType.Float } },
+                states =
+                {
+                    new AnimatorState { name = "Idle", loop = true, transitions = { new AnimatorTransition { boolName = "Eat", to = "Eat" } } },
+                    new AnimatorState { name = "Eat", tag = "Eat", loop = true, transitions = { new AnimatorTransition { boolName = "Eat", boolValue = false, to = "Idle" } } },
+                },
+                behaviours = { typeof(UniRx.Triggers.ObservableStateMachineTrigger) },
+            };
+            var eyes = Build.Go("Eyes", dog.transform).transform;
+            dog.AddComponent<LansaNo.App.Game.Enemy.Follower>().Set("_Eyes", eyes).Set("_Offset", new Vector3(0, 0.25f, 0)).Set("_OffsetDistance", 0.4f);
+        });
+
+        [Fact]
+        public void DogFollowsFoodAndGivesUpWhenItFlies()
+        {
+            Stage(4, stage =>
+            {
+                var dog = (GameObject)Object.Instantiate(Dog(), stage);
+                dog.name = "Dog";
+                dog.transform.position = new Vector3(-4, -3.5f, 0);
+                var food = Build.Go("Meat", stage, typeof(Rigidbody), typeof(BoxCollider), typeof(Attribute));
+                food.transform.position = new Vector3(-1, -3.35f, 0);
+                food.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                food.GetComponent<Attribute>().Set("_Attrs", new[] { Attr.Foods });
+                var smell = Build.Go("Smell", food.transform, typeof(SphereCollider)).GetComponent<SphereCollider>();
+                smell.radius = 0.5f;
+                smell.isTrigger = true;
+            });
+            var dog = GameObject.Find("Dog").GetComponent<LansaNo.App.Game.Enemy.Provider>();
+            Engine.Run(4);
+            Assert.Equal(ActionStatus.Follow, dog.GetActionStatus);
+            Assert.True(dog.IsDontChangeAction);
+            Assert.Equal(-1.4f, dog.transform.position.x, 1);
+
+            GameObject.Find("Meat").GetComponent<Rigidbody>().velocity = new Vector3(5, 0, 0);
+            Engine.Step();
+            Assert.Equal(ActionStatus.Move, dog.GetActionStatus);
+            Assert.False(dog.IsDontChangeAction);
         }
     }
 }

@@ -119,5 +119,25 @@ namespace Tests
             Engine.Run(2);
             Assert.Equal(1.3f, GameObject.Find("Crate").transform.position.y, 2);
         }
+
+        [Fact]
+        public void CraneHangsFromItsRopeAndGetsItsLinksBackWhenCut()
+        {
+            Ropes(() =>
+            {
+                var rig = new GameObject("Rig");
+                Rope("Rope", 0, null).transform.SetParent(rig.transform);
+                var crane = new GameObject("Crane", typeof(Rigidbody), typeof(BoxCollider), typeof(RopeCrane));
+                crane.transform.SetParent(rig.transform);
+                crane.transform.position = new Vector3(0, 1.5f, 0);
+                crane.GetComponent<Rigidbody>().isKinematic = true;
+            });
+            var links = GameObject.Find("Rope").GetComponentsInChildren<HingeJoint>();
+            Assert.All(links, j => Assert.Equal(0f, j.connectedMassScale));
+            Assert.NotNull(GameObject.Find("Crane").GetComponent<HingeJoint>());
+            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+            Swipe(-1, 2.5f, 1, 2.5f);
+            Assert.All(links, j => Assert.Equal(1f, j.connectedMassScale));
+        }
     }
 }

@@ -39,7 +39,7 @@ namespace LansaNo.App.Game.Rope
                 });
 
             // A cut before the first Update leaves joints null and changes nothing.
-            GetComponent<ICut>().OnCutObservable()
+            rope.GetComponent<ICut>().OnCutObservable()
                 .Where(_ => joints != null)
                 .Subscribe(_ =>
                 {
