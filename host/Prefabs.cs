@@ -25,7 +25,7 @@ namespace Host
     /// </summary>
     public static class Prefabs
     {
-        static AnimatorController Controller(string[] triggers, string[] bools, string[] ints, string[] floats, params AnimatorState[] states)
+        public static AnimatorController Controller(string[] triggers, string[] bools, string[] ints, string[] floats, params AnimatorState[] states)
         {
             var c = new AnimatorController { name = "Controller" };
             void Add(string[] names, AnimatorControllerParameterType type) { foreach (var n in names) c.parameters.Add(new AnimatorControllerParameter { name = n, type = type }); }
@@ -55,6 +55,9 @@ namespace Host
             pelvis.GetComponent<JointSetter>().Set("_Joint", JointName.Pelvis);
             pelvis.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
             Build.Go("Blood", model.transform, typeof(JointSetter)).GetComponent<JointSetter>().Set("_Joint", JointName.Blood);
+            var body = Build.Go("Body", model.transform, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+            body.materials = new[] { new Material((Shader)null) { name = name } };
+            body.rootBone = pelvis.transform;
         });
 
         /// <summary>DataAvatar: the skins, two free ones, six unlocked by video and two special ones.</summary>

@@ -25,6 +25,7 @@ namespace Host
         /// <summary>Registers the layers, the scenes of the build and the assets they load.</summary>
         public static void Register()
         {
+            Data.Forget();
             for (int i = 0; i < Layers.Length; i++) LayerMask.Define(Layers[i], 8 + i);
             Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Rope"), LayerMask.NameToLayer("Rope"));
             Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Rope"), LayerMask.NameToLayer("Human"));
@@ -34,45 +35,57 @@ namespace Host
             Engine.RegisterScene("Stage", 1, BuildStage);
         }
 
-        /// <summary>Build index 0: the camera, the Init object that checks the signature, and the save
-        /// data, kept with DontDestroyOnLoad for the scenes after it.</summary>
+        /// <summary>Build index 0: the camera, the Init object that checks the signature, and the objects
+        /// kept with DontDestroyOnLoad for the scenes after it: save data, sound, fades, the ad
+        /// receiver (named as the native plugin calls it) and the test panel.</summary>
         static void BuildInit()
         {
             MainCamera();
             new GameObject("Init", typeof(Init));
             new GameObject("SaveManager", typeof(SaveManager));
+            SoundManager(null);
+            new GameObject("FadeManager", typeof(FadeManager));
+            new GameObject("ADManager", typeof(ADManager));
+            GameTest();
         }
 
-        /// <summary>Build index 1: the stage scene: its camera, game status, the rope cutter driven by drags, and the stage.</summary>
+        /// <summary>The stage-jump panel, hidden until opened.</summary>
+        static void GameTest()
+        {
+            var test = Build.Ui("GameTest", null);
+            test.SetActive(false);
+            var panel = Build.Ui("TestPanel", test.transform);
+            panel.SetActive(false);
+            test.AddComponent<GameTest>().Set("root", panel)
+                .Set("_TextFps", Build.Ui("Fps", panel.transform, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>())
+                .Set("inputStageNo", Build.Ui("StageNoInput", panel.transform, typeof(UnityEngine.UI.InputField)).GetComponent<UnityEngine.UI.InputField>())
+                .Set("btnOK", Build.Ui("TestOK", panel.transform, typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>())
+                .Set("btnCancel", Build.Ui("TestCancel", panel.transform, typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>());
+            test.SetActive(true);
+        }
+
+        /// <summary>Build index 1: the stage scene: its managers, and the Stage with its camera, input,
+        /// cutter and screens; Stage.Start puts the stage prefab under it.</summary>
         static void BuildStage()
         {
-            MainCamera();
-            new GameObject("GameController", typeof(LansaNo.App.Manager.GameController));
-            Cutter();
-            Object.Instantiate(Stage1());
+            var data = Data.Get();
+            new GameObject("GameController", typeof(GameController));
+            new GameObject("SceneManager", typeof(LansaNo.App.Manager.SceneManager));
+            new GameObject("UIManager", typeof(UIManager));
+            Prefabs.EffectManager(null);
+            Build.Go("ResourceManager", null, typeof(ResourceManager)).GetComponent<ResourceManager>().Set("_DataBg", data.Bg).ShaderBurnt = Shader.Find("Burnt");
+            TextData(null);
+            Screens.Stage(data);
         }
 
         /// <summary>The cutter: drags on the z = 0 plane, with its trail.</summary>
-        public static void Cutter()
+        public static void Cutter(Transform parent = null)
         {
-            var go = new GameObject("Cutter", typeof(DragPerspective), typeof(Cutter));
+            var go = Build.Go("Cutter", parent, typeof(DragPerspective), typeof(Cutter));
             go.GetComponent<DragPerspective>().Set("_PlaneNormal", Vector3.back);
             var trail = Build.Go("Trail", go.transform, typeof(TrailRenderer));
             go.GetComponent<Cutter>().Set("_Trail", trail);
         }
-
-        /// <summary>A stage: a crate hanging from a rope above the floor.</summary>
-        static GameObject Stage1() => Engine.Asset("Stage1", stage =>
-        {
-            Build.Go("Floor", stage.transform, typeof(BoxCollider)).GetComponent<BoxCollider>().size = new Vector3(10, 1, 2);
-            stage.transform.Find("Floor").localPosition = new Vector3(0, -4, 0);
-            var crate = Build.Go("Crate", stage.transform, typeof(Rigidbody), typeof(BoxCollider));
-            crate.transform.localPosition = new Vector3(0, 1.3f, 0);
-            var rope = Object.Instantiate(RopePrefab(), stage.transform);
-            rope.name = "Rope";
-            rope.transform.localPosition = new Vector3(0, 3, 0);
-            rope.GetComponent<Rope>().Set("_PostJoint", crate);
-        });
 
         /// <summary>Resources "Rope/Rope": a rope's root, kinematic until a cut sets a part loose.</summary>
         static GameObject RopePrefab() => Engine.Asset("Rope", go =>
@@ -94,9 +107,10 @@ namespace Host
             go.AddComponent<RopeChain>();
         });
 
-        public static Camera MainCamera()
+        public static Camera MainCamera(Transform parent = null)
         {
-            var go = new GameObject("Main Camera") { tag = "MainCamera" };
+            var go = Build.Go("Main Camera", parent);
+            go.tag = "MainCamera";
             go.transform.position = new Vector3(0, 0, -10);
             return go.AddComponent<Camera>();
         }

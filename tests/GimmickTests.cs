@@ -136,11 +136,11 @@ namespace Tests
             {
                 var platform = Build.Go("Platform", stage, typeof(MovePingpong));
                 platform.transform.position = new Vector3(-3, 2, 0);
-                var body = Build.Go("Body", platform.transform, typeof(Rigidbody), typeof(BoxCollider)).GetComponent<Rigidbody>();
+                var body = Build.Go("PlatformBody", platform.transform, typeof(Rigidbody), typeof(BoxCollider)).GetComponent<Rigidbody>();
                 body.useGravity = false;
                 platform.GetComponent<MovePingpong>().Set("_Speed", 1f).Set("_MoveSec", 1f);
             });
-            var body = GameObject.Find("Body").transform;
+            var body = GameObject.Find("PlatformBody").transform;
             var x0 = body.position.x;
             Engine.Run(0.3f);
             Assert.Equal(x0 + 0.3f, body.position.x, 1);

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Host;
+using LansaNo.App.Game.Actor;
+using Collider = UnityEngine.Collider;
 using LansaNo.App.Game.Rope;
 using LansaNo.App.Manager;
 using UniRx;
@@ -43,30 +45,29 @@ namespace Tests
         static GameObject Crate(float x) => new GameObject("Crate", typeof(Rigidbody), typeof(BoxCollider)) { transform = { position = new Vector3(x, 1.3f, 0) } };
 
         [Fact]
-        public void SwipeAcrossTheRopeCutsItAndTheCrateFalls()
+        public void SwipeAcrossTheRopeCutsItAndTheCaptiveFalls()
         {
             Load(0);
             Load(1);
             Engine.Run(0.5f);
-            var rope = GameObject.Find("Rope");
-            var crate = GameObject.Find("Crate");
-            crate.AddComponent<CutRopeLayer>().Set("_Layer", 2);
+            var rope = GameObject.Find("Rope Human");
+            var human = GameObject.Find("Human");
             var cuts = new List<GameObject>();
             rope.GetComponent<ICut>().OnCutObservable().Subscribe(cuts.Add);
-            Assert.Equal(1.3f, crate.transform.position.y, 3);
+            Assert.Equal(0.8f, human.transform.position.y, 2);
 
-            Swipe(-1, 3.5f, 1, 3.5f);
+            Swipe(-2, 3.5f, 0, 3.5f);
             Assert.Empty(cuts);
-            Swipe(-1, 2.5f, 1, 2.5f);
+            Swipe(-2, 2.5f, 0, 2.5f);
             Assert.Equal(new[] { rope }, cuts);
-            Assert.Equal(2, crate.layer);
+            Assert.True(human.GetComponent<LansaNo.App.Game.Actor.Provider>().IsFine);
             var loose = GameObject.Find("Rope(Clone)");
-            Assert.True(loose.GetComponent<Rope>().IsDisableRope);
-            Assert.Equal(crate.GetComponent<Rigidbody>(), loose.GetComponent<HingeJoint>().connectedBody);
+            Assert.Equal(human.GetComponent<RopeFixer>().Get<GameObject>("_Rope").GetComponent<Rigidbody>(), loose.GetComponent<HingeJoint>().connectedBody);
             Assert.Equal(2, rope.GetComponentsInChildren<RopeChain>().Length);
-            Engine.Run(3);
+            Engine.Run(1);
+            Assert.Equal(-0.5f, human.transform.position.y, 2);
+            Engine.Run(2);
             Assert.False(loose.activeSelf);
-            Assert.Equal(-3f, crate.transform.position.y, 2);
         }
 
         [Fact]

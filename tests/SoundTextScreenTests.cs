@@ -14,14 +14,16 @@ namespace Tests
 {
     public class SoundTests : Play
     {
+        /// <summary>The start scene's sound manager, after a start with these saved switches.</summary>
         SoundManager Sound(bool se, bool bgm)
         {
             Load(0);
             SaveManager.Instance.Config.IsSe = se;
             SaveManager.Instance.Config.IsBgm = bgm;
-            var sound = Scenes.SoundManager(null);
-            Engine.Step();
-            return sound;
+            SaveManager.Instance.Save();
+            Restart();
+            Load(0);
+            return SoundManager.Instance;
         }
 
         static AudioSource[] Sources(string group) => GameObject.Find(group).GetComponents<AudioSource>();

@@ -85,6 +85,13 @@ namespace UniRx.Triggers
         public IObservable<OnStateInfo> OnStateExitAsObservable() => _exit ??= new Subject<OnStateInfo>();
     }
 
+    public class ObservablePointerDownTrigger : ObservableTriggerBase, IPointerDownHandler
+    {
+        Subject<PointerEventData> _s;
+        void IPointerDownHandler.OnPointerDown(PointerEventData eventData) => _s?.OnNext(eventData);
+        public IObservable<PointerEventData> OnPointerDownAsObservable() => Stream(ref _s);
+    }
+
     public class ObservableDestroyTrigger : ObservableTriggerBase
     {
         bool _destroyed;
@@ -117,6 +124,7 @@ namespace UniRx.Triggers
         public static IObservable<Collision> OnCollisionEnterAsObservable(this Component component) => Trigger<ObservableCollisionTrigger>(component.gameObject).OnCollisionEnterAsObservable();
         public static IObservable<Collision> OnCollisionStayAsObservable(this Component component) => Trigger<ObservableCollisionTrigger>(component.gameObject).OnCollisionStayAsObservable();
         public static IObservable<Collision> OnCollisionExitAsObservable(this Component component) => Trigger<ObservableCollisionTrigger>(component.gameObject).OnCollisionExitAsObservable();
+        public static IObservable<PointerEventData> OnPointerDownAsObservable(this UIBehaviour component) => Trigger<ObservablePointerDownTrigger>(component.gameObject).OnPointerDownAsObservable();
         public static IObservable<Unit> OnDestroyAsObservable(this Component component) => component == null ? Observable.ReturnUnit() : Trigger<ObservableDestroyTrigger>(component.gameObject).OnDestroyAsObservable();
     }
 }

@@ -88,6 +88,17 @@ namespace UnityEngine
     }
 
     public class Sprite : Object { }
+
+    public static class RectTransformUtility
+    {
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
+        /// <summary>The screen point in the rect's local plane (a screen-space canvas: one unit a pixel).</summary>
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = (Vector2)rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, 0));
+            return true;
+        }
+    }
 }
 
 namespace UnityEngine.EventSystems

@@ -6,6 +6,7 @@ using LansaNo.Ext;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine.UI;
+using Animator = UnityEngine.Animator;
 
 namespace LansaNo.App.Presenter
 {

@@ -34,7 +34,7 @@ namespace LansaNo.App.Presenter
             {
                 if (!IsShow) return;
 
-                var eft = EffectManager.Instance.Activate(EffectType.Rain);
+                var eft = EffectManager.Instance.Activate(EffectType.Rain, transform.position, transform.rotation, null);
 
                 var ps = eft.GetComponentInChildren<ParticleSystem>();
 
@@ -118,7 +118,7 @@ namespace LansaNo.App.Presenter
                 .Subscribe(_ =>
                 {
                     stopEffectStream.OnNext(Unit.Default);
-                    Singleton<SceneManager>.Instance.Change(typeof(Skin).Name);
+                    Singleton<SceneManager>.Instance.Change(typeof(Skin).Name, false);
 
                     ADUtils.CloseAd("Native");
                 });

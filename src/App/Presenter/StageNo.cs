@@ -1,11 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TMPro;
 using LansaNo.Ext;
 using LansaNo.Utility;
-using LansaNo.App.Presenter.UI;
-using LansaNo.Ext.Rx;
-using LansaNo.Core.Rx;
 using LansaNo.App.Manager;
 using LansaNo.App.Game.Actor;
 

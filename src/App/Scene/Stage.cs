@@ -4,7 +4,6 @@ using UnityEngine;
 using UniRx;
 using LansaNo.App.Manager;
 using LansaNo.Core;
-using LansaNo.UI;
 using LansaNo.Utility;
 
 namespace LansaNo.App.Scene
