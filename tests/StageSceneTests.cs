@@ -35,7 +35,7 @@ namespace Tests
         static GameObject Root(string popup) => GameObject.Find(popup).transform.Find("Root").gameObject;
 
         /// <summary>Cuts the captive's rope; it lands by the goal.</summary>
-        static void CutCaptive() => Swipe(-2, 2.5f, 0, 2.5f);
+        static void CutCaptive() => Swipe(-2, 2.5f, -0.4f, 2.5f);
 
         [Fact]
         public void TitleOpensWithSavedProgressAndStartPlays()
@@ -210,6 +210,60 @@ namespace Tests
             Stage(save => save.Game.StageDisplayNo = displayNo);
             Assert.Equal(unlocker, GameObject.Find("SkinUnlocker").GetComponent<Image>().enabled);
             Assert.Equal(review, UIManager.Instance.IsShowReview);
+        }
+
+        /// <summary>Clears the saved stage and returns the save data as Stage.cs leaves it.</summary>
+        SaveManager Clear(System.Action<SaveManager> before)
+        {
+            GameController.Transition = GameController.TransitionType.None;
+            Stage(before);
+            CutCaptive();
+            for (int i = 0; i < 300 && Status() != GameStatus.Complete; i++) Engine.Step();
+            Engine.Step();
+            return SaveManager.Instance;
+        }
+
+        [Fact]
+        public void LastStageOfTheListStartsANewRound()
+        {
+            var save = Clear(s =>
+            {
+                s.GetStageData(GameMode.Normal, 1).Round = 1;
+                s.Game.PlayingStageNo = 2;
+                s.Game.StageDisplayNo = 3;
+            });
+            Assert.Equal(2, save.Game.Round);
+            Assert.Equal(1, save.Game.PlayingStageNo);
+            Assert.Equal(4, save.Game.StageDisplayNo);
+            Assert.Equal(GameMode.Normal, save.Game.PlayingMode);
+        }
+
+        [Theory]
+        [InlineData(2, true)]
+        [InlineData(3, false)]
+        [InlineData(4, true)]
+        public void BonusStageComesEveryIntervalFromItsStart(int displayNo, bool bonus)
+        {
+            var save = Clear(s => s.Game.StageDisplayNo = displayNo);
+            Assert.Equal(bonus ? GameMode.Bonus : GameMode.Normal, save.Game.PlayingMode);
+            Assert.Equal(bonus ? 8 : -1, save.Game.AvatarSkin.BonusAvatarNo);
+            Assert.Equal(bonus ? 101 : 0, save.Game.BonusStageNo);
+        }
+
+        [Theory]
+        [InlineData(7, false)]
+        [InlineData(8, true)]
+        public void InterstitialIsDueWhenItsCountRunsOut(int displayNo, bool due)
+        {
+            Clear(s =>
+            {
+                s.Game.StageDisplayNo = displayNo;
+                s.Game.Ad.InterstitialCount = 1;
+                s.Game.AvatarSkin.IsFirstInvitation = true;
+                for (int no = 2; no < 8; no++) s.GetAvatarData(no);
+            });
+            Assert.False(UIManager.Instance.IsReward);
+            Assert.Equal(due, UIManager.IsAds);
         }
     }
 }
