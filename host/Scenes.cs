@@ -33,6 +33,7 @@ namespace Host
             Engine.RegisterResource("Rope/Chain", ChainPrefab);
             Engine.RegisterScene("Init", 0, BuildInit);
             Engine.RegisterScene("Stage", 1, BuildStage);
+            Engine.RegisterScene("Skin", 2, () => Screens.Skin(Data.Get()));
         }
 
         /// <summary>Build index 0: the camera, the Init object that checks the signature, and the objects

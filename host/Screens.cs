@@ -91,5 +91,47 @@ namespace Host
             Build.Go("AdInterstitial", stage.transform, typeof(AdInterstitial)).GetComponent<AdInterstitial>().Set("_DataSystem", data.System);
             stage.SetActive(true);
         }
+
+        /// <summary>A skin card: its states, its mesh stand-ins and its button.</summary>
+        static GameObject SkinItemPrefab() => Engine.Asset("SkinItem", item =>
+        {
+            item.AddComponent<RectTransform>().sizeDelta = new Vector2(180, 180);
+            Transform Part(string name) => Build.Ui(name, item.transform).transform;
+            var cage = Part("SpecialCage");
+            Build.Go("Bars", cage, typeof(MeshRenderer)).GetComponent<MeshRenderer>().materials = new[] { new Material((Shader)null) };
+            var button = Build.Ui("SkinButton", item.transform, typeof(Image), typeof(Button));
+            item.AddComponent<SkinItem>().Set("_Unlock", Part("Unlock")).Set("_Special", Part("Special")).Set("_UnlockMesh", Part("UnlockMesh"))
+                .Set("_SpecialMesh", Part("SpecialMesh")).Set("_SpecialCage", cage).Set("_Active", Part("Active"))
+                .Set("_Lock", Build.Ui("Lock", item.transform, typeof(Image)).GetComponent<Image>()).Set("_Shader", Shader.Find("UI/Skin"))
+                .Set("_SpriteUnlockSp", new Sprite { name = "UnlockSp" }).Set("_SpriteLockSp", new Sprite { name = "LockSp" });
+        });
+
+        /// <summary>Build "Skin": the skin select scene, loaded over the stage.</summary>
+        public static void Skin(Data data)
+        {
+            var skin = new GameObject("Skin");
+            skin.SetActive(false);
+            var camera = Scenes.MainCamera(skin.transform);
+            camera.tag = "Untagged";
+            camera.depth = 1;
+            Build.Go("EventSystem", skin.transform, typeof(EventSystem));
+            var canvas = Build.Ui("Canvas", skin.transform, typeof(Canvas), typeof(CanvasGroup), typeof(CanvasScaler)).transform;
+            canvas.GetComponent<CanvasScaler>().referenceResolution = new Vector2(640, 1136);
+            var scroll = Build.Ui("Scroll", canvas);
+            scroll.SetActive(false);
+            var content = Build.Ui("Content", scroll.transform, typeof(HorizontalLayoutGroup));
+            content.GetComponent<HorizontalLayoutGroup>().spacing = 20;
+            Build.Ui("Padding", content.transform).GetComponent<RectTransform>().sizeDelta = new Vector2(0, 0);
+            Build.Ui("Scrollbar", scroll.transform, typeof(Scrollbar));
+            scroll.AddComponent<ScrollRectEx>().content = content.GetComponent<RectTransform>();
+            scroll.SetActive(true);
+            var icons = Build.Ui("PageIcons", canvas);
+            var pageIcon = Engine.Asset("PageIcon", icon => { icon.AddComponent<RectTransform>(); Build.Ui("Cursor", icon.transform, typeof(Image)); });
+            var page = Engine.Asset("SkinPage", p => { p.AddComponent<RectTransform>().sizeDelta = new Vector2(600, 800); p.AddComponent<PageItem>().Set("_PrefabPageIcon", pageIcon); });
+            skin.AddComponent<Skin>().Set("_DataAvatar", data.Avatar).Set("_BtnBack", Button("SkinBack", canvas, "Back")).Set("_BtnVideo", Button("SkinVideo", canvas, "Video"))
+                .Set("_Content", content.transform).Set("_PageIconRoot", icons.transform).Set("_PrefabItem", SkinItemPrefab())
+                .Set("_PrefabPageButton", Engine.Asset("PageButton", b => b.AddComponent<RectTransform>())).Set("_PrefabSkinPage", page);
+            skin.SetActive(true);
+        }
     }
 }

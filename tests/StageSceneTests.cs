@@ -10,8 +10,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The play loop in the host's stage scene (build index 1), loaded behind the signature check.</summary>
-    public class StageSceneTests : Play
+    /// <summary>The host's stage scene (build index 1), loaded behind the signature check.</summary>
+    public abstract class StageScenePlay : Play
     {
         protected static GameStatus Status()
         {
@@ -30,6 +30,11 @@ namespace Tests
             Engine.Run(0.5f);
         }
 
+    }
+
+    /// <summary>The play loop in the stage scene.</summary>
+    public class StageSceneTests : StageScenePlay
+    {
         bool DeviceGot(string call) => Output.ToString().Split('\n').Any(l => l.Trim() == "[device] " + call);
 
         static GameObject Root(string popup) => GameObject.Find(popup).transform.Find("Root").gameObject;

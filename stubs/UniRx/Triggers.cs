@@ -92,6 +92,15 @@ namespace UniRx.Triggers
         public IObservable<PointerEventData> OnPointerDownAsObservable() => Stream(ref _s);
     }
 
+    public class ObservableDragTrigger : ObservableTriggerBase, IBeginDragHandler, IEndDragHandler
+    {
+        Subject<PointerEventData> _begin, _end;
+        void IBeginDragHandler.OnBeginDrag(PointerEventData eventData) => _begin?.OnNext(eventData);
+        void IEndDragHandler.OnEndDrag(PointerEventData eventData) => _end?.OnNext(eventData);
+        public IObservable<PointerEventData> OnBeginDragAsObservable() => Stream(ref _begin);
+        public IObservable<PointerEventData> OnEndDragAsObservable() => Stream(ref _end);
+    }
+
     public class ObservableDestroyTrigger : ObservableTriggerBase
     {
         bool _destroyed;
@@ -125,6 +134,8 @@ namespace UniRx.Triggers
         public static IObservable<Collision> OnCollisionStayAsObservable(this Component component) => Trigger<ObservableCollisionTrigger>(component.gameObject).OnCollisionStayAsObservable();
         public static IObservable<Collision> OnCollisionExitAsObservable(this Component component) => Trigger<ObservableCollisionTrigger>(component.gameObject).OnCollisionExitAsObservable();
         public static IObservable<PointerEventData> OnPointerDownAsObservable(this UIBehaviour component) => Trigger<ObservablePointerDownTrigger>(component.gameObject).OnPointerDownAsObservable();
+        public static IObservable<PointerEventData> OnBeginDragAsObservable(this UIBehaviour component) => Trigger<ObservableDragTrigger>(component.gameObject).OnBeginDragAsObservable();
+        public static IObservable<PointerEventData> OnEndDragAsObservable(this UIBehaviour component) => Trigger<ObservableDragTrigger>(component.gameObject).OnEndDragAsObservable();
         public static IObservable<Unit> OnDestroyAsObservable(this Component component) => component == null ? Observable.ReturnUnit() : Trigger<ObservableDestroyTrigger>(component.gameObject).OnDestroyAsObservable();
     }
 }

@@ -61,6 +61,27 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
     }
 
+    public class ScrollRect : UIBehaviour
+    {
+        public RectTransform content;
+        public Vector2 velocity;
+    }
+
+    public class Scrollbar : Selectable
+    {
+        public float size = 0.2f, value;
+    }
+
+    public abstract class LayoutGroup : UIBehaviour
+    {
+        public RectOffset padding = new RectOffset();
+    }
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        public float spacing;
+    }
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
     public class CanvasScaler : UIBehaviour
     {
         public Vector2 referenceResolution = new Vector2(800, 600);
@@ -88,6 +109,11 @@ namespace UnityEngine
     }
 
     public class Sprite : Object { }
+
+    public class RectOffset
+    {
+        public int left, right, top, bottom;
+    }
 
     public static class RectTransformUtility
     {
@@ -124,6 +150,8 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
     public class EventSystem : UIBehaviour
     {
