@@ -80,5 +80,15 @@ namespace LansaNo.Utility
         /// Pixels below the safe area.
         /// </summary>
         public static float SafeAreaMarginFooter => Screen.safeArea.yMin;
+
+        public static int GetNativeWidth()
+        {
+            return Screen.width;
+        }
+
+        public static int GetNativeHeight()
+        {
+            return Screen.height;
+        }
     }
 }

@@ -45,7 +45,7 @@ namespace Android
         public static bool Ready = true, Watched = true, OpenInLevel = true, SupportExit;
         public static string ReceiverObject = "ADManager";
         internal static void Reset() { Ready = Watched = OpenInLevel = true; SupportExit = false; }
-        static Ads() { UnityEngine.Engine.ResetHooks += Reset; }
+        static Ads() { UnityEngine.Engine.ResetHooks += () => { Reset(); Plugins.AlertAnswer = "0"; }; }
 
         /// <summary>The ad kind a name opens as, the same mapping the game sends to AdAdapter.</summary>
         internal static string Kind(string adName) =>

@@ -144,6 +144,12 @@ namespace UniRx
 {
     public static class UnityUIComponentExtensions
     {
+        public static IObservable<string> OnEndEditAsObservable(this InputField inputField) => Rx.Create<string>(o =>
+        {
+            UnityEngine.Events.UnityAction<string> h = o.OnNext;
+            inputField.onEndEdit.AddListener(h);
+            return Disposable.Create(() => inputField.onEndEdit.RemoveListener(h));
+        });
         public static IObservable<Unit> OnClickAsObservable(this Button button) => Rx.Create<Unit>(o =>
         {
             UnityEngine.Events.UnityAction h = () => o.OnNext(Unit.Default);

@@ -195,6 +195,12 @@ namespace UnityEngine
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); return null; }
         }
 
+        /// <summary>Sends a message to every active script, as Unity does for application events.</summary>
+        public static void SendToAll(string name, object arg)
+        {
+            foreach (var c in AllComponents().OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled).ToList()) Call(c, name, arg);
+        }
+
         internal static void Send(GameObject go, string name, object arg)
         {
             foreach (var c in go._components.ToList()) if (c is MonoBehaviour b && b.isActiveAndEnabled) Call(c, name, arg);

@@ -12,7 +12,14 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         public bool raycastTarget = true;
         public RectTransform rectTransform => transform as RectTransform;
-        public virtual void SetVerticesDirty() { }
+        /// <summary>The vertices as the graphic's mesh effects last left them.</summary>
+        public VertexHelper Mesh { get; private set; }
+        /// <summary>Rebuilds the mesh at once through the mesh effects on this object.</summary>
+        public virtual void SetVerticesDirty()
+        {
+            Mesh = new VertexHelper(rectTransform != null ? rectTransform.rect : new Rect(-50, -50, 100, 100));
+            foreach (var e in GetComponents<BaseMeshEffect>()) if (e.isActiveAndEnabled) e.ModifyMesh(Mesh);
+        }
     }
 
     public class MaskableGraphic : Graphic { }
@@ -88,8 +95,27 @@ namespace UnityEngine.UI
         public float matchWidthOrHeight;
     }
 
-    public abstract class BaseMeshEffect : UIBehaviour { }
-    public class Shadow : BaseMeshEffect { }
+    /// <summary>Changes a graphic's vertices; the graphic rebuilds it when marked dirty.</summary>
+    public abstract class BaseMeshEffect : UIBehaviour
+    {
+        public Graphic graphic => GetComponent<Graphic>();
+        public abstract void ModifyMesh(VertexHelper vh);
+    }
+
+    /// <summary>The four corners of a graphic's rect, as a quad.</summary>
+    public class VertexHelper
+    {
+        readonly UIVertex[] _v;
+        public VertexHelper(Rect r)
+        {
+            _v = new[] { new Vector2(r.xMin, r.yMin), new Vector2(r.xMin, r.yMax), new Vector2(r.xMax, r.yMax), new Vector2(r.xMax, r.yMin) }
+                .Select(p => new UIVertex { position = p }).ToArray();
+        }
+        public int currentVertCount => _v.Length;
+        public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = _v[i];
+        public void SetUIVertex(UIVertex vertex, int i) => _v[i] = vertex;
+    }
+    public class Shadow : BaseMeshEffect { public override void ModifyMesh(VertexHelper vh) { } }
     public class Outline : Shadow { }
 }
 
@@ -108,7 +134,25 @@ namespace UnityEngine
         public bool blocksRaycasts = true;
     }
 
-    public class Sprite : Object { }
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        /// <summary>A sprite's mesh is its rect as a quad.</summary>
+        public Vector2[] vertices => new[] { new Vector2(-0.5f, -0.5f), new Vector2(-0.5f, 0.5f), new Vector2(0.5f, 0.5f), new Vector2(0.5f, -0.5f) };
+        public Vector2[] uv => new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) };
+        public ushort[] triangles => new ushort[] { 0, 1, 2, 2, 3, 0 };
+    }
+
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Color32 color;
+        public Vector2 uv0, uv1;
+    }
+
+    public struct Color32 { public byte r, g, b, a; }
 
     public class RectOffset
     {

@@ -1,9 +1,6 @@
 using UnityEngine;
-using ModestTree.UI;
-using Zenject;
 using LansaNo.Core.UI;
 using LansaNo.Core;
-using Singleton;
 using LansaNo.Ext;
 using UnityEngine.UI;
 using UniRx;

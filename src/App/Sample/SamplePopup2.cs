@@ -1,7 +1,6 @@
 using UnityEngine;
 using LansaNo.Core.UI;
 using LansaNo.Core;
-using Singleton;
 using LansaNo.Ext;
 
 namespace LansaNo.App.Sample

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using LansaNo.App.Manager;
-using LansaNo.App.UI;
 using LansaNo.Core;
 
 namespace LansaNo.App.Sample
