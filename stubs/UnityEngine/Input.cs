@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input: the mouse (touch maps to button 0) and keys, as state that the
-// host or a test sets; a press or release shows as Down/Up for the one frame after it was set.
+// host or a test sets; a press or release shows as Down/Up during the one frame after it was set.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,53 +8,42 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly bool[] _held = new bool[3], _down = new bool[3], _up = new bool[3];
-        static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>(), _keysDown = new HashSet<KeyCode>(), _keysUp = new HashSet<KeyCode>();
-        static int _frame = -1;
+        static readonly bool[] _held = new bool[3];
+        static readonly int[] _downFrame = new int[3], _upFrame = new int[3];
+        static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>();
+        static readonly Dictionary<KeyCode, int> _keyDownFrame = new Dictionary<KeyCode, int>(), _keyUpFrame = new Dictionary<KeyCode, int>();
 
         public static Vector3 mousePosition { get; set; }
         public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount => _held[0] ? 1 : 0;
 
         public static bool GetMouseButton(int button) => _held[button];
-        public static bool GetMouseButtonDown(int button) { Expire(); return _down[button]; }
-        public static bool GetMouseButtonUp(int button) { Expire(); return _up[button]; }
+        public static bool GetMouseButtonDown(int button) => _downFrame[button] == Time.frameCount;
+        public static bool GetMouseButtonUp(int button) => _upFrame[button] == Time.frameCount;
         public static bool GetKey(KeyCode key) => _keys.Contains(key);
-        public static bool GetKeyDown(KeyCode key) { Expire(); return _keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { Expire(); return _keysUp.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) => _keyDownFrame.TryGetValue(key, out var f) && f == Time.frameCount;
+        public static bool GetKeyUp(KeyCode key) => _keyUpFrame.TryGetValue(key, out var f) && f == Time.frameCount;
 
         /// <summary>Presses or releases a mouse button at a screen position (stand-in only).</summary>
         public static void SetMouse(int button, bool pressed, Vector3 position)
         {
-            Expire();
             mousePosition = position;
             if (_held[button] == pressed) return;
             _held[button] = pressed;
-            (pressed ? _down : _up)[button] = true;
-            _frame = Time.frameCount + 1;
+            (pressed ? _downFrame : _upFrame)[button] = Time.frameCount + 1;
         }
         /// <summary>Presses or releases a key (stand-in only).</summary>
         public static void SetKey(KeyCode key, bool pressed)
         {
-            Expire();
             if (pressed ? !_keys.Add(key) : !_keys.Remove(key)) return;
-            (pressed ? _keysDown : _keysUp).Add(key);
-            _frame = Time.frameCount + 1;
-        }
-
-        static void Expire()
-        {
-            if (_frame < 0 || Time.frameCount <= _frame) return;
-            for (int i = 0; i < 3; i++) _down[i] = _up[i] = false;
-            _keysDown.Clear(); _keysUp.Clear();
-            _frame = -1;
+            (pressed ? _keyDownFrame : _keyUpFrame)[key] = Time.frameCount + 1;
         }
 
         internal static void Reset()
         {
-            for (int i = 0; i < 3; i++) _held[i] = _down[i] = _up[i] = false;
-            _keys.Clear(); _keysDown.Clear(); _keysUp.Clear();
-            _frame = -1; mousePosition = Vector3.zero; multiTouchEnabled = true;
+            for (int i = 0; i < 3; i++) { _held[i] = false; _downFrame[i] = _upFrame[i] = -1; }
+            _keys.Clear(); _keyDownFrame.Clear(); _keyUpFrame.Clear();
+            mousePosition = Vector3.zero; multiTouchEnabled = true;
         }
     }
 }
