@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Host;
 using LansaNo.Touch;
 using UniRx;
@@ -37,7 +38,7 @@ namespace Tests
         [Fact]
         public void SwipeTellsItsDirectionOrATap()
         {
-            var swipe = Add<Swipe>();
+            var swipe = Add<Swipe>(typeof(SpriteRenderer), typeof(LansaNo.App.Sample.SampleSwipe));
             var seen = new List<string>();
             ((IObservableSwipeLeft)swipe).OnSwipeLeft().Subscribe(_ => seen.Add("left"));
             ((IObservableSwipeRight)swipe).OnSwipeRight().Subscribe(_ => seen.Add("right"));
@@ -45,9 +46,13 @@ namespace Tests
             ((IObservableSwipeDown)swipe).OnSwipeDown().Subscribe(_ => seen.Add("down"));
             ((IObservableTouchUp)swipe).OnTouchUp().Subscribe(_ => seen.Add("tap"));
             Down(300, 500); Up(100, 500);
+            Engine.Run(0.6f);
+            Assert.Equal(-3.2f + 0.5f, swipe.transform.position.x, 2);
             Down(100, 500); Up(300, 500);
             Down(300, 300); Up(300, 500);
             Down(300, 500); Up(300, 300);
+            Engine.Run(0.6f);
+            Assert.Equal(-5.68f + 0.5f, swipe.transform.position.y, 2);
             Down(300, 500); Up(310, 500);
             Down(300, 500); Engine.Run(1.2f); Up(100, 500);
             Assert.Equal(new[] { "left", "right", "up", "down", "tap" }, seen);
@@ -72,8 +77,8 @@ namespace Tests
         [Fact]
         public void DoubleClickAndDoubleTouchNeedASecondPressWithinTheirInterval()
         {
-            var click = Add<DoubleClick>();
-            var touch = Add<DoubleTouch2D>(typeof(BoxCollider2D));
+            var click = Add<DoubleClick>(typeof(LansaNo.App.Sample.SampleDoubleClick));
+            var touch = Add<DoubleTouch2D>(typeof(BoxCollider2D), typeof(LansaNo.App.Sample.SampleDoubleTouch));
             var seen = new List<string>();
             click.OnDoubleClickDown().Subscribe(_ => seen.Add("click"));
             touch.OnDoubleTouchDown().Subscribe(p => seen.Add("touch " + p));
@@ -85,6 +90,7 @@ namespace Tests
             Down(320, 568); Up(320, 568); Engine.Run(0.1f);
             Down(320, 568); Up(320, 568);
             Assert.Equal(new[] { "click", "touch (0.00, 0.00, 0.00)" }, seen);
+            Assert.Equal(new[] { "OnDoubleClickDown", "OnDoubleClickUp", "OnDoubleTouchDown", "OnDoubleTouchUp" }, Log.Where(l => l.StartsWith("OnDouble")).OrderBy(l => l));
             Engine.Run(0.5f);
             Down(100, 100); Up(100, 100); Engine.Run(0.1f);
             Down(100, 100); Up(100, 100);
@@ -96,7 +102,7 @@ namespace Tests
         {
             var providers = new IObservableDragStart[]
             {
-                Add<Drag2D>(typeof(BoxCollider2D)), Add<Drag2DNoCollider>(), Add<DragScreen>(),
+                Add<Drag2D>(typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(LansaNo.App.Sample.SampleDrag)), Add<Drag2DNoCollider>(), Add<DragScreen>(),
                 Add<DragPerspective>(d => d.Set("_PlaneNormal", Vector3.back)),
             };
             Engine.Step();
@@ -108,7 +114,15 @@ namespace Tests
                 ((IObservableDrag)p).OnDrag().Take(1).Subscribe(v => seen.Add(name + " drag"));
                 ((IObservableDragEnd)p).OnDragEnd().Subscribe(v => seen.Add(name + " end " + v));
             }
-            Down(320, 568); Move(420, 568); Up(420, 568);
+            var dragged = ((Component)providers[0]).gameObject;
+            Down(320, 568); Move(420, 568);
+            Assert.Equal(LayerMask.NameToLayer("Ignore Raycast"), dragged.layer);
+            Assert.Equal(1, dragged.GetComponent<SpriteRenderer>().sortingOrder);
+            Up(420, 568);
+            Engine.Step();
+            Assert.Equal(new Vector3(1, 0, 0), dragged.transform.position);
+            Assert.Equal(0, dragged.layer);
+            Assert.Equal(0, dragged.GetComponent<SpriteRenderer>().sortingOrder);
             Assert.Contains("Drag2D start (0.00, 0.00, 0.00)", seen);
             Assert.Contains("Drag2D drag", seen);
             Assert.Contains("Drag2D end (1.00, 0.00, 0.00)", seen);
