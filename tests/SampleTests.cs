@@ -30,6 +30,7 @@ namespace Tests
 
         void Samples()
         {
+            GameController.Transition = GameController.TransitionType.Startup;
             Engine.RegisterScene("Samples", -1, () =>
             {
                 new GameObject("UIManager", typeof(UIManager));
@@ -166,8 +167,7 @@ namespace Tests
         {
             Samples();
             var buttons = Enumerable.Range(0, 2).Select(i => GameObject.Find("BtnAnim").transform.Find("Animated" + i).gameObject).ToList();
-            GameController.Instance.SetStatus(GameStatus.Top);
-            Engine.Step();
+            Engine.Run(0.5f);
             Assert.All(buttons, b => Assert.False(b.activeSelf));
             GameController.Instance.SetStatus(GameStatus.Play);
             Engine.Run(0.4f);
