@@ -74,17 +74,23 @@ namespace Host
             return data;
         }
 
+        /// <summary>A character's body on its layer (a box standing on its pivot), its provider and then its components in the order they start.</summary>
+        static void Character(GameObject go, string layer, Type provider, Identifier id, params Type[] components)
+        {
+            go.layer = LayerMask.NameToLayer(layer);
+            go.AddComponent<Rigidbody>();
+            var box = go.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, 0.5f, 0);
+            box.size = new Vector3(0.4f, 1, 0.4f);
+            go.AddComponent(provider).Set("_Identifier", id);
+            foreach (var t in components) go.AddComponent(t);
+        }
+
         /// <summary>The captive: its body, the actor components in the order they start, its model and the rope it holds.</summary>
         public static GameObject Human(DataAvatar avatars) => Engine.Asset("Human", human =>
         {
-            human.layer = LayerMask.NameToLayer("Human");
-            human.AddComponent<Rigidbody>();
-            var box = human.AddComponent<BoxCollider>();
-            box.center = new Vector3(0, 0.5f, 0);
-            box.size = new Vector3(0.4f, 1, 0.4f);
-            human.AddComponent<Provider>().Set("_Identifier", Identifier.Human);
-            foreach (var t in new[] { typeof(Controller), typeof(ActorCollider), typeof(Mover), typeof(LansaNo.App.Game.Actor.Jumper), typeof(Warper), typeof(Damager), typeof(ActorAnimator), typeof(Effector) })
-                human.AddComponent(t);
+            Character(human, "Human", typeof(Provider), Identifier.Human,
+                typeof(Controller), typeof(ActorCollider), typeof(Mover), typeof(LansaNo.App.Game.Actor.Jumper), typeof(Warper), typeof(Damager), typeof(ActorAnimator), typeof(Effector));
             var model = Object.Instantiate(Skin("Model"), human.transform);
             model.name = "Model";
             var rope = Build.Go("HumanRope", human.transform, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshFilter), typeof(MeshRenderer), typeof(RopeRenderer));
@@ -129,14 +135,8 @@ namespace Host
         /// <summary>A gunman (Mafia): the enemy components, eyes that look left and right, and a gun firing the given shell.</summary>
         public static GameObject Gunman(GameObject shell) => Engine.Asset("Gunman", enemy =>
         {
-            enemy.layer = LayerMask.NameToLayer("Enemy");
-            enemy.AddComponent<Rigidbody>();
-            var box = enemy.AddComponent<BoxCollider>();
-            box.center = new Vector3(0, 0.5f, 0);
-            box.size = new Vector3(0.4f, 1, 0.4f);
-            enemy.AddComponent<LansaNo.App.Game.Enemy.Provider>().Set("_Identifier", Identifier.Mafia);
-            foreach (var t in new[] { typeof(LansaNo.App.Game.Enemy.Controller), typeof(ActorCollider), typeof(LansaNo.App.Game.Enemy.Mover), typeof(LansaNo.App.Game.Enemy.Damager), typeof(LansaNo.App.Game.Enemy.Animator) })
-                enemy.AddComponent(t);
+            Character(enemy, "Enemy", typeof(LansaNo.App.Game.Enemy.Provider), Identifier.Mafia,
+                typeof(LansaNo.App.Game.Enemy.Controller), typeof(ActorCollider), typeof(LansaNo.App.Game.Enemy.Mover), typeof(LansaNo.App.Game.Enemy.Damager), typeof(LansaNo.App.Game.Enemy.Animator));
             enemy.GetComponent<LansaNo.App.Game.Enemy.Damager>().Set("_ResistanceAttrs", new Attr[0]);
             var model = Build.Go("Model", enemy.transform, typeof(JointSetter), typeof(Animator), typeof(AnimEvent));
             model.GetComponent<Animator>().runtimeAnimatorController = EnemyController();
