@@ -122,5 +122,4 @@ public class LeanTween
             if (callOnComplete) t.onComplete?.Invoke();
         }
     }
-    public static bool isTweening(GameObject go) => _tweens.Any(t => t.target == go && !t.done);
 }

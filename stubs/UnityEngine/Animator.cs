@@ -109,7 +109,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => _triggers.Add(id);
-        public void ResetTrigger(string name) => _triggers.Remove(StringToHash(name));
         public void SetBool(string name, bool value) => _values[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => _values[id] = value;
         public bool GetBool(string name) => _values.TryGetValue(StringToHash(name), out var v) && (bool)v;

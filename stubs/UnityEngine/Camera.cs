@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public static Camera main => Engine.FindObjects(typeof(Camera)).Cast<Camera>().Where(c => c.enabled && c.CompareTag("MainCamera")).OrderByDescending(c => c.depth).FirstOrDefault();
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         public void Render() { }
 
         float Tan => (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
@@ -53,7 +51,6 @@ namespace UnityEngine
             else { var z = Math.Abs(l.z) < 1e-6f ? 1e-6f : l.z; nx = l.x / (z * Tan * aspect); ny = l.y / (z * Tan); }
             return new Vector3((nx + 1) / 2 * Screen.width, (ny + 1) / 2 * Screen.height, l.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
     }
 
     public class Texture : Object { public virtual int width { get; set; } public virtual int height { get; set; } }

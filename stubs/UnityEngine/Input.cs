@@ -15,14 +15,11 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; }
         public static bool multiTouchEnabled { get; set; } = true;
-        public static int touchCount => _held[0] ? 1 : 0;
 
         public static bool GetMouseButton(int button) => _held[button];
         public static bool GetMouseButtonDown(int button) => _downFrame[button] == Time.frameCount;
         public static bool GetMouseButtonUp(int button) => _upFrame[button] == Time.frameCount;
-        public static bool GetKey(KeyCode key) => _keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => _keyDownFrame.TryGetValue(key, out var f) && f == Time.frameCount;
-        public static bool GetKeyUp(KeyCode key) => _keyUpFrame.TryGetValue(key, out var f) && f == Time.frameCount;
 
         /// <summary>Presses or releases a mouse button at a screen position (stand-in only).</summary>
         public static void SetMouse(int button, bool pressed, Vector3 position)

@@ -18,8 +18,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 
         public static int NameToLayer(string layerName) => layerName != null && _layers.TryGetValue(layerName, out var i) ? i : -1;
-        public static string LayerToName(int layer) => _layers.FirstOrDefault(p => p.Value == layer).Key ?? "";
-        public static int GetMask(params string[] names) => names.Select(NameToLayer).Where(i => i >= 0).Aggregate(0, (m, i) => m | 1 << i);
 
         /// <summary>Defines a user layer, as the project's settings do (stand-in only).</summary>
         public static void Define(string layerName, int layer) => _layers[layerName] = layer;

@@ -28,9 +28,6 @@ namespace UnityEngine
         }
 
         public void Invoke(string methodName, float time) => _invokes.Add((Time.time + time, this, methodName));
-        public void CancelInvoke() => _invokes.RemoveAll(i => i.target == this);
-        public void CancelInvoke(string methodName) => _invokes.RemoveAll(i => i.target == this && i.method == methodName);
-        public bool IsInvoking(string methodName) => _invokes.Any(i => i.target == this && i.method == methodName);
 
         public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.Method(GetType(), methodName)?.Invoke(this, null));
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -40,18 +37,14 @@ namespace UnityEngine
             co.Tick();
             return co;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var r in _routines.Where(r => r.routine == routine)) r.done = true; }
         public void StopAllCoroutines() { foreach (var r in _routines.Where(r => r.owner == this)) r.done = true; }
 
-        public static void print(object message) => Debug.Log(message);
 
         internal static void Finish(Coroutine co) => _routines.Remove(co);
     }
 
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 
     public sealed class Coroutine : YieldInstruction

@@ -37,7 +37,6 @@ namespace UnityEngine
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void MovePosition(Vector3 position) => _moveTo = position;
-        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
         {
@@ -50,7 +49,6 @@ namespace UnityEngine
                 default: velocity += force; break;
             }
         }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += torque; }
         public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(new Vector3(x, y, z), mode);
         public void AddExplosionForce(float force, Vector3 explosionPosition, float radius)
@@ -59,8 +57,6 @@ namespace UnityEngine
             if (radius > 0 && d.magnitude > radius) return;
             AddForce(d.normalized * force * (radius > 0 ? 1 - d.magnitude / radius : 1), ForceMode.Impulse);
         }
-        public void WakeUp() { }
-        public void Sleep() { velocity = Vector3.zero; }
     }
 
     public class Collider : Component
@@ -69,7 +65,6 @@ namespace UnityEngine
         public bool enabled { get => _enabled; set => _enabled = value; }
         public bool isTrigger;
         public PhysicMaterial material { get; set; }
-        public PhysicMaterial sharedMaterial { get => material; set => material = value; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>() is Rigidbody r && r ? r : null;
         internal bool Live => !_destroyed && _enabled && gameObject.activeInHierarchy;
         /// <summary>Half size and centre in local space.</summary>
@@ -152,8 +147,6 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public ContactPoint[] contacts { get; internal set; }
         public Vector3 relativeVelocity { get; internal set; }
-        public int contactCount => contacts.Length;
-        public ContactPoint GetContact(int index) => contacts[index];
     }
 
     public struct RaycastHit
@@ -420,8 +413,6 @@ namespace UnityEngine
         }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
             => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, q);
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-            => Cast(origin, Vector3.zero, direction, maxDistance, layerMask, q).ToArray();
 
         static Vector3 Aabb(Vector3 half, Quaternion r)
         {
@@ -525,7 +516,6 @@ namespace UnityEngine
         public Vector3 normal;
         public float distance;
         public Plane(Vector3 inNormal, float d) { normal = inNormal.normalized; distance = d; }
-        public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
         public bool Raycast(Ray ray, out float enter)
         {
             var vdot = Vector3.Dot(ray.direction, normal);

@@ -25,8 +25,6 @@ namespace UnityEngine
         public void SetMatrix(string name, Matrix4x4 value) => _values[name] = value;
         public void SetTexture(int id, Texture value) => _values["#" + id] = value;
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
-        public Texture GetTexture(int id) => _values.TryGetValue("#" + id, out var v) ? v as Texture : null;
-        public float GetFloat(string name) => _values.TryGetValue(name, out var v) ? (float)v : 0;
     }
 
     public class MaterialPropertyBlock
@@ -43,7 +41,6 @@ namespace UnityEngine
         /// <summary>Each renderer's own copies, as Unity hands them out.</summary>
         public Material[] materials = new Material[0];
         public Material material { get => materials.FirstOrDefault(); set => materials = new[] { value }; }
-        public Material sharedMaterial { get => material; set => material = value; }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
         public void SetPropertyBlock(MaterialPropertyBlock block) { }
     }
@@ -126,8 +123,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random _random = new System.Random(1);
-        public static void InitState(int seed) => _random = new System.Random(seed);
-        public static float value => (float)_random.NextDouble();
         public static float Range(float min, float max) => min + (float)_random.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : _random.Next(min, max);
     }

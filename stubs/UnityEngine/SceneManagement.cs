@@ -44,9 +44,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static int sceneCount => Engine.LoadedScenes.Count();
-        public static int sceneCountInBuildSettings => Enumerable.Range(0, 1000).TakeWhile(i => Engine.SceneName(i) != null).Count();
         public static Scene GetActiveScene() => new Scene(Engine.Active);
-        public static bool SetActiveScene(Scene scene) { if (!scene.isLoaded) return false; Engine.SetActive(Engine.LoadedScenes.First(s => s.handle == scene.handle)); return true; }
         public static Scene GetSceneAt(int index) => new Scene(Engine.LoadedScenes.ElementAt(index));
         public static Scene GetSceneByName(string name) => new Scene(Engine.LoadedScenes.FirstOrDefault(s => s.name == name));
         public static Scene GetSceneByBuildIndex(int index) => new Scene(Engine.LoadedScenes.FirstOrDefault(s => s.buildIndex == index));

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> _children = new List<Transform>();
@@ -55,8 +53,6 @@ namespace UnityEngine
             _parent._children.Remove(this);
             _parent._children.Insert(Math.Max(0, Math.Min(index, _parent._children.Count)), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Transform Find(string path)
         {
@@ -68,8 +64,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in _children.ToArray()) c.SetParent(null); }
 
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
         public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
@@ -98,9 +92,6 @@ namespace UnityEngine
             var s = lossyScale; var v = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
         public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
@@ -110,14 +101,6 @@ namespace UnityEngine
             var d = worldPosition - position;
             if (d.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(d, worldUp);
         }
-        public void Rotate(Vector3 euler, Space space = Space.Self) => Rotate(euler.x, euler.y, euler.z, space);
-        public void Rotate(float x, float y, float z, Space space = Space.Self)
-        {
-            var q = Quaternion.Euler(x, y, z);
-            if (space == Space.Self) _localRotation = _localRotation * q; else rotation = q * rotation;
-        }
-        public void Translate(Vector3 d, Space space = Space.Self) => position += space == Space.Self ? rotation * d : d;
-        public void Translate(float x, float y, float z, Space space = Space.Self) => Translate(new Vector3(x, y, z), space);
 
         internal void CopyLocalFrom(Transform s) { _localPosition = s._localPosition; _localRotation = s._localRotation; _localScale = s._localScale; }
         internal void TakeOver(Transform old)
@@ -145,7 +128,5 @@ namespace UnityEngine
         }
         public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
         public Rect rect => new Rect(-_sizeDelta.x * pivot.x, -_sizeDelta.y * pivot.y, _sizeDelta.x, _sizeDelta.y);
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) _sizeDelta.x = size; else _sizeDelta.y = size; }
-        public enum Axis { Horizontal, Vertical }
     }
 }
