@@ -132,5 +132,55 @@ namespace Tests
             Assert.Equal(ActionStatus.Move, dog.GetActionStatus);
             Assert.False(dog.IsDontChangeAction);
         }
+
+        [Fact]
+        public void BruteStrikesEveryIntervalWithItsFist()
+        {
+            Stage(0, stage =>
+            {
+                var brute = (GameObject)Object.Instantiate(Prefabs.Gunman(Prefabs.Bullet()), stage);
+                brute.name = "Brute";
+                Object.DestroyImmediate(brute.GetComponent<LansaNo.App.Game.Enemy.Attacker>());
+                Object.DestroyImmediate(brute.transform.Find("Gun").gameObject);
+                brute.AddComponent<LansaNo.App.Game.Enemy.AttackerAuto>().Set("_Direction", Vector3.left);
+                brute.transform.position = new Vector3(0.8f, -0.5f, 0);
+                var fist = Build.Go("Fist", brute.transform, typeof(BoxCollider), typeof(Dead), typeof(LansaNo.App.Game.Weapon.Body));
+                fist.transform.localPosition = new Vector3(-0.5f, 0.5f, 0);
+                fist.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.6f, 1);
+                fist.GetComponent<BoxCollider>().isTrigger = true;
+            });
+            var fist = GameObject.Find("Fist").GetComponent<BoxCollider>();
+            Engine.Step();
+            Assert.False(fist.enabled);
+            Cut();
+            Engine.Run(3);
+            Assert.False(Prov.IsAlive);
+            Assert.True(GameObject.Find("Brute").GetComponent<LansaNo.App.Game.Enemy.Provider>().IsAlive);
+        }
+
+        [Fact]
+        public void GorillaOnTheRopeFallsWhenTheCaptiveIsFreed()
+        {
+            Stage(-1, stage =>
+            {
+                var rig = Build.Go("Rig", stage);
+                var rope = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), rig.transform);
+                rope.transform.position = new Vector3(3, 3, 0);
+                var gorilla = (GameObject)Object.Instantiate(Prefabs.Gunman(Prefabs.Bullet()), rig.transform);
+                gorilla.name = "Gorilla";
+                gorilla.transform.position = new Vector3(3, 0.8f, 0);
+                gorilla.AddComponent<LansaNo.App.Game.Enemy.Gorilla>().Set("_IsFixedRope", true);
+            });
+            var gorilla = GameObject.Find("Gorilla");
+            Assert.True(gorilla.GetComponent<Rigidbody>().isKinematic);
+            Assert.Equal("Rope(Clone)", gorilla.transform.parent.name);
+            Engine.Run(1);
+            Assert.Equal(0.8f, gorilla.transform.position.y, 2);
+            Cut();
+            Engine.Run(1.5f);
+            Assert.False(gorilla.GetComponent<Rigidbody>().isKinematic);
+            Assert.Equal("Rig", gorilla.transform.parent.name);
+            Assert.Equal(-3.5f, gorilla.transform.position.y, 2);
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace LansaNo.App.Game.Enemy
                 transform.SetParent(transform.parent.GetComponentInChildren<Rope.Rope>().transform);
 
                 // Searches the whole root hierarchy for the Provider whose Identifier is Human.
-                var humanProv = gameObject.GetComponentsInParent<Transform>().FirstOrDefault(x => x.parent == null).GetComponentsInChildren<Provider>()
+                var humanProv = gameObject.GetComponentsInParent<Transform>().FirstOrDefault(x => x.parent == null).GetComponentsInChildren<Actor.Provider>()
                     .FirstOrDefault(x => x.Identifier == Identifier.Human);
 
                 Observable.Merge(
