@@ -14,6 +14,8 @@ using Animator = UnityEngine.Animator;
 using IHit = LansaNo.App.Game.Collision.IHit;
 using HitParam = LansaNo.App.Game.Collision.HitParam;
 using Object = UnityEngine.Object;
+using Attribute = LansaNo.App.Game.Collision.Attribute;
+using Collider = UnityEngine.Collider;
 
 namespace Tests
 {
@@ -187,6 +189,65 @@ namespace Tests
             Assert.False(first.activeSelf);
             Assert.Same(manager.transform, first.transform.parent);
             Assert.Contains(manager.Activate(EffectType.Rain, Vector3.zero, Quaternion.identity), new[] { first, second });
+        }
+
+        [Fact]
+        public void BucketTipsWaterThatShutsTheReceiver()
+        {
+            Stage(4, stage =>
+            {
+                var receiver = Build.Go("Receiver", stage, typeof(Rigidbody), typeof(BoxCollider), typeof(Animator), typeof(WaterReceiver));
+                receiver.transform.position = new Vector3(-3, -3.2f, 0);
+                receiver.GetComponent<Rigidbody>().isKinematic = true;
+                receiver.GetComponent<BoxCollider>().size = new Vector3(1, 0.6f, 1);
+                receiver.GetComponent<Animator>().runtimeAnimatorController = new AnimatorController { parameters = { new AnimatorControllerParameter { name = "Off", type = AnimatorControllerParameterType.Trigger } }, states = { new AnimatorState { name = "On", loop = true } } };
+                var bucket = Build.Go("Bucket", stage, typeof(Rigidbody), typeof(BoxCollider), typeof(Animator), typeof(Bucket));
+                bucket.transform.position = new Vector3(-3, 1, 0);
+                bucket.GetComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+                bucket.GetComponent<Animator>().runtimeAnimatorController = Actions();
+                var water = Engine.Asset("Water", w =>
+                {
+                    w.AddComponent<Attribute>().Set("_Attrs", new[] { Attr.Water });
+                    w.AddComponent<Rigidbody>().isKinematic = true;
+                    var box = w.AddComponent<BoxCollider>();
+                    box.isTrigger = true;
+                    box.size = new Vector3(1, 1, 1);
+                    w.AddComponent<Damage>().Set("_DamageType", DamageType.Contact);
+                });
+                bucket.GetComponent<Bucket>().Set("_PrefabShell", water);
+            });
+            Engine.Run(1.5f);
+            Assert.True(GameObject.Find("Bucket").GetComponent<Animator>().IsTriggerSet("Action"));
+            Assert.NotNull(GameObject.Find("Water(Clone)"));
+            var receiver = GameObject.Find("Receiver");
+            Assert.True(receiver.GetComponent<Animator>().IsTriggerSet("Off"));
+            Assert.False(receiver.GetComponent<Collider>().enabled);
+        }
+
+        [Fact]
+        public void CutAndTriggersSwitchTheStagesHelpers()
+        {
+            Stage(0, stage =>
+            {
+                var rope = stage.Cast<Transform>().First(t => t.GetComponent<Rope>() != null).gameObject;
+                Build.Go("Hint", stage, typeof(Tutorial)).GetComponent<Tutorial>().Set("_Rope", rope);
+                Build.Go("Arrow", stage, typeof(CutDisable)).GetComponent<CutDisable>().Set("_Rope", rope);
+                var switcher = Prefabs.Zone("Switch", stage, new Vector3(0, -0.2f, 0), new Vector3(2, 0.6f, 2), typeof(Switcher));
+                Build.Go("Lamp", switcher.transform).SetActive(false);
+                switcher.GetComponent<Switcher>().Set("_IsActive", true);
+                var effect = Prefabs.Zone("Sparkle", stage, new Vector3(0, -0.2f, 0), new Vector3(2, 0.6f, 2), typeof(Effect));
+                effect.GetComponent<Effect>().Set("_EffectType", EffectType.Spray).Set("_Target", effect.transform);
+                new GameObject("ResourceManager", typeof(ResourceManager)).GetComponent<ResourceManager>().Set("_DataBg", Data.Get().Bg);
+                var wall = Build.Go("Backdrop", stage, typeof(MeshRenderer), typeof(LansaNo.App.Game.BgChanger));
+                wall.GetComponent<MeshRenderer>().materials = new[] { new Material((Shader)null) };
+            });
+            Assert.Same(Data.Get().Bg.BgList[0].Default, GameObject.Find("Backdrop").GetComponent<MeshRenderer>().material.GetTexture(Shader.PropertyToID("_MainTex")));
+            Cut();
+            Assert.Null(GameObject.Find("Hint"));
+            Assert.Null(GameObject.Find("Arrow"));
+            Engine.Run(1);
+            Assert.True(GameObject.Find("Switch").transform.Find("Lamp").gameObject.activeSelf);
+            Assert.True(GameObject.Find("Spray(Clone)").activeSelf);
         }
     }
 }

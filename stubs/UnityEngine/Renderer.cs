@@ -25,6 +25,7 @@ namespace UnityEngine
         public void SetMatrix(string name, Matrix4x4 value) => _values[name] = value;
         public void SetTexture(int id, Texture value) => _values["#" + id] = value;
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
+        public Texture GetTexture(int id) => _values.TryGetValue("#" + id, out var v) ? v as Texture : null;
     }
 
     public class MaterialPropertyBlock
