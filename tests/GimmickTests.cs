@@ -249,5 +249,44 @@ namespace Tests
             Assert.True(GameObject.Find("Switch").transform.Find("Lamp").gameObject.activeSelf);
             Assert.True(GameObject.Find("Spray(Clone)").activeSelf);
         }
+
+        [Fact]
+        public void SawGoesRoundItsPathAndSwayingPlatformStopsWithTheStage()
+        {
+            Stage(4, stage =>
+            {
+                var saw = Build.Go("SawRig", stage, typeof(ElectricSaw));
+                saw.transform.position = new Vector3(-3, 1, 0);
+                var blade = Build.Go("Blade", saw.transform, typeof(BoxCollider));
+                var paths = new[] { new Vector3(-4, 0, 0), new Vector3(-4, 2, 0), new Vector3(-2, 2, 0), new Vector3(-2, 0, 0) }
+                    .Select((p, i) => { var t = Build.Go("P" + i, saw.transform).transform; t.position = p; return t; }).ToList();
+                blade.transform.position = paths[0].position;
+                saw.GetComponent<ElectricSaw>().Set("_Paths", paths).Set("_Saw", blade.transform).Set("_Sec", 4f).Set("_CornerLength", 0.3f).Set("_IsAutoStart", true);
+                var sway = Build.Go("Sway", stage, typeof(MovePingpongSin));
+                sway.transform.position = new Vector3(2, 2, 0);
+                Build.Go("SwayBody", sway.transform, typeof(Rigidbody), typeof(BoxCollider)).GetComponent<Rigidbody>().useGravity = false;
+                sway.GetComponent<MovePingpongSin>().Set("_Range", new Vector2(2, 0)).Set("_Sec", new Vector2(2, 0));
+            });
+            var blade = GameObject.Find("Blade").transform;
+            var sway = GameObject.Find("SwayBody").transform;
+            float minX = 0, maxX = -9, minY = 9, maxY = -9, swayMin = 9, swayMax = -9;
+            for (int i = 0; i < 300; i++)
+            {
+                Engine.Step();
+                minX = Mathf.Min(minX, blade.position.x); maxX = Mathf.Max(maxX, blade.position.x);
+                minY = Mathf.Min(minY, blade.position.y); maxY = Mathf.Max(maxY, blade.position.y);
+                swayMin = Mathf.Min(swayMin, sway.position.x); swayMax = Mathf.Max(swayMax, sway.position.x);
+            }
+            Assert.InRange(minX, -4.05f, -3.8f);
+            Assert.InRange(maxX, -2.2f, -1.95f);
+            Assert.InRange(minY, -0.05f, 0.2f);
+            Assert.InRange(maxY, 1.8f, 2.05f);
+            Assert.InRange(swayMax - swayMin, 1.8f, 2.05f);
+            GameController.Instance.SetStatus(GameStatus.GameOver);
+            Engine.Step();
+            var x = sway.position.x;
+            Engine.Run(0.5f);
+            Assert.Equal(x, sway.position.x);
+        }
     }
 }

@@ -46,13 +46,13 @@ public class LTDescr
 public class LTBezierPath
 {
     readonly Vector3[] _pts;
-    /// <summary>Points in groups of four: start, control, control, end.</summary>
+    /// <summary>Points in groups of four, in LeanTween's order: start, end control, start control, end.</summary>
     public LTBezierPath(Vector3[] pts) { _pts = pts; }
     public Vector3 point(float t)
     {
         int curves = Math.Max(1, _pts.Length / 4);
         var f = Mathf.Clamp01(t) * curves; int i = Math.Min((int)f, curves - 1); var u = f - i;
-        Vector3 p0 = _pts[i * 4], p1 = _pts[i * 4 + 1], p2 = _pts[i * 4 + 2], p3 = _pts[i * 4 + 3];
+        Vector3 p0 = _pts[i * 4], p1 = _pts[i * 4 + 2], p2 = _pts[i * 4 + 1], p3 = _pts[i * 4 + 3];
         var v = 1 - u;
         return p0 * (v * v * v) + p1 * (3 * v * v * u) + p2 * (3 * v * u * u) + p3 * (u * u * u);
     }
