@@ -182,5 +182,55 @@ namespace Tests
             Assert.Equal("Rig", gorilla.transform.parent.name);
             Assert.Equal(-3.5f, gorilla.transform.position.y, 2);
         }
+
+        /// <summary>A thrown or fired shell: a trigger that kills, on the Shell layer, with a body to fly.</summary>
+        static GameObject Missile<T>(string name, bool gravity, System.Action<GameObject> more = null, bool solid = true) where T : Component => Engine.Asset(name, go =>
+        {
+            go.layer = LayerMask.NameToLayer("Shell");
+            go.AddComponent<Rigidbody>().useGravity = gravity;
+            var trigger = go.AddComponent<SphereCollider>();
+            trigger.radius = 0.1f;
+            trigger.isTrigger = true;
+            if (solid) go.AddComponent<BoxCollider>().size = Vector3.one * 0.1f;
+            go.AddComponent<T>();
+            more?.Invoke(go);
+        });
+
+        [Theory]
+        [InlineData("Launcher")]
+        [InlineData("Knife")]
+        [InlineData("Grenade")]
+        public void EnemyWeaponsKillAtTheAttackEvent(string weapon)
+        {
+            Stage(4, stage =>
+            {
+                var enemy = (GameObject)Object.Instantiate(Prefabs.Gunman(Prefabs.Bullet()), stage);
+                enemy.transform.position = new Vector3(-4, -3.5f, 0);
+                Object.DestroyImmediate(enemy.transform.Find("Gun").gameObject);
+                var hand = enemy.transform.Find("Model/RightHand");
+                var holder = Build.Go(weapon, enemy.transform);
+                holder.SetActive(false);
+                switch (weapon)
+                {
+                    case "Launcher":
+                        holder.AddComponent<LansaNo.App.Game.Weapon.Launcher>().Set("_Muzzle", hand.gameObject).Set("_Shell", Missile<LansaNo.App.Game.Shell.ShellImpact>("Rocket", false, solid: false));
+                        break;
+                    case "Knife":
+                        Build.Go("Blade", holder.transform);
+                        holder.AddComponent<LansaNo.App.Game.Weapon.Knife>().Set("_Joint", hand).Set("_Shell", Missile<LansaNo.App.Game.Shell.ShellImpact>("ThrownKnife", false));
+                        break;
+                    default:
+                        holder.AddComponent<LansaNo.App.Game.Weapon.Grenade>().Set("_LeftHand", hand).Set("_RightHand", hand)
+                            .Set("_Offset", new Vector3(0.3f, 0.8f, 0)).Set("_Force", new Vector3(8, 3, 0))
+                            .Set("_Shell", Missile<LansaNo.App.Game.Shell.ShellGrenade>("Pineapple", true, g => g.GetComponent<LansaNo.App.Game.Shell.ShellGrenade>().Set("_PrefabExplosion", Prefabs.Explosion())));
+                        break;
+                }
+                holder.SetActive(true);
+            });
+            Cut();
+            Engine.Run(4);
+            Assert.False(Prov.IsAlive);
+            Assert.Equal(GameStatus.GameOver, Status());
+        }
     }
 }
