@@ -288,5 +288,34 @@ namespace Tests
             Engine.Run(0.5f);
             Assert.Equal(x, sway.position.x);
         }
+
+        [Fact]
+        public void SwordboxLaunchesItsKnivesAndSteelTrapClosesOnTheCaptive()
+        {
+            Stage(0, stage =>
+            {
+                var box = Prefabs.Zone("Swordbox", stage, new Vector3(0, 0.55f, 0), new Vector3(2, 0.4f, 2), typeof(Swordbox));
+                var knife = Build.Go("SwordKnife", box.transform, typeof(Rigidbody));
+                knife.transform.position = new Vector3(3, 1, 0);
+                knife.transform.rotation = Quaternion.LookRotation(Vector3.up);
+                knife.GetComponent<Rigidbody>().isKinematic = true;
+                box.GetComponent<Swordbox>().Set("_Knifes", new List<Rigidbody> { knife.GetComponent<Rigidbody>() }).Set("_Power", 5f);
+
+                var trap = Prefabs.Zone("SteelTrap", stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2), typeof(Dead), typeof(SteelTrap));
+                var jaws = Prefabs.Zone("Jaws", trap.transform, Vector3.zero, new Vector3(2, 0.4f, 2), typeof(Dead));
+                var mesh = Build.Go("JawMesh", trap.transform, typeof(BoxCollider));
+                trap.GetComponent<SteelTrap>().Set("_Dead", jaws.GetComponent<Dead>()).Set("_MeshColliders", new List<Collider> { mesh.GetComponent<BoxCollider>() });
+            });
+            var knife = GameObject.Find("SwordKnife").GetComponent<Rigidbody>();
+            var mesh = GameObject.Find("JawMesh").GetComponent<Collider>();
+            Assert.False(mesh.enabled);
+            Cut();
+            Engine.Run(0.6f);
+            Assert.True(mesh.enabled);
+            Assert.False(GameObject.Find("SteelTrap").transform.Find("Jaws").gameObject.activeSelf);
+            Assert.False(Prov.IsAlive);
+            Assert.False(knife.isKinematic);
+            Assert.True(knife.transform.position.y > 1);
+        }
     }
 }
