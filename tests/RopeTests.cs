@@ -140,5 +140,36 @@ namespace Tests
             Swipe(-1, 2.5f, 1, 2.5f);
             Assert.All(links, j => Assert.Equal(1f, j.connectedMassScale));
         }
+
+        [Fact]
+        public void CutRelaysReachTheCratesHelpers()
+        {
+            Ropes(() =>
+            {
+                var crate = Crate(0);
+                crate.AddComponent<CutRopeWakeUp>().Set("_Rigid", crate.GetComponent<Rigidbody>());
+                crate.AddComponent<CutRopeDisableCollider>().Set("_Collider", crate.GetComponent<BoxCollider>()).Set("_DelaySec", 0.5f);
+                crate.AddComponent<CutRopeIgnoreCollider>().Set("_Collider0", crate.GetComponent<BoxCollider>()).Set("_Collider1", GameObject.Find("Floor").GetComponent<BoxCollider>());
+                var controlled = new GameObject("Controlled", typeof(Rigidbody), typeof(LansaNo.App.Game.Gimmick.RigidbodyController));
+                controlled.GetComponent<Rigidbody>().isKinematic = true;
+                controlled.GetComponent<LansaNo.App.Game.Gimmick.RigidbodyController>().Set("_IsFreezeRotation", true).Set("_FreezeRotationZ", true).Set("_IsDrag", true).Set("_Drag", 3f);
+                crate.AddComponent<CutRopeRelay>().Set("_Target", controlled);
+                var pinned = new GameObject("Pinned", typeof(LansaNo.App.Game.PositionFixer));
+                pinned.transform.SetParent(crate.transform, false);
+                Rope("Rope", 0, crate);
+            });
+            var crate = GameObject.Find("Crate");
+            var pinned = GameObject.Find("Pinned").transform;
+            var pinnedAt = pinned.position;
+            Swipe(-1, 2.5f, 1, 2.5f);
+            var controlled = GameObject.Find("Controlled").GetComponent<Rigidbody>();
+            Assert.Equal(3f, controlled.drag);
+            Assert.Equal(RigidbodyConstraints.FreezeRotationZ, controlled.constraints);
+            Assert.True(crate.GetComponent<BoxCollider>().enabled);
+            Engine.Run(0.6f);
+            Assert.False(crate.GetComponent<BoxCollider>().enabled);
+            Assert.True(crate.transform.position.y < 0);
+            Assert.Equal(pinnedAt, pinned.position);
+        }
     }
 }
