@@ -317,5 +317,35 @@ namespace Tests
             Assert.False(knife.isKinematic);
             Assert.True(knife.transform.position.y > 1);
         }
+
+        [Fact]
+        public void BlastBreaksTheCannonWhichFadesAway()
+        {
+            Stage(4, stage =>
+            {
+                var rig = Build.Go("CannonRig", stage);
+                rig.SetActive(false);
+                rig.transform.position = new Vector3(-3, -3, 0);
+                var body = Build.Go("CannonBody", rig.transform, typeof(Rigidbody), typeof(BoxCollider));
+                body.GetComponent<Rigidbody>().isKinematic = true;
+                var anim = Build.Go("CannonModel", body.transform, typeof(Animator));
+                anim.GetComponent<Animator>().runtimeAnimatorController = new AnimatorController { parameters = { new AnimatorControllerParameter { name = "Breaking", type = AnimatorControllerParameterType.Trigger } }, states = { new AnimatorState { name = "Idle", loop = true } } };
+                Build.Go("Barrel", anim.transform, typeof(MeshRenderer));
+                var cannon = Build.Go("Gun", rig.transform, typeof(Cannon));
+                cannon.GetComponent<Cannon>().Set("_Muzzle", cannon.transform).Set("_PrefabShell", Prefabs.Bullet());
+                rig.AddComponent<BreakCannon>().Set("_RigidCannon", body.GetComponent<Rigidbody>()).Set("_Anim", anim.GetComponent<Animator>())
+                    .Set("_Board", Build.Go("Board", rig.transform)).Set("_Cannon", cannon.GetComponent<Cannon>()).Set("_BreakBoad", Build.Go("BrokenBoard", rig.transform))
+                    .Set("_MatTransparent", new Material((Shader)null)).Set("_PrefabEffect", Engine.Asset("Debris", d => d.AddComponent<ParticleSystem>()));
+                rig.SetActive(true);
+            });
+            Object.Instantiate(Prefabs.Explosion(), new Vector3(-3, -2.5f, 0), Quaternion.identity);
+            Engine.Run(0.2f);
+            Assert.False(GameObject.Find("Gun").GetComponent<Cannon>().enabled);
+            Assert.NotNull(GameObject.Find("BrokenBoard"));
+            Assert.Null(GameObject.Find("Board"));
+            Assert.True(GameObject.Find("CannonModel").GetComponent<Animator>().IsTriggerSet("Breaking"));
+            Engine.Run(2.5f);
+            Assert.Null(GameObject.Find("CannonBody"));
+        }
     }
 }

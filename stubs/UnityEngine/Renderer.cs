@@ -18,6 +18,7 @@ namespace UnityEngine
         readonly Dictionary<string, object> _values = new Dictionary<string, object>();
         public Shader shader;
         public Color color = Color.white;
+        Material() { }
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; color = source.color; }
         public void SetFloat(string name, float value) => _values[name] = value;
