@@ -347,5 +347,53 @@ namespace Tests
             Engine.Run(2.5f);
             Assert.Null(GameObject.Find("CannonBody"));
         }
+
+        [Fact]
+        public void GuillotineDropsItsBladeOnTheFirstHit()
+        {
+            Stage(0, stage =>
+            {
+                var frame = Prefabs.Zone("Guillotine", stage, new Vector3(0, 0.2f, 0), new Vector3(2, 0.4f, 2));
+                frame.SetActive(false);
+                var blade = Build.Go("Blade", frame.transform, typeof(Rigidbody), typeof(BoxCollider), typeof(FixedJoint));
+                blade.transform.position = new Vector3(3, 2, 0);
+                blade.GetComponent<FixedJoint>().connectedBody = frame.GetComponent<Rigidbody>();
+                var edge = Prefabs.Zone("Edge", blade.transform, Vector3.zero, new Vector3(1, 0.2f, 1), typeof(Dead));
+                frame.AddComponent<Guillotine>().Set("_Blade", blade.GetComponent<Rigidbody>()).Set("_Dead", edge);
+                frame.SetActive(true);
+            });
+            var blade = GameObject.Find("Blade");
+            var edge = blade.transform.Find("Edge").gameObject;
+            Assert.False(edge.activeSelf);
+            Cut();
+            Engine.Run(0.4f);
+            Assert.Null(blade.GetComponent<FixedJoint>());
+            Engine.Run(1.5f);
+            Assert.Equal(-3.5f + 0.5f, blade.transform.position.y, 1);
+            Assert.False(edge.activeSelf);
+        }
+
+        [Fact]
+        public void StickingShellStopsInTheWall()
+        {
+            Stage(4, stage => Prefabs.Block("Wall", stage, new Vector3(-1, -3, 0), new Vector3(0.2f, 1, 2)));
+            var arrow = (GameObject)Object.Instantiate(Engine.Asset("Arrow", go =>
+            {
+                go.layer = LayerMask.NameToLayer("Shell");
+                go.AddComponent<Rigidbody>().useGravity = false;
+                var trigger = go.AddComponent<SphereCollider>();
+                trigger.radius = 0.1f;
+                trigger.isTrigger = true;
+                Build.Go("Trail", go.transform, typeof(TrailRenderer));
+                go.AddComponent<LansaNo.App.Game.Shell.ShellVelocityFixed>();
+            }), new Vector3(-3, -3, 0), Quaternion.LookRotation(Vector3.right));
+            Engine.Run(1);
+            Assert.Equal("Wall", arrow.transform.parent.name);
+            Assert.True(arrow.GetComponent<Rigidbody>().isKinematic);
+            var x = arrow.transform.position.x;
+            Engine.Run(0.5f);
+            Assert.Equal(x, arrow.transform.position.x);
+            Assert.InRange(x, -1.4f, -1.0f);
+        }
     }
 }
