@@ -232,5 +232,37 @@ namespace Tests
             Assert.False(Prov.IsAlive);
             Assert.Equal(GameStatus.GameOver, Status());
         }
+
+        [Fact]
+        public void EnemysBoardBreaksWhenItDies()
+        {
+            Stage(4, stage =>
+            {
+                var enemy = (GameObject)Object.Instantiate(Prefabs.Gunman(Prefabs.Bullet()), stage);
+                enemy.name = "Boarded";
+                enemy.SetActive(false);
+                enemy.transform.position = new Vector3(-4, -3.5f, 0);
+                Object.DestroyImmediate(enemy.GetComponent<LansaNo.App.Game.Enemy.Attacker>());
+                var board = Build.Go("Board", enemy.transform, typeof(Animator));
+                board.GetComponent<Animator>().runtimeAnimatorController = new AnimatorController
+                {
+                    parameters = { new AnimatorControllerParameter { name = "Break", type = AnimatorControllerParameterType.Trigger } },
+                    states = { new AnimatorState { name = "Idle", loop = true, transitions = { new AnimatorTransition { trigger = "Break", to = "Break" } } }, new AnimatorState { name = "Break", length = 0.5f } },
+                    behaviours = { typeof(UniRx.Triggers.ObservableStateMachineTrigger) },
+                };
+                for (int i = 0; i < 2; i++) Build.Go("Plank" + i, board.transform);
+                enemy.AddComponent<LansaNo.App.Game.Gimmick.EnemyBoard>().Set("_Anim", board.GetComponent<Animator>());
+                enemy.SetActive(true);
+            });
+            var board = GameObject.Find("Board");
+            Engine.Step();
+            Assert.True(board.activeSelf);
+            Object.Instantiate(Prefabs.Explosion(), new Vector3(-4, -3, 0), Quaternion.identity);
+            Engine.Run(0.1f);
+            Assert.False(GameObject.Find("Boarded").GetComponent<LansaNo.App.Game.Enemy.Provider>().IsAlive);
+            Assert.NotNull(board.transform.Find("Plank0").GetComponent<Rigidbody>());
+            Engine.Run(1);
+            Assert.False(board.activeSelf);
+        }
     }
 }

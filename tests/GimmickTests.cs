@@ -395,5 +395,32 @@ namespace Tests
             Assert.Equal(x, arrow.transform.position.x);
             Assert.InRange(x, -1.4f, -1.0f);
         }
+
+        [Fact]
+        public void SpearLooksWhereItFallsAndSticksWhereItLands()
+        {
+            Stage(4, stage =>
+            {
+                var rig = Build.Go("SpearRig", stage);
+                rig.SetActive(false);
+                var spear = Build.Go("Spear", rig.transform, typeof(Rigidbody), typeof(SphereCollider));
+                spear.transform.position = new Vector3(-3, 0, 0);
+                spear.GetComponent<SphereCollider>().isTrigger = true;
+                spear.GetComponent<SphereCollider>().radius = 0.1f;
+                Build.Go("Trail", spear.transform, typeof(TrailRenderer));
+                var tip = Prefabs.Zone("Tip", spear.transform, Vector3.zero, new Vector3(0.2f, 0.2f, 0.2f), typeof(Dead));
+                rig.AddComponent<Sticker>().Set("_Rigid", spear.GetComponent<Rigidbody>()).Set("_Dead", tip.GetComponent<Dead>()).Set("_UnionObjects", new List<GameObject>());
+                rig.AddComponent<LookAtVelocity>().Set("_Rigid", spear.GetComponent<Rigidbody>());
+                rig.SetActive(true);
+            });
+            var spear = GameObject.Find("Spear");
+            Engine.Run(0.3f);
+            Assert.Equal(-1f, spear.transform.forward.y, 2);
+            Engine.Run(1.5f);
+            Assert.True(spear.GetComponent<Rigidbody>().isKinematic);
+            Assert.False(spear.transform.Find("Tip").gameObject.activeSelf);
+            Assert.False(spear.GetComponentInChildren<TrailRenderer>().enabled);
+            Assert.InRange(spear.transform.position.y, -3.6f, -3.0f);
+        }
     }
 }
