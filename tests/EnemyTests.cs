@@ -9,6 +9,9 @@ using Xunit;
 using Object = UnityEngine.Object;
 using Animator = UnityEngine.Animator;
 using Attribute = LansaNo.App.Game.Collision.Attribute;
+using System.Collections.Generic;
+using IHit = LansaNo.App.Game.Collision.IHit;
+using HitParam = LansaNo.App.Game.Collision.HitParam;
 
 namespace Tests
 {
@@ -263,6 +266,71 @@ namespace Tests
             Assert.NotNull(board.transform.Find("Plank0").GetComponent<Rigidbody>());
             Engine.Run(1);
             Assert.False(board.activeSelf);
+        }
+
+        static GameObject Crocodile() => Engine.Asset("Crocodile", croc =>
+        {
+            croc.layer = LayerMask.NameToLayer("Enemy");
+            croc.AddComponent<Rigidbody>();
+            var box = croc.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, 0.25f, 0);
+            box.size = new Vector3(0.8f, 0.5f, 0.4f);
+            croc.AddComponent<LansaNo.App.Game.Enemy.Provider>().Set("_Identifier", Identifier.Crocodile);
+            foreach (var t in new[] { typeof(LansaNo.App.Game.Enemy.Controller), typeof(LansaNo.App.Game.Actor.Collider), typeof(LansaNo.App.Game.Enemy.Mover) }) croc.AddComponent(t);
+            var model = Build.Go("Model", croc.transform, typeof(JointSetter), typeof(Animator));
+            model.GetComponent<Animator>().runtimeAnimatorController = new AnimatorController
+            {
+                parameters = { new AnimatorControllerParameter { name = "Action", type = AnimatorControllerParameterType.Trigger }, new AnimatorControllerParameter { name = "Back", type = AnimatorControllerParameterType.Trigger } },
+                states = { new AnimatorState { name = "Idle", loop = true } },
+            };
+            var chin = Build.Go("Chin", model.transform);
+            var jaw = Build.Go("Jaw", croc.transform, typeof(BoxCollider), typeof(Dead));
+            jaw.transform.localPosition = new Vector3(-2.2f, 0.3f, 0);
+            jaw.GetComponent<BoxCollider>().size = new Vector3(1.2f, 0.4f, 1);
+            jaw.GetComponent<BoxCollider>().isTrigger = true;
+            jaw.SetActive(false);
+            var eyes = Build.Go("Eyes", croc.transform);
+            eyes.transform.localPosition = new Vector3(0, 0.3f, 0);
+            croc.AddComponent<LansaNo.App.Game.Enemy.Crocodile>().Set("_JointChin", chin.transform).Set("_AttackCollider", jaw.transform).Set("_MeshRoot", model).Set("_AttackToIdleSec", 0.5f);
+            croc.AddComponent<LansaNo.App.Game.Enemy.Attacker>().Set("_Eyes", eyes.transform).Set("_Direction", new List<Vector3> { Vector3.left });
+        });
+
+        [Fact]
+        public void CrocodileBitesWithItsJawAndDiesOnlyAsItsRuleSays()
+        {
+            Stage(0, stage =>
+            {
+                Prefabs.Block("Bank", stage, new Vector3(2.4f, -0.5f, 0), new Vector3(1.2f, 1, 2));
+                var croc = (GameObject)Object.Instantiate(Crocodile(), stage);
+                croc.name = "Croc";
+                croc.transform.position = new Vector3(2.4f, 0, 0);
+            });
+            var croc = GameObject.Find("Croc");
+            var prov = croc.GetComponent<LansaNo.App.Game.Enemy.Provider>();
+            Cut();
+            Engine.Run(1);
+            Assert.False(Prov.IsAlive);
+            Assert.True(croc.GetComponentInChildren<Animator>().IsTriggerSet("Action"));
+            Engine.Run(1);
+            Assert.False(croc.transform.Find("Jaw").gameObject.activeSelf);
+            Assert.Equal(ActionStatus.Move, prov.GetActionStatus);
+
+            var hit = (IHit)croc.GetComponent<LansaNo.App.Game.Enemy.Crocodile>();
+            hit.OnHit(new HitParam { Type = DamageType.Contact });
+            hit.OnHit(new HitParam { Type = DamageType.Death, DamageTrans = BodyAbove(croc) });
+            Assert.True(prov.IsAlive);
+            hit.OnHit(new HitParam { Type = DamageType.Explosion });
+            Assert.False(prov.IsAlive);
+            Engine.Step();
+            Assert.False(croc.GetComponent<BoxCollider>().enabled);
+        }
+
+        /// <summary>Another enemy standing on the crocodile's back.</summary>
+        static Transform BodyAbove(GameObject croc)
+        {
+            var other = new GameObject("Rider", typeof(LansaNo.App.Game.Enemy.Provider));
+            other.transform.position = croc.transform.position + Vector3.up;
+            return other.transform;
         }
     }
 }
