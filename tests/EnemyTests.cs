@@ -203,6 +203,7 @@ namespace Tests
         [InlineData("Launcher")]
         [InlineData("Knife")]
         [InlineData("Grenade")]
+        [InlineData("Tackle")]
         public void EnemyWeaponsKillAtTheAttackEvent(string weapon)
         {
             Stage(4, stage =>
@@ -221,6 +222,13 @@ namespace Tests
                     case "Knife":
                         Build.Go("Blade", holder.transform);
                         holder.AddComponent<LansaNo.App.Game.Weapon.Knife>().Set("_Joint", hand).Set("_Shell", Missile<LansaNo.App.Game.Shell.ShellImpact>("ThrownKnife", false));
+                        break;
+                    case "Tackle":
+                        var horn = Build.Go("Horn", enemy.transform, typeof(BoxCollider), typeof(Dead));
+                        horn.transform.localPosition = new Vector3(0, 0.5f, 0);
+                        horn.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.6f, 0.6f);
+                        horn.GetComponent<BoxCollider>().isTrigger = true;
+                        enemy.AddComponent<LansaNo.App.Game.Weapon.Tackle>().Set("_Collider", horn.GetComponent<BoxCollider>()).Set("_Speed", 6f).Set("_OffsetDistance", 0.3f);
                         break;
                     default:
                         holder.AddComponent<LansaNo.App.Game.Weapon.Grenade>().Set("_LeftHand", hand).Set("_RightHand", hand)

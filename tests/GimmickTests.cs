@@ -422,5 +422,44 @@ namespace Tests
             Assert.False(spear.GetComponentInChildren<TrailRenderer>().enabled);
             Assert.InRange(spear.transform.position.y, -3.6f, -3.0f);
         }
+
+        [Fact]
+        public void SpinningAndPullingBodiesAndTheCrushingBall()
+        {
+            Stage(0, stage =>
+            {
+                var wheel = Build.Go("Wheel", stage, typeof(Rigidbody), typeof(Rotation));
+                wheel.GetComponent<Rigidbody>().isKinematic = true;
+                wheel.GetComponent<Rotation>().Set("_Rigid", wheel.GetComponent<Rigidbody>()).Set("_Speed", -2f);
+                var puller = Build.Go("Puller", stage, typeof(Rigidbody), typeof(Puller));
+                puller.GetComponent<Rigidbody>().useGravity = false;
+                puller.GetComponent<Puller>().Set("_PowerCurve", AnimationCurve.Linear(0, 1, 2, 1)).Set("_IntervalSec", 0f);
+                var fixer = Build.Go("Fixer", stage, typeof(Fixer));
+                fixer.transform.rotation = Quaternion.Euler(0, 0, 30);
+                fixer.GetComponent<Fixer>().Set("_Detection", Build.Go("Detection", fixer.transform).transform);
+                var ball = Prefabs.Zone("Ball", stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2), typeof(Gizaball));
+                var dead = ball.GetComponent<BoxCollider>();
+                var body2 = Build.Go("Rolled", ball.transform, typeof(BoxCollider)).GetComponent<BoxCollider>();
+                body2.enabled = false;
+                ball.GetComponent<Gizaball>().Set("_Dead", dead).Set("_Body2", body2);
+            });
+            Engine.Run(0.2f);
+            Assert.Equal(new Vector3(0, 0, -2), GameObject.Find("Wheel").GetComponent<Rigidbody>().angularVelocity);
+            var pulled = GameObject.Find("Puller").GetComponent<Rigidbody>();
+            Assert.True(pulled.angularVelocity.z > 0);
+            ((IRopeChain)pulled.GetComponent<Puller>()).Cut();
+            var spin = pulled.angularVelocity.z;
+            Engine.Run(0.2f);
+            Assert.Equal(spin, pulled.angularVelocity.z);
+            Assert.Equal(0f, GameObject.Find("Detection").transform.eulerAngles.z, 1);
+
+            Cut();
+            Engine.Run(1);
+            Assert.False(Prov.IsAlive);
+            var ball = GameObject.Find("Ball");
+            Assert.False(ball.GetComponent<BoxCollider>().enabled);
+            Assert.True(ball.transform.Find("Rolled").GetComponent<BoxCollider>().enabled);
+            Assert.Equal(RigidbodyConstraints.None, ball.GetComponent<Rigidbody>().constraints);
+        }
     }
 }
