@@ -22,11 +22,9 @@ namespace Tests
     /// <summary>The other gimmicks, each triggered as in the game.</summary>
     public class GimmickTests : StageTests
     {
-        static AnimatorController Actions() => new AnimatorController
-        {
-            parameters = { new AnimatorControllerParameter { name = "Action", type = AnimatorControllerParameterType.Trigger }, new AnimatorControllerParameter { name = "Back", type = AnimatorControllerParameterType.Trigger } },
-            states = { new AnimatorState { name = "Idle", loop = true } },
-        };
+        /// <summary>An animator with these triggers and one idle state.</summary>
+        static AnimatorController Triggers(params string[] names) => Prefabs.Controller(names, new string[0], new string[0], new string[0]);
+        static AnimatorController Actions() => Triggers("Action", "Back");
 
         [Fact]
         public void BombLandsExplodesAndKillsWhatItsBlastReaches()
@@ -200,7 +198,7 @@ namespace Tests
                 receiver.transform.position = new Vector3(-3, -3.2f, 0);
                 receiver.GetComponent<Rigidbody>().isKinematic = true;
                 receiver.GetComponent<BoxCollider>().size = new Vector3(1, 0.6f, 1);
-                receiver.GetComponent<Animator>().runtimeAnimatorController = new AnimatorController { parameters = { new AnimatorControllerParameter { name = "Off", type = AnimatorControllerParameterType.Trigger } }, states = { new AnimatorState { name = "On", loop = true } } };
+                receiver.GetComponent<Animator>().runtimeAnimatorController = Triggers("Off");
                 var bucket = Build.Go("Bucket", stage, typeof(Rigidbody), typeof(BoxCollider), typeof(Animator), typeof(Bucket));
                 bucket.transform.position = new Vector3(-3, 1, 0);
                 bucket.GetComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
@@ -329,7 +327,7 @@ namespace Tests
                 var body = Build.Go("CannonBody", rig.transform, typeof(Rigidbody), typeof(BoxCollider));
                 body.GetComponent<Rigidbody>().isKinematic = true;
                 var anim = Build.Go("CannonModel", body.transform, typeof(Animator));
-                anim.GetComponent<Animator>().runtimeAnimatorController = new AnimatorController { parameters = { new AnimatorControllerParameter { name = "Breaking", type = AnimatorControllerParameterType.Trigger } }, states = { new AnimatorState { name = "Idle", loop = true } } };
+                anim.GetComponent<Animator>().runtimeAnimatorController = Triggers("Breaking");
                 Build.Go("Barrel", anim.transform, typeof(MeshRenderer));
                 var cannon = Build.Go("Gun", rig.transform, typeof(Cannon));
                 cannon.GetComponent<Cannon>().Set("_Muzzle", cannon.transform).Set("_PrefabShell", Prefabs.Bullet());
