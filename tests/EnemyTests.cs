@@ -340,5 +340,35 @@ namespace Tests
             other.transform.position = croc.transform.position + Vector3.up;
             return other.transform;
         }
+
+        [Fact]
+        public void EnemiesPatrolTheirZoneOrWalkToTheirTarget()
+        {
+            Stage(4, stage =>
+            {
+                foreach (var (name, x) in new[] { ("Guard", -5f), ("Walker", 1f) })
+                {
+                    var enemy = (GameObject)Object.Instantiate(Prefabs.Gunman(Prefabs.Bullet()), stage);
+                    enemy.name = name;
+                    enemy.transform.position = new Vector3(x, -3.5f, 0);
+                    Object.DestroyImmediate(enemy.GetComponent<LansaNo.App.Game.Enemy.Attacker>());
+                }
+                Prefabs.Zone("Zone", stage, new Vector3(-5, -3, 0), new Vector3(3, 1, 2), typeof(LansaNo.App.Game.Enemy.MoveZone));
+                var target = Build.Go("Spot", stage).transform;
+                target.position = new Vector3(2.5f, -3.5f, 0);
+                Prefabs.Zone("Lure", stage, new Vector3(1, -3, 0), new Vector3(1, 1, 2), typeof(LansaNo.App.Game.Enemy.MoveTarget)).GetComponent<LansaNo.App.Game.Enemy.MoveTarget>().Set("_Target", target);
+            });
+            var guard = GameObject.Find("Guard").transform;
+            float min = 0, max = -9;
+            for (int i = 0; i < 600; i++)
+            {
+                Engine.Step();
+                min = Mathf.Min(min, guard.position.x);
+                max = Mathf.Max(max, guard.position.x);
+            }
+            Assert.InRange(min, -6.6f, -6.3f);
+            Assert.InRange(max, -3.7f, -3.4f);
+            Assert.Equal(2.5f, GameObject.Find("Walker").transform.position.x, 1);
+        }
     }
 }
