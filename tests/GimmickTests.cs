@@ -26,6 +26,15 @@ namespace Tests
         static AnimatorController Triggers(params string[] names) => Prefabs.Controller(names, new string[0], new string[0], new string[0]);
         static AnimatorController Actions() => Triggers("Action", "Back");
 
+        static void StopsWhenTheStageIsOver(Transform moving)
+        {
+            GameController.Instance.SetStatus(GameStatus.GameOver);
+            Engine.Step();
+            var x = moving.position.x;
+            Engine.Run(0.5f);
+            Assert.Equal(x, moving.position.x);
+        }
+
         [Fact]
         public void BombLandsExplodesAndKillsWhatItsBlastReaches()
         {
@@ -144,11 +153,7 @@ namespace Tests
             var x0 = body.position.x;
             Engine.Run(0.3f);
             Assert.Equal(x0 + 0.3f, body.position.x, 1);
-            GameController.Instance.SetStatus(GameStatus.GameOver);
-            Engine.Step();
-            var x = body.position.x;
-            Engine.Run(0.5f);
-            Assert.Equal(x, body.position.x);
+            StopsWhenTheStageIsOver(body);
         }
 
         [Fact]
@@ -280,11 +285,7 @@ namespace Tests
             Assert.InRange(minY, -0.05f, 0.2f);
             Assert.InRange(maxY, 1.8f, 2.05f);
             Assert.InRange(swayMax - swayMin, 1.8f, 2.05f);
-            GameController.Instance.SetStatus(GameStatus.GameOver);
-            Engine.Step();
-            var x = sway.position.x;
-            Engine.Run(0.5f);
-            Assert.Equal(x, sway.position.x);
+            StopsWhenTheStageIsOver(sway);
         }
 
         [Fact]
