@@ -88,7 +88,7 @@ namespace UnityEngine
         {
             Engine.AfterUpdate += () =>
             {
-                foreach (var a in Engine.AllRoots().SelectMany(r => r.Tree(false)).SelectMany(g => g._components.OfType<Animator>()).ToList())
+                foreach (var a in Engine.AllComponents().OfType<Animator>().ToList())
                     if (a.isActiveAndEnabled) a.Tick(Time.deltaTime * a.speed);
             };
         }

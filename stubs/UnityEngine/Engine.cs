@@ -166,7 +166,7 @@ namespace UnityEngine
                 }
         }
 
-        static IEnumerable<Component> AllComponents() =>
+        internal static IEnumerable<Component> AllComponents() =>
             AllRoots().SelectMany(r => r.Tree(false)).SelectMany(g => g._components.ToList()).Where(c => !c._destroyed);
 
         // ---------------------------------------------------------------- messages

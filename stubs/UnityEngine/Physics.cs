@@ -76,9 +76,7 @@ namespace UnityEngine
                 var (c, h) = Local;
                 var t = transform; var s = t.lossyScale; var r = t.rotation;
                 h = new Vector3(Math.Abs(h.x * s.x), Math.Abs(h.y * s.y), Math.Abs(h.z * s.z));
-                Vector3 ax = r * new Vector3(h.x, 0, 0), ay = r * new Vector3(0, h.y, 0), az = r * new Vector3(0, 0, h.z);
-                var e = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
-                return new Bounds(t.TransformPoint(c), e * 2);
+                return new Bounds(t.TransformPoint(c), Physics.Aabb(h, r) * 2);
             }
         }
         public Bounds bounds => WorldBox;
@@ -190,7 +188,7 @@ namespace UnityEngine
             else { _ignored.Remove((a, b)); _ignored.Remove((b, a)); }
         }
 
-        static List<Collider> Colliders() => Engine.AllRoots().SelectMany(r => r.Tree(false)).SelectMany(g => g._components.OfType<Collider>()).Where(c => c.Live).ToList();
+        static List<Collider> Colliders() => Engine.AllComponents().OfType<Collider>().Where(c => c.Live).ToList();
 
         static bool Pairs(Collider a, Collider b)
         {
@@ -209,7 +207,7 @@ namespace UnityEngine
         /// <summary>Bodies held in place: those joined, through any chain of joints, to the world or to a kinematic body.</summary>
         static HashSet<Rigidbody> Held(List<Rigidbody> bodies)
         {
-            var joints = Engine.AllRoots().SelectMany(r => r.Tree(false)).SelectMany(g => g._components.OfType<Joint>()).Where(j => !j._destroyed).ToList();
+            var joints = Engine.AllComponents().OfType<Joint>().ToList();
             var links = new Dictionary<Rigidbody, List<Rigidbody>>();
             var held = new HashSet<Rigidbody>(bodies.Where(b => b.isKinematic));
             foreach (var j in joints)
@@ -232,7 +230,7 @@ namespace UnityEngine
         static void Step()
         {
             var dt = Time.fixedDeltaTime;
-            var bodies = Engine.AllRoots().SelectMany(r => r.Tree(false)).SelectMany(g => g._components.OfType<Rigidbody>()).Where(b => !b._destroyed).ToList();
+            var bodies = Engine.AllComponents().OfType<Rigidbody>().ToList();
             var held = Held(bodies);
             var colliders = Colliders();
             foreach (var body in bodies)
@@ -414,7 +412,8 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
             => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, q);
 
-        static Vector3 Aabb(Vector3 half, Quaternion r)
+        /// <summary>Half extents of the axis-aligned box around a rotated box.</summary>
+        internal static Vector3 Aabb(Vector3 half, Quaternion r)
         {
             Vector3 ax = r * new Vector3(half.x, 0, 0), ay = r * new Vector3(0, half.y, 0), az = r * new Vector3(0, 0, half.z);
             return new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
@@ -483,7 +482,7 @@ namespace UnityEngine
         /// <summary>The nearest 2D collider along the ray; with no direction, one that holds the origin.</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
         {
-            var colliders = Engine.AllRoots().SelectMany(r => r.Tree(false)).SelectMany(g => g._components.OfType<Collider2D>()).Where(c => c.isActiveAndEnabled);
+            var colliders = Engine.AllComponents().OfType<Collider2D>().Where(c => c.isActiveAndEnabled);
             RaycastHit2D best = default;
             var dir = direction.normalized;
             foreach (var c in colliders)
