@@ -41,7 +41,8 @@ namespace Host
         /// <summary>The human's animator: the parameters Actor.Animator and SkinController drive, one idle state.</summary>
         static AnimatorController HumanController() => Controller(new[] { "Release", "Release2", "Complete", "Jump", "Cage", "Action", "Reward" }, new[] { "Grounded", "Dead" }, new[] { "Caught" }, new[] { "MoveSpeed" });
 
-        /// <summary>A character model as a skin: its animator on the Root joint, with head, pelvis (ragdoll bodies) and blood joints.</summary>
+        /// <summary>A character model as a skin: its animator on the Root joint, with head, pelvis (ragdoll bodies, saved kinematic
+        /// with colliders off, as Damager keeps them while the actor lives) and blood joints.</summary>
         public static GameObject Skin(string name) => Engine.Asset(name, model =>
         {
             model.AddComponent<JointSetter>().Set("_Joint", JointName.Root);
@@ -50,10 +51,14 @@ namespace Host
             head.transform.localPosition = new Vector3(0, 0.85f, 0);
             head.GetComponent<JointSetter>().Set("_Joint", JointName.Head);
             head.GetComponent<SphereCollider>().radius = 0.15f;
+            head.GetComponent<SphereCollider>().enabled = false;
+            head.GetComponent<Rigidbody>().isKinematic = true;
             var pelvis = Build.Go("Pelvis", model.transform, typeof(JointSetter), typeof(Rigidbody), typeof(BoxCollider));
             pelvis.transform.localPosition = new Vector3(0, 0.45f, 0);
             pelvis.GetComponent<JointSetter>().Set("_Joint", JointName.Pelvis);
             pelvis.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+            pelvis.GetComponent<BoxCollider>().enabled = false;
+            pelvis.GetComponent<Rigidbody>().isKinematic = true;
             Build.Go("Blood", model.transform, typeof(JointSetter)).GetComponent<JointSetter>().Set("_Joint", JointName.Blood);
             var body = Build.Go("Body", model.transform, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
             body.materials = new[] { new Material((Shader)null) { name = name } };

@@ -88,11 +88,13 @@ namespace Tests
         }
 
         [Fact]
-        public void BackReturnsToTheStage()
+        public void BackReturnsToTheStageWhichPlaysInTheEquippedSkin()
         {
-            OpenSkins();
+            OpenSkins(s => { s.GetAvatarData(2).Status = SaveManager.SkinData.StatusType.Unlock; s.Game.AvatarSkin.EquipNo = 2; });
             var stage = GameObject.Find("Stage");
             Assert.False(stage.transform.Find("Canvas").gameObject.activeSelf);
+            Click("SkinButton", Item(0));
+            Engine.Step();
             Click("SkinBack");
             Engine.Run(1);
             Assert.Equal(1, SceneManagement.SceneManager.sceneCount - (SceneManagement.SceneManager.GetSceneByName("DontDestroyOnLoad").IsValid() ? 1 : 0));
@@ -102,6 +104,13 @@ namespace Tests
             Click("TopStart");
             Engine.Run(0.5f);
             Assert.Equal(GameStatus.Play, Status());
+
+            Swipe(-2, 2.5f, -0.4f, 2.5f);
+            Engine.Run(8);
+            Assert.Equal(GameStatus.Result, Status());
+            var captive = Object.FindObjectOfType<LansaNo.App.Game.Actor.SkinChanger>().gameObject;
+            Assert.Equal("Skin0(Clone)", LansaNo.App.Game.Actor.JointSetter.GetJoint(captive, LansaNo.App.Game.Actor.JointName.Root).name);
+            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
     }
 }

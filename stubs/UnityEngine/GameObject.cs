@@ -73,9 +73,9 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type type) => Tree(false).SelectMany(g => g._components).FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
+        public Component GetComponentInChildren(Type type) => Searched(false).SelectMany(g => g._components).FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => Tree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => Searched(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 
         public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
@@ -86,6 +86,9 @@ namespace UnityEngine
                 if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
             return list.ToArray();
         }
+
+        /// <summary>What GetComponent(s)InChildren searches: this object always, as Unity's documentation says, then its descendants as Tree gives them.</summary>
+        IEnumerable<GameObject> Searched(bool includeInactive) => includeInactive || activeInHierarchy ? Tree(includeInactive) : new[] { this };
 
         /// <summary>This object and its descendants, depth first; inactive ones only when asked for.</summary>
         internal IEnumerable<GameObject> Tree(bool includeInactive)
