@@ -176,7 +176,7 @@ namespace Host
             var bars = Build.Go("Bars", cage.transform, typeof(BoxCollider));
             bars.GetComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
             var dummy = Build.Go("DummyAvatar", cage.transform);
-            cage.AddComponent<Cage>().Set("_DataAvatar", avatars).Set("_DummyAvatar", dummy.transform);
+            cage.AddComponent<Cage>().Set("_DataAvatar", avatars).Set("_DummyAvatar", dummy.transform).Set("_ShakePower", new Vector3(1, 0, 0));
         });
 
         /// <summary>An effect: a particle system that plays for a second.</summary>

@@ -265,6 +265,17 @@ namespace Tests
         }
 
         [Fact]
+        public void BlowAwayThrowsTheDeadCaptiveAlongItsPower()
+        {
+            Stage(0, stage => Prefabs.Zone("Fan", stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2), typeof(BlowAway)));
+            Cut();
+            var top = float.MinValue;
+            for (int i = 0; i < 90; i++) { Engine.Step(); top = Math.Max(top, Human.transform.position.y); }
+            Assert.False(Prov.IsAlive);
+            Assert.True(top > 2, "top " + top);
+        }
+
+        [Fact]
         public void GoalEnteredByAnEnemyCompletesNothing()
         {
             Stage(3, stage =>

@@ -74,10 +74,12 @@ namespace Tests
             Stage(0);
             Object.Destroy(GameObject.Find("Ledge"));
             var board = Prefabs.Block("Board", null, new Vector3(0, -1, 0), new Vector3(2, 1, 2));
-            board.AddComponent<Attribute>().Set("_Attrs", new[] { attr });
+            board.AddComponent<Ground>().Set("_Attr", attr).Set("_IsDynamicFriction", true).Set("_DynamicFriction", 0.1f);
             Engine.Step();
             Cut();
             Engine.Run(1.5f);
+            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+            Assert.Equal(0.1f, board.GetComponent<UnityEngine.Collider>().material.dynamicFriction);
             Assert.Equal(lands, Prov.IsGrounded);
             Assert.Equal(lands ? ActionStatus.Move : ActionStatus.Air, Prov.GetActionStatus);
         }

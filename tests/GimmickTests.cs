@@ -400,17 +400,23 @@ namespace Tests
         {
             Stage(4, stage =>
             {
-                var rig = Build.Go("SpearRig", stage);
-                rig.SetActive(false);
-                var spear = Build.Go("Spear", rig.transform, typeof(Rigidbody), typeof(SphereCollider));
-                spear.transform.position = new Vector3(-3, 0, 0);
-                spear.GetComponent<SphereCollider>().isTrigger = true;
-                spear.GetComponent<SphereCollider>().radius = 0.1f;
-                Build.Go("Trail", spear.transform, typeof(TrailRenderer));
-                var tip = Prefabs.Zone("Tip", spear.transform, Vector3.zero, new Vector3(0.2f, 0.2f, 0.2f), typeof(Dead));
-                rig.AddComponent<Sticker>().Set("_Rigid", spear.GetComponent<Rigidbody>()).Set("_Dead", tip.GetComponent<Dead>()).Set("_UnionObjects", new List<GameObject>());
-                rig.AddComponent<LookAtVelocity>().Set("_Rigid", spear.GetComponent<Rigidbody>());
-                rig.SetActive(true);
+                void Spear(string name, float x)
+                {
+                    var rig = Build.Go(name + "Rig", stage);
+                    rig.SetActive(false);
+                    var spear = Build.Go(name, rig.transform, typeof(Rigidbody), typeof(SphereCollider));
+                    spear.transform.position = new Vector3(x, 0, 0);
+                    spear.GetComponent<SphereCollider>().isTrigger = true;
+                    spear.GetComponent<SphereCollider>().radius = 0.1f;
+                    Build.Go("Trail", spear.transform, typeof(TrailRenderer));
+                    var tip = Prefabs.Zone("Tip", spear.transform, Vector3.zero, new Vector3(0.2f, 0.2f, 0.2f), typeof(Dead));
+                    rig.AddComponent<Sticker>().Set("_Rigid", spear.GetComponent<Rigidbody>()).Set("_Dead", tip.GetComponent<Dead>()).Set("_UnionObjects", new List<GameObject>());
+                    rig.AddComponent<LookAtVelocity>().Set("_Rigid", spear.GetComponent<Rigidbody>());
+                    rig.SetActive(true);
+                }
+                Spear("Spear", -3);
+                Spear("CrateSpear", -1.5f);
+                Build.Go("Crate", stage, typeof(Rigidbody), typeof(BoxCollider)).transform.position = new Vector3(-1.5f, -3, 0);
             });
             var spear = GameObject.Find("Spear");
             Engine.Run(0.3f);
@@ -420,38 +426,40 @@ namespace Tests
             Assert.False(spear.transform.Find("Tip").gameObject.activeSelf);
             Assert.False(spear.GetComponentInChildren<TrailRenderer>().enabled);
             Assert.InRange(spear.transform.position.y, -3.6f, -3.0f);
+            var stuck = GameObject.Find("CrateSpear");
+            Assert.Same(GameObject.Find("Crate").GetComponent<Rigidbody>(), stuck.GetComponent<FixedJoint>().connectedBody);
+            Assert.InRange(stuck.transform.position.y, -2.5f, -1.9f);
         }
 
         [Fact]
-        public void SpinningAndPullingBodiesAndTheCrushingBall()
+        public void WheelTurnsAtItsSpeedAndItsDetectorStaysUpright()
+        {
+            Stage(4, stage =>
+            {
+                var wheel = Build.Go("Wheel", stage, typeof(Rigidbody), typeof(Rotation), typeof(Fixer));
+                wheel.GetComponent<Rigidbody>().useGravity = false;
+                wheel.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePosition;
+                wheel.GetComponent<Rotation>().Set("_Rigid", wheel.GetComponent<Rigidbody>()).Set("_Speed", -2f);
+                wheel.GetComponent<Fixer>().Set("_Detection", Build.Go("Detection", wheel.transform).transform);
+            });
+            var wheel = GameObject.Find("Wheel").transform;
+            var turned = wheel.eulerAngles.z;
+            Engine.Run(1);
+            Assert.InRange((wheel.eulerAngles.z - turned + 540) % 360 - 180, -2 * Mathf.Rad2Deg - 1, -2 * Mathf.Rad2Deg + 1);
+            Assert.Equal(1f, GameObject.Find("Detection").transform.up.y, 3);
+        }
+
+        [Fact]
+        public void CrushingBallTipsOverAfterItsKill()
         {
             Stage(0, stage =>
             {
-                var wheel = Build.Go("Wheel", stage, typeof(Rigidbody), typeof(Rotation));
-                wheel.GetComponent<Rigidbody>().isKinematic = true;
-                wheel.GetComponent<Rotation>().Set("_Rigid", wheel.GetComponent<Rigidbody>()).Set("_Speed", -2f);
-                var puller = Build.Go("Puller", stage, typeof(Rigidbody), typeof(Puller));
-                puller.GetComponent<Rigidbody>().useGravity = false;
-                puller.GetComponent<Puller>().Set("_PowerCurve", AnimationCurve.Linear(0, 1, 2, 1)).Set("_IntervalSec", 0f);
-                var fixer = Build.Go("Fixer", stage, typeof(Fixer));
-                fixer.transform.rotation = Quaternion.Euler(0, 0, 30);
-                fixer.GetComponent<Fixer>().Set("_Detection", Build.Go("Detection", fixer.transform).transform);
                 var ball = Prefabs.Zone("Ball", stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2), typeof(Gizaball));
                 var dead = ball.GetComponent<BoxCollider>();
                 var body2 = Build.Go("Rolled", ball.transform, typeof(BoxCollider)).GetComponent<BoxCollider>();
                 body2.enabled = false;
                 ball.GetComponent<Gizaball>().Set("_Dead", dead).Set("_Body2", body2);
             });
-            Engine.Run(0.2f);
-            Assert.Equal(new Vector3(0, 0, -2), GameObject.Find("Wheel").GetComponent<Rigidbody>().angularVelocity);
-            var pulled = GameObject.Find("Puller").GetComponent<Rigidbody>();
-            Assert.True(pulled.angularVelocity.z > 0);
-            ((IRopeChain)pulled.GetComponent<Puller>()).Cut();
-            var spin = pulled.angularVelocity.z;
-            Engine.Run(0.2f);
-            Assert.Equal(spin, pulled.angularVelocity.z);
-            Assert.Equal(0f, GameObject.Find("Detection").transform.eulerAngles.z, 1);
-
             Cut();
             Engine.Run(1);
             Assert.False(Prov.IsAlive);

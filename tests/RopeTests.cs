@@ -104,20 +104,28 @@ namespace Tests
         }
 
         [Fact]
-        public void CutOfOneOfTwoWeldedRopesSetsTheOtherLooseButKeepsTheCrate()
+        public void CutOfOneOfTwoWeldedRopesSetsTheOtherLooseAndStopsItsPullerButKeepsTheCrate()
         {
             Ropes(() =>
             {
                 var crate = Crate(0);
                 Rope("Left", -1, crate);
-                Rope("Right", 1, crate);
+                var puller = new GameObject("Puller", typeof(Rigidbody), typeof(Puller));
+                puller.transform.SetParent(Rope("Right", 1, crate).transform);
+                puller.GetComponent<Rigidbody>().useGravity = false;
+                puller.GetComponent<Puller>().Set("_PowerCurve", AnimationCurve.Linear(0, 1, 2, 1)).Set("_IntervalSec", 0f);
             });
             var right = GameObject.Find("Right").GetComponentsInChildren<RopeChain>(true);
+            var pulled = GameObject.Find("Puller").GetComponent<Rigidbody>();
             Assert.False(right.Last().GetComponent<Collider>().enabled);
+            Assert.True(pulled.angularVelocity.z > 0);
+            Assert.NotEqual(0f, pulled.transform.eulerAngles.z);
             Swipe(-1.5f, 2.5f, -0.5f, 2.5f);
             Assert.NotNull(GameObject.Find("Rope(Clone)"));
             Assert.True(right.Last().GetComponent<Collider>().enabled);
+            var spin = pulled.angularVelocity.z;
             Engine.Run(2);
+            Assert.True(pulled.angularVelocity.z < spin);
             Assert.Equal(1.3f, GameObject.Find("Crate").transform.position.y, 2);
         }
 

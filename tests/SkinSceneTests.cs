@@ -83,6 +83,9 @@ namespace Tests
             var video = save.Game.AvatarSkin.Skins.Where(s => s.No >= 2 && s.No < 8).ToList();
             Assert.Single(video);
             Assert.Equal(video[0].No, save.Game.AvatarSkin.EquipNo);
+            var worn = GameObject.Find("Stage").GetComponentInChildren<LansaNo.App.Game.Actor.SkinChanger>(true).GetComponentInChildren<SkinnedMeshRenderer>(true);
+            Assert.Equal("Skin" + video[0].No, worn.materials.Single().name);
+            Assert.Null(worn.materials.Single().shader);
             Assert.Equal(1, save.Game.AvatarSkin.GARandomRewardCount);
             Assert.Single(Log, "GAUtility.SendRewardRandom 1");
         }

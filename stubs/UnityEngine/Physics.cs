@@ -1,8 +1,9 @@
 // Stand-in for Unity's 3D physics: a plain one, not an engine. Bodies that no joint chain ties to
 // a fixed anchor fall under gravity, move by their velocity and stop on the solid colliders they
-// land on; every collider is its world box (axis-aligned around its rotated shape); contacts and
-// trigger overlaps reach the code as Unity's messages; the queries answer from the same boxes.
-// No rotation dynamics.
+// land on; forces and torques gathered between steps act at the next step; bodies turn by their
+// angular velocity; a FixedJoint carries its body with the connected one; every collider is its
+// world box (axis-aligned around its rotated shape); contacts and trigger overlaps reach the code
+// as Unity's messages; the queries answer from the same boxes. Contacts give no torque.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +30,8 @@ namespace UnityEngine
         public RigidbodyConstraints constraints;
         public CollisionDetectionMode collisionDetectionMode;
         internal Vector3? _moveTo;
+        /// <summary>Velocity and angular velocity changes gathered by AddForce/AddTorque until the next step.</summary>
+        internal Vector3 _dv, _dw;
         public bool freezeRotation
         {
             get => (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation;
@@ -40,16 +43,23 @@ namespace UnityEngine
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (isKinematic) return;
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force * Time.fixedDeltaTime / Math.Max(mass, 1e-6f); break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / Math.Max(mass, 1e-6f); break;
-                default: velocity += force; break;
-            }
+            if (!isKinematic) _dv += Change(force, mode, Vector3.one * mass);
         }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += torque; }
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+            if (isKinematic) return;
+            // The inertia of a solid box the size of the body's colliders (a unit box without any).
+            var own = GetComponentsInChildren<Collider>().Where(c => c.Live && c.attachedRigidbody == this).Select(c => c.WorldBox).ToList();
+            var s = own.Count == 0 ? Vector3.one : own.Select(b => b.max).Aggregate(Vector3.Max) - own.Select(b => b.min).Aggregate(Vector3.Min);
+            var i = new Vector3(s.y * s.y + s.z * s.z, s.x * s.x + s.z * s.z, s.x * s.x + s.y * s.y) * (mass / 12);
+            _dw += Change(torque, mode, i);
+        }
+        /// <summary>The change of velocity that a force or torque makes in one step, given the mass or inertia.</summary>
+        static Vector3 Change(Vector3 f, ForceMode mode, Vector3 inertia)
+        {
+            if (mode == ForceMode.Force || mode == ForceMode.Impulse) f = new Vector3(f.x / Math.Max(inertia.x, 1e-6f), f.y / Math.Max(inertia.y, 1e-6f), f.z / Math.Max(inertia.z, 1e-6f));
+            return mode == ForceMode.Force || mode == ForceMode.Acceleration ? f * Time.fixedDeltaTime : f;
+        }
         public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(new Vector3(x, y, z), mode);
         public void AddExplosionForce(float force, Vector3 explosionPosition, float radius)
         {
@@ -64,7 +74,18 @@ namespace UnityEngine
         [SerializeField] bool _enabled = true;
         public bool enabled { get => _enabled; set => _enabled = value; }
         public bool isTrigger;
-        public PhysicMaterial material { get; set; }
+        [SerializeField] PhysicMaterial _material;
+        bool _ownMaterial;
+        /// <summary>The collider's own copy of its material, made on first use, as Unity's getter hands it out.</summary>
+        public PhysicMaterial material
+        {
+            get
+            {
+                if (!_ownMaterial) { _material = _material == null ? new PhysicMaterial() : Instantiate(_material); _ownMaterial = true; }
+                return _material;
+            }
+            set { _material = value; _ownMaterial = false; }
+        }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>() is Rigidbody r && r ? r : null;
         internal bool Live => !_destroyed && _enabled && gameObject.activeInHierarchy;
         /// <summary>Half size and centre in local space.</summary>
@@ -122,6 +143,10 @@ namespace UnityEngine
         public bool autoConfigureConnectedAnchor = true, enableCollision;
         public Vector3 anchor, connectedAnchor, axis = Vector3.right;
         public float connectedMassScale = 1, massScale = 1, breakForce = float.PositiveInfinity, breakTorque = float.PositiveInfinity;
+        /// <summary>The connected body that a FixedJoint holds this one to, and where, in that body's frame.</summary>
+        internal Rigidbody _pinnedTo;
+        internal Vector3 _pinPosition;
+        internal Quaternion _pinRotation;
     }
     public class FixedJoint : Joint { }
     public struct JointLimits { public float min, max, bounciness; }
@@ -233,11 +258,18 @@ namespace UnityEngine
             var bodies = Engine.AllComponents().OfType<Rigidbody>().ToList();
             var held = Held(bodies);
             var colliders = Colliders();
+            var welds = Engine.AllComponents().OfType<FixedJoint>().Where(j => j.connectedBody != null && j.connectedBody.gameObject.activeInHierarchy && j.GetComponent<Rigidbody>() is Rigidbody r && !r.isKinematic).ToList();
+            var followers = new HashSet<Rigidbody>(welds.Select(j => j.GetComponent<Rigidbody>()));
             foreach (var body in bodies)
             {
+                var (dv, dw) = (body._dv, body._dw);
+                body._dv = body._dw = Vector3.zero;
                 if (body._moveTo is Vector3 to) { body.transform.position = to; body._moveTo = null; if (body.isKinematic) continue; }
+                if (followers.Contains(body)) continue;
+                if (!body.isKinematic && !HasFreeAncestor(body, held)) Turn(body, body.angularVelocity + dw, dt);
                 if (held.Contains(body)) { if (!body.isKinematic) body.velocity = Vector3.zero; continue; }
                 if (HasFreeAncestor(body, held)) continue;
+                body.velocity += dv;
                 if (body.useGravity) body.velocity += gravity * dt;
                 if (body.drag > 0) body.velocity *= 1 / (1 + body.drag * dt);
                 var c = body.constraints;
@@ -248,7 +280,39 @@ namespace UnityEngine
                 body.velocity = v;
                 Move(body, v * dt, colliders);
             }
+            foreach (var j in welds) Follow(j.GetComponent<Rigidbody>(), j);
             Contacts(colliders);
+        }
+
+        /// <summary>Unity's default Rigidbody.maxAngularVelocity, in radians per second.</summary>
+        const float MaxAngularVelocity = 7;
+
+        /// <summary>Turns a body by its angular velocity (frozen axes excepted, angular drag and Unity's speed limit applied).</summary>
+        static void Turn(Rigidbody body, Vector3 w, float dt)
+        {
+            var c = body.constraints;
+            if ((c & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0;
+            if ((c & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0;
+            if ((c & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0;
+            w *= 1 / (1 + body.angularDrag * dt);
+            if (w.magnitude > MaxAngularVelocity) w = w.normalized * MaxAngularVelocity;
+            body.angularVelocity = w;
+            if (w.sqrMagnitude > 0) body.transform.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w.normalized) * body.transform.rotation;
+        }
+
+        /// <summary>Keeps a FixedJoint's body where it was, in the connected body's frame, when the joint first held it.</summary>
+        static void Follow(Rigidbody body, Joint joint)
+        {
+            var to = joint.connectedBody.transform;
+            if (joint._pinnedTo != joint.connectedBody)
+            {
+                joint._pinnedTo = joint.connectedBody;
+                joint._pinPosition = to.InverseTransformPoint(body.position);
+                joint._pinRotation = Quaternion.Inverse(to.rotation) * body.rotation;
+            }
+            body.transform.position = to.TransformPoint(joint._pinPosition);
+            body.transform.rotation = to.rotation * joint._pinRotation;
+            body.velocity = joint.connectedBody.velocity;
         }
 
         static bool HasFreeAncestor(Rigidbody body, HashSet<Rigidbody> held)

@@ -20,7 +20,7 @@ namespace UnityEngine
         public Color color = Color.white;
         Material() { }
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; }
+        public Material(Material source) { name = source.name; shader = source.shader; color = source.color; foreach (var v in source._values) _values[v.Key] = v.Value; }
         public void SetFloat(string name, float value) => _values[name] = value;
         public void SetVector(string name, Vector4 value) => _values[name] = value;
         public void SetMatrix(string name, Matrix4x4 value) => _values[name] = value;
@@ -40,8 +40,18 @@ namespace UnityEngine
         public bool enabled = true;
         public int sortingOrder;
         public string sortingLayerName = "Default";
-        /// <summary>Each renderer's own copies, as Unity hands them out.</summary>
-        public Material[] materials = new Material[0];
+        [SerializeField] Material[] _materials = new Material[0];
+        bool _ownMaterials;
+        /// <summary>Each renderer's own copies of the materials given to it, made on first use, as Unity hands them out.</summary>
+        public Material[] materials
+        {
+            get
+            {
+                if (!_ownMaterials) { _materials = _materials.Select(m => m == null ? null : new Material(m)).ToArray(); _ownMaterials = true; }
+                return _materials.ToArray();
+            }
+            set { _materials = value.ToArray(); _ownMaterials = false; }
+        }
         public Material material { get => materials.FirstOrDefault(); set => materials = new[] { value }; }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
         public void SetPropertyBlock(MaterialPropertyBlock block) { }
