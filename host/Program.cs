@@ -46,6 +46,7 @@ namespace Host
                 case "drag": Drag(new Vector3(F(w[1]), F(w[2])), new Vector3(F(w[3]), F(w[4]))); break;
                 case "tap": Drag(new Vector3(F(w[1]), F(w[2])), new Vector3(F(w[1]), F(w[2]))); break;
                 case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
+                case "type": Type(w[1], string.Join(" ", w, 2, w.Length - 2)); break;
                 default: Console.WriteLine("? unknown command: " + w[0]); break;
             }
         }
@@ -55,6 +56,15 @@ namespace Host
         {
             var button = Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == name);
             if (button == null || !UnityEngine.EventSystems.EventSystem.Tap(button.gameObject)) Console.WriteLine("? no button to press: " + name);
+            Engine.Step();
+        }
+
+        /// <summary>Types the text into the active input field of that name.</summary>
+        static void Type(string name, string text)
+        {
+            var field = Object.FindObjectsOfType<UnityEngine.UI.InputField>().FirstOrDefault(f => f.name == name);
+            if (field == null) Console.WriteLine("? no input field: " + name);
+            else field.text = text;
             Engine.Step();
         }
 
@@ -81,12 +91,14 @@ namespace Host
             Engine.Step();
         }
 
-        /// <summary>Prints the loaded scenes and their active objects.</summary>
+        /// <summary>Prints the loaded scenes and their active objects, then the objects kept across scenes.</summary>
         static void Show()
         {
-            for (int i = 0; i < SceneManager.sceneCount; i++)
+            var scenes = Enumerable.Range(0, SceneManager.sceneCount).Select(SceneManager.GetSceneAt).ToList();
+            // The kept objects sit in a scene of their own, which SceneManager does not list.
+            scenes.AddRange(Object.FindObjectsOfType<Transform>().Select(t => t.gameObject.scene).Where(s => s.name == "DontDestroyOnLoad").Take(1));
+            foreach (var scene in scenes)
             {
-                var scene = SceneManager.GetSceneAt(i);
                 Console.WriteLine("scene " + scene.name + " (" + scene.buildIndex + ")");
                 foreach (var root in scene.GetRootGameObjects()) Show(root.transform, 1);
             }
@@ -95,8 +107,8 @@ namespace Host
         static void Show(Transform t, int depth)
         {
             if (!t.gameObject.activeSelf) return;
-            var text = t.GetComponent<UnityEngine.UI.Text>();
-            Console.WriteLine(new string(' ', depth * 2) + t.name + (text != null ? " \"" + text.text + "\"" : ""));
+            var text = t.GetComponent<UnityEngine.UI.Text>()?.text ?? t.GetComponent<UnityEngine.UI.InputField>()?.text;
+            Console.WriteLine(new string(' ', depth * 2) + t.name + (text != null ? " \"" + text + "\"" : ""));
             foreach (Transform c in t) Show(c, depth + 1);
         }
     }

@@ -50,13 +50,12 @@ namespace Host
             GameTest();
         }
 
-        /// <summary>The stage-jump panel, hidden until opened.</summary>
+        /// <summary>The stage-jump panel, shown, as its scene holds it.</summary>
         static void GameTest()
         {
             var test = Build.Ui("GameTest", null);
             test.SetActive(false);
             var panel = Build.Ui("TestPanel", test.transform);
-            panel.SetActive(false);
             test.AddComponent<GameTest>().Set("root", panel)
                 .Set("_TextFps", Build.Ui("Fps", panel.transform, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>())
                 .Set("inputStageNo", Build.Ui("StageNoInput", panel.transform, typeof(UnityEngine.UI.InputField)).GetComponent<UnityEngine.UI.InputField>())

@@ -25,10 +25,11 @@ namespace Tests
             Restart();
         }
 
-        /// <summary>Stops the player and starts it again on the same device.</summary>
+        /// <summary>Stops the player and starts it again on the same device (the test panel's choice is gone).</summary>
         protected void Restart()
         {
             Engine.Reset();
+            GameTest.StageNoSelected = -1;
             Android.Device.Root = DeviceRoot;
             Application.persistentDataPath = Path.Combine(DeviceRoot, "persistent");
             Host.Scenes.Register();

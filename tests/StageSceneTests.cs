@@ -112,6 +112,30 @@ namespace Tests
         }
 
         [Fact]
+        public void TestPanelPicksTheNextStageOrCloses()
+        {
+            GameController.Transition = GameController.TransitionType.None;
+            Stage();
+            var panel = GameObject.Find("TestPanel");
+            var input = panel.GetComponentInChildren<InputField>();
+            input.text = "9";
+            Click("TestOK");
+            Assert.Equal("", input.text);
+            Assert.True(panel.activeSelf);
+            input.text = "1";
+            Click("TestOK");
+            Assert.False(panel.activeSelf);
+            CutCaptive();
+            Engine.Run(3);
+            Assert.Equal(1, SaveManager.Instance.Game.PlayingStageNo);
+
+            Restart();
+            Stage();
+            Click("TestCancel");
+            Assert.False(GameObject.Find("GameTest").transform.Find("TestPanel").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void RewardOffersTheFirstSkinAndTheVideoUnlocksIt()
         {
             GameController.Transition = GameController.TransitionType.None;

@@ -204,14 +204,12 @@ namespace UnityEngine.EventSystems
         /// <summary>
         /// A tap on the object, as the input module sends it (stand-in only): pointer down, up and
         /// click, each to the nearest object up the hierarchy that handles it. Nothing happens
-        /// unless the object is active, its scene's EventSystem is enabled and no CanvasGroup
-        /// above it blocks raycasts.
+        /// unless the object is active, an EventSystem of a loaded scene is enabled (as in Unity,
+        /// the current one serves every scene) and no CanvasGroup above it blocks raycasts.
         /// </summary>
         public static bool Tap(GameObject target)
         {
-            if (target == null || !target.activeInHierarchy) return false;
-            var es = target.scene.GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<EventSystem>(true)).FirstOrDefault();
-            if (es == null || !es.isActiveAndEnabled) return false;
+            if (target == null || !target.activeInHierarchy || current == null) return false;
             if (target.GetComponentsInParent<CanvasGroup>().Any(g => !g.blocksRaycasts)) return false;
             var data = new PointerEventData { position = Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(target.transform.position) : Vector2.zero, pointerPress = target };
             Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));
