@@ -81,7 +81,7 @@ namespace Tests
             Engine.Run(1.5f);
             Assert.Equal(new[] { ActionStatus.Caught, ActionStatus.Air, ActionStatus.Ground, ActionStatus.Move }, actions);
             Assert.Equal(-0.5f, Human.transform.position.y, 2);
-            var rope = Human.GetComponent<RopeFixer>().Get<GameObject>("_Rope");
+            var rope = GameObject.Find("HumanRope");
             Assert.Null(rope.transform.parent);
             Engine.Run(1.5f);
             Assert.False(rope.activeSelf);
@@ -238,7 +238,7 @@ namespace Tests
         [Fact]
         public void DeadlyHitKillsTheCaptiveAndEndsTheGame()
         {
-            Stage(0, stage => Prefabs.Spikes(stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2)));
+            Stage(0, stage => TestPrefabs.Spikes(stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2)));
             Cut();
             Engine.Run(1);
             Assert.Equal(LansaNo.App.Game.Actor.Status.Dead, Prov.GetStatus);

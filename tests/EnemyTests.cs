@@ -20,7 +20,7 @@ namespace Tests
     {
         static GameObject Gunman(Transform stage, float x)
         {
-            var enemy = (GameObject)Object.Instantiate(Prefabs.Gunman(Prefabs.Bullet()), stage);
+            var enemy = (GameObject)Object.Instantiate(TestPrefabs.Gunman(TestPrefabs.Bullet()), stage);
             enemy.transform.position = new Vector3(x, -3.5f, 0);
             return enemy;
         }
@@ -59,7 +59,7 @@ namespace Tests
         [InlineData(Identifier.Human, false)]
         public void AttackerSparesItsOwnerKind(Identifier owner, bool kills)
         {
-            Stage(0, stage => Prefabs.Spikes(stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2)));
+            Stage(0, stage => TestPrefabs.Spikes(stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2)));
             GameObject.Find("Spikes").GetComponent<Dead>().OwnerId = owner;
             Cut();
             Engine.Run(1);
@@ -143,7 +143,7 @@ namespace Tests
         {
             Stage(0, stage =>
             {
-                var brute = (GameObject)Object.Instantiate(Prefabs.Gunman(Prefabs.Bullet()), stage);
+                var brute = (GameObject)Object.Instantiate(TestPrefabs.Gunman(TestPrefabs.Bullet()), stage);
                 brute.name = "Brute";
                 Object.DestroyImmediate(brute.GetComponent<LansaNo.App.Game.Enemy.Attacker>());
                 Object.DestroyImmediate(brute.transform.Find("Gun").gameObject);
@@ -171,7 +171,7 @@ namespace Tests
                 var rig = Build.Go("Rig", stage);
                 var rope = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), rig.transform);
                 rope.transform.position = new Vector3(3, 3, 0);
-                var gorilla = (GameObject)Object.Instantiate(Prefabs.Gunman(Prefabs.Bullet()), rig.transform);
+                var gorilla = (GameObject)Object.Instantiate(TestPrefabs.Gunman(TestPrefabs.Bullet()), rig.transform);
                 gorilla.name = "Gorilla";
                 gorilla.transform.position = new Vector3(3, 0.8f, 0);
                 gorilla.AddComponent<LansaNo.App.Game.Enemy.Gorilla>().Set("_IsFixedRope", true);
@@ -210,7 +210,7 @@ namespace Tests
         {
             Stage(4, stage =>
             {
-                var enemy = (GameObject)Object.Instantiate(Prefabs.Gunman(Prefabs.Bullet()), stage);
+                var enemy = (GameObject)Object.Instantiate(TestPrefabs.Gunman(TestPrefabs.Bullet()), stage);
                 enemy.transform.position = new Vector3(-4, -3.5f, 0);
                 Object.DestroyImmediate(enemy.transform.Find("Gun").gameObject);
                 var hand = enemy.transform.Find("Model/RightHand");
@@ -251,7 +251,7 @@ namespace Tests
         {
             Stage(4, stage =>
             {
-                var enemy = (GameObject)Object.Instantiate(Prefabs.Gunman(Prefabs.Bullet()), stage);
+                var enemy = (GameObject)Object.Instantiate(TestPrefabs.Gunman(TestPrefabs.Bullet()), stage);
                 enemy.name = "Boarded";
                 enemy.SetActive(false);
                 enemy.transform.position = new Vector3(-4, -3.5f, 0);
@@ -350,7 +350,7 @@ namespace Tests
             {
                 foreach (var (name, x) in new[] { ("Guard", -5f), ("Walker", 1f) })
                 {
-                    var enemy = (GameObject)Object.Instantiate(Prefabs.Gunman(Prefabs.Bullet()), stage);
+                    var enemy = (GameObject)Object.Instantiate(TestPrefabs.Gunman(TestPrefabs.Bullet()), stage);
                     enemy.name = name;
                     enemy.transform.position = new Vector3(x, -3.5f, 0);
                     Object.DestroyImmediate(enemy.GetComponent<LansaNo.App.Game.Enemy.Attacker>());

@@ -107,7 +107,7 @@ namespace Tests
                 cannon.GetComponent<Animator>().runtimeAnimatorController = Actions();
                 var muzzle = Build.Go("Muzzle", cannon.transform).transform;
                 muzzle.rotation = Quaternion.LookRotation(Vector3.right);
-                cannon.GetComponent<Cannon>().Set("_Muzzle", muzzle).Set("_PrefabShell", Prefabs.Bullet()).Set("_Interval", 10f);
+                cannon.GetComponent<Cannon>().Set("_Muzzle", muzzle).Set("_PrefabShell", TestPrefabs.Bullet()).Set("_Interval", 10f);
             });
             var cannon = GameObject.Find("Cannon").GetComponent<Animator>();
             Engine.Run(0.5f);
@@ -331,7 +331,7 @@ namespace Tests
                 anim.GetComponent<Animator>().runtimeAnimatorController = Triggers("Breaking");
                 Build.Go("Barrel", anim.transform, typeof(MeshRenderer));
                 var cannon = Build.Go("Gun", rig.transform, typeof(Cannon));
-                cannon.GetComponent<Cannon>().Set("_Muzzle", cannon.transform).Set("_PrefabShell", Prefabs.Bullet());
+                cannon.GetComponent<Cannon>().Set("_Muzzle", cannon.transform).Set("_PrefabShell", TestPrefabs.Bullet());
                 rig.AddComponent<BreakCannon>().Set("_RigidCannon", body.GetComponent<Rigidbody>()).Set("_Anim", anim.GetComponent<Animator>())
                     .Set("_Board", Build.Go("Board", rig.transform)).Set("_Cannon", cannon.GetComponent<Cannon>()).Set("_BreakBoad", Build.Go("BrokenBoard", rig.transform))
                     .Set("_MatTransparent", new Material((Shader)null)).Set("_PrefabEffect", Engine.Asset("Debris", d => d.AddComponent<ParticleSystem>()));

@@ -62,7 +62,7 @@ namespace Tests
             Assert.Equal(new[] { rope }, cuts);
             Assert.True(human.GetComponent<LansaNo.App.Game.Actor.Provider>().IsFine);
             var loose = GameObject.Find("Rope(Clone)");
-            Assert.Equal(human.GetComponent<RopeFixer>().Get<GameObject>("_Rope").GetComponent<Rigidbody>(), loose.GetComponent<HingeJoint>().connectedBody);
+            Assert.Equal(GameObject.Find("HumanRope").GetComponent<Rigidbody>(), loose.GetComponent<HingeJoint>().connectedBody);
             Assert.Equal(2, rope.GetComponentsInChildren<RopeChain>().Length);
             Engine.Run(1);
             Assert.Equal(-0.5f, human.transform.position.y, 2);

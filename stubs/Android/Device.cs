@@ -128,6 +128,5 @@ namespace Android
         readonly string _path;
         public JavaFile(string path) { _path = path; }
         public string getCanonicalPath() => Path.GetFullPath(_path);
-        public string getAbsolutePath() => _path;
     }
 }

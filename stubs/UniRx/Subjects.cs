@@ -32,7 +32,6 @@ namespace UniRx
             get => _inner.Value;
             set { if (!EqualityComparer<T>.Default.Equals(_inner.Value, value)) _inner.OnNext(value); }
         }
-        public void SetValueAndForceNotify(T value) => _inner.OnNext(value);
         public IDisposable Subscribe(IObserver<T> observer) => _inner.Subscribe(observer);
         public void Dispose() => _inner.OnCompleted();
         public override string ToString() => Value?.ToString() ?? "null";

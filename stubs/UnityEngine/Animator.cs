@@ -61,7 +61,6 @@ namespace UnityEngine
         public bool loop => state?.loop ?? false;
         public bool IsName(string name) => state != null && (state.name == name || name.EndsWith("." + state.name));
         public bool IsTag(string tag) => state != null && state.tag == tag;
-        public int shortNameHash => Animator.StringToHash(state?.name ?? "");
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -76,10 +75,9 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1;
         public bool keepAnimatorControllerStateOnDisable;
-        public bool applyRootMotion;
 
-        readonly Dictionary<int, object> _values = new Dictionary<int, object>();
-        readonly HashSet<int> _triggers = new HashSet<int>();
+        internal readonly Dictionary<int, object> _values = new Dictionary<int, object>();
+        internal readonly HashSet<int> _triggers = new HashSet<int>();
         List<StateMachineBehaviour> _behaviours;
         AnimatorState _state;
         float _time;
@@ -111,15 +109,10 @@ namespace UnityEngine
         public void SetTrigger(int id) => _triggers.Add(id);
         public void SetBool(string name, bool value) => _values[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => _values[id] = value;
-        public bool GetBool(string name) => _values.TryGetValue(StringToHash(name), out var v) && (bool)v;
         public void SetFloat(string name, float value) => _values[StringToHash(name)] = value;
         public void SetFloat(int id, float value) => _values[id] = value;
-        public float GetFloat(string name) => _values.TryGetValue(StringToHash(name), out var v) ? (float)v : 0;
         public void SetInteger(string name, int value) => _values[StringToHash(name)] = value;
         public void SetInteger(int id, int value) => _values[id] = value;
-        public int GetInteger(string name) => _values.TryGetValue(StringToHash(name), out var v) ? (int)v : 0;
-        /// <summary>Whether the trigger is set and not yet taken by a transition (stand-in only).</summary>
-        public bool IsTriggerSet(string name) => _triggers.Contains(StringToHash(name));
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

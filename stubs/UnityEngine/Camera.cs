@@ -18,9 +18,6 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5;
         public float fieldOfView = 60;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000;
-        public Color backgroundColor;
-        public int cullingMask = -1;
         public RenderTexture targetTexture;
 
         public static Camera main => Engine.FindObjects(typeof(Camera)).Cast<Camera>().Where(c => c.enabled && c.CompareTag("MainCamera")).OrderByDescending(c => c.depth).FirstOrDefault();

@@ -56,9 +56,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isPlaying => true;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.ChineseSimplified;
-        public static string version => "1.0";
-        public static string identifier => Android.Device.PackageName;
 
         /// <summary>The app's data folder. On this stand-in the host and tests may point it elsewhere.</summary>
         public static string persistentDataPath

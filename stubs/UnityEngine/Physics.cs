@@ -26,7 +26,7 @@ namespace UnityEngine
     {
         public Vector3 velocity, angularVelocity, centerOfMass;
         public float mass = 1, drag, angularDrag = 0.05f;
-        public bool useGravity = true, isKinematic, detectCollisions = true;
+        public bool useGravity = true, isKinematic;
         public RigidbodyConstraints constraints;
         public CollisionDetectionMode collisionDetectionMode;
         internal Vector3? _moveTo;
@@ -120,40 +120,22 @@ namespace UnityEngine
         public float radius = 0.5f;
         internal override (Vector3, Vector3) Local => (center, Vector3.one * radius);
     }
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f, height = 2;
-        public int direction = 1;
-        internal override (Vector3, Vector3) Local
-        {
-            get { var h = Vector3.one * radius; h[direction] = Math.Max(radius, height / 2); return (center, h); }
-        }
-    }
-    /// <summary>A mesh collider is the unit box of its object.</summary>
-    public class MeshCollider : Collider
-    {
-        public bool convex;
-        public Mesh sharedMesh;
-    }
 
     public class Joint : Component
     {
         public Rigidbody connectedBody;
-        public bool autoConfigureConnectedAnchor = true, enableCollision;
-        public Vector3 anchor, connectedAnchor, axis = Vector3.right;
-        public float connectedMassScale = 1, massScale = 1, breakForce = float.PositiveInfinity, breakTorque = float.PositiveInfinity;
+        public bool autoConfigureConnectedAnchor = true;
+        public Vector3 connectedAnchor;
+        public float connectedMassScale = 1;
         /// <summary>The connected body that a FixedJoint holds this one to, and where, in that body's frame.</summary>
         internal Rigidbody _pinnedTo;
         internal Vector3 _pinPosition;
         internal Quaternion _pinRotation;
     }
     public class FixedJoint : Joint { }
-    public struct JointLimits { public float min, max, bounciness; }
     public class HingeJoint : Joint
     {
-        public bool useLimits, useSpring, useMotor;
-        public JointLimits limits;
+        public bool useLimits;
     }
 
     public struct ContactPoint
@@ -187,7 +169,6 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         public const int DefaultRaycastLayers = -5;
         public const int AllLayers = -1;
-        public const int IgnoreRaycastLayer = 4;
         public static bool queriesHitTriggers = true;
         const float Touch = 0.02f;
 
@@ -206,7 +187,6 @@ namespace UnityEngine
             if (ignore) { _ignoredLayers.Add((layer1, layer2)); _ignoredLayers.Add((layer2, layer1)); }
             else { _ignoredLayers.Remove((layer1, layer2)); _ignoredLayers.Remove((layer2, layer1)); }
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => _ignoredLayers.Contains((layer1, layer2));
         public static void IgnoreCollision(Collider a, Collider b, bool ignore = true)
         {
             if (ignore) { _ignored.Add((a, b)); _ignored.Add((b, a)); }

@@ -115,10 +115,7 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         [SerializeField] Vector2 _sizeDelta = new Vector2(100, 100);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 offsetMin, offsetMax;
 
         /// <summary>Held in step with localPosition's x and y, as with centred anchors.</summary>
         public Vector2 anchoredPosition

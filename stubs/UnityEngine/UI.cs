@@ -28,13 +28,11 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public int fontSize = 14;
-        public Font font;
     }
 
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
     }
 
     public struct ColorBlock
@@ -149,14 +147,14 @@ namespace UnityEngine
     {
         public Vector3 position;
         public Color32 color;
-        public Vector2 uv0, uv1;
+        public Vector2 uv1;
     }
 
     public struct Color32 { public byte r, g, b, a; }
 
     public class RectOffset
     {
-        public int left, right, top, bottom;
+        public int left, right;
     }
 
     public static class RectTransformUtility
@@ -180,7 +178,6 @@ namespace UnityEngine.EventSystems
         protected virtual void Start() { }
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
-        public virtual bool IsActive() => isActiveAndEnabled;
     }
 
     public class BaseEventData { }
