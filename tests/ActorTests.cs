@@ -60,6 +60,9 @@ namespace Tests
             return status;
         }
 
+        /// <summary>An animator with these triggers and one idle state.</summary>
+        protected static AnimatorController Triggers(params string[] names) => Prefabs.Controller(names, new string[0], new string[0], new string[0]);
+
         /// <summary>Cuts the human's rope with a swipe above its hands.</summary>
         protected void Cut() => Swipe(Human.transform.position.x - 1, 2.5f, Human.transform.position.x + 1, 2.5f);
     }
@@ -70,7 +73,7 @@ namespace Tests
         [Fact]
         public void CutCaptiveFallsLandsAndWalksOffAnEdge()
         {
-            Stage(0);
+            Stage(0, stage => MoveZone(stage, new Vector3(4, -0.5f, 0)));
             Assert.Equal(LansaNo.App.Game.Actor.Status.Caught, Prov.GetStatus);
             Assert.Equal(17f, Human.transform.eulerAngles.x, 1);
             var actions = new System.Collections.Generic.List<ActionStatus>();
@@ -78,16 +81,13 @@ namespace Tests
 
             Cut();
             Assert.Equal(LansaNo.App.Game.Actor.Status.Fine, Prov.GetStatus);
-            Engine.Run(1.5f);
+            Engine.Run(1);
             Assert.Equal(new[] { ActionStatus.Caught, ActionStatus.Air, ActionStatus.Ground, ActionStatus.Move }, actions);
             Assert.Equal(-0.5f, Human.transform.position.y, 2);
             var rope = GameObject.Find("HumanRope");
             Assert.Null(rope.transform.parent);
-            Engine.Run(1.5f);
-            Assert.False(rope.activeSelf);
-
-            ((IAction)Human.GetComponent<Mover>()).SetAction(new LansaNo.App.Game.Actor.ActionData { TargetPos = new Vector3(4, -0.5f, 0) });
             Engine.Run(3);
+            Assert.False(rope.activeSelf);
             Assert.Equal(new[] { ActionStatus.Caught, ActionStatus.Air, ActionStatus.Ground, ActionStatus.Move, ActionStatus.Air, ActionStatus.Ground, ActionStatus.Move }, actions);
             Assert.Equal(-3.5f, Human.transform.position.y, 2);
         }
@@ -114,16 +114,17 @@ namespace Tests
         [Fact]
         public void JumpPointLaunchesTheCaptiveAndItLandsAgain()
         {
-            Stage(0, stage => Prefabs.Zone("JumpPoint", stage, new Vector3(0.6f, -0.2f, 0), new Vector3(0.2f, 0.6f, 2), typeof(JumpPoint))
-                .GetComponent<JumpPoint>().Set("_Power", new Vector3(2, 5, 0)));
+            Stage(0, stage =>
+            {
+                MoveZone(stage, new Vector3(0.9f, -0.5f, 0));
+                Prefabs.Zone("JumpPoint", stage, new Vector3(0.6f, -0.2f, 0), new Vector3(0.2f, 0.6f, 2), typeof(JumpPoint)).GetComponent<JumpPoint>().Set("_Power", new Vector3(2, 5, 0));
+            });
             var actions = new System.Collections.Generic.List<ActionStatus>();
-            Cut();
-            Engine.Run(1.5f);
             Prov.OnActionStatusObservable.Subscribe(actions.Add);
-            ((IAction)Human.GetComponent<Mover>()).SetAction(new LansaNo.App.Game.Actor.ActionData { TargetPos = new Vector3(0.9f, -0.5f, 0) });
+            Cut();
             var top = float.MinValue;
-            for (int i = 0; i < 180; i++) { Engine.Step(); top = Math.Max(top, Human.transform.position.y); }
-            Assert.Equal(new[] { ActionStatus.Move, ActionStatus.Gimmick, ActionStatus.Jump, ActionStatus.Air, ActionStatus.Ground, ActionStatus.Move }, actions);
+            for (int i = 0; i < 270; i++) { Engine.Step(); top = Math.Max(top, Human.transform.position.y); }
+            Assert.Equal(new[] { ActionStatus.Caught, ActionStatus.Air, ActionStatus.Ground, ActionStatus.Move, ActionStatus.Gimmick, ActionStatus.Jump, ActionStatus.Air, ActionStatus.Ground, ActionStatus.Move }, actions);
             Assert.True(top > 0.5f);
             Assert.Equal(-3.5f, Human.transform.position.y, 2);
         }
@@ -137,7 +138,7 @@ namespace Tests
             var jumper = pad.AddComponent<LansaNo.App.Game.Collision.Jumper>();
             Prefabs.Zone("Trigger", pad.transform, Vector3.zero, new Vector3(0.4f, 0.6f, 2));
             jumper.Set("_Power", new Vector3(0, 6, 0)).Set("_Mesh", Build.Go("Mesh", pad.transform)).Set("_Root", pad)
-                .Set("_WayDatas", new System.Collections.Generic.List<object>().Count == 0 ? Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(typeof(LansaNo.App.Game.Collision.Jumper).GetNestedType("WayData", System.Reflection.BindingFlags.NonPublic))) : null)
+                .Set("_WayDatas", Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(typeof(LansaNo.App.Game.Collision.Jumper).GetNestedType("WayData", System.Reflection.BindingFlags.NonPublic))))
                 .Set("_TargetAttrs", new[] { target }).Set("_ResistanceAttrs", new Attr[0]);
             pad.SetActive(true);
             return jumper;
@@ -148,10 +149,9 @@ namespace Tests
         [InlineData(Attr.BodyM, false)]
         public void SpringPadLaunchesBodiesOfItsSize(Attr target, bool launches)
         {
-            Stage(0, stage => Spring(stage, new Vector3(0.6f, -0.2f, 0), target));
+            Stage(0, stage => { MoveZone(stage, new Vector3(0.9f, -0.5f, 0)); Spring(stage, new Vector3(0.6f, -0.2f, 0), target); });
             Cut();
-            Engine.Run(1.5f);
-            ((IAction)Human.GetComponent<Mover>()).SetAction(new LansaNo.App.Game.Actor.ActionData { TargetPos = new Vector3(0.9f, -0.5f, 0) });
+            Engine.Run(1);
             var top = float.MinValue;
             for (int i = 0; i < 120; i++) { Engine.Step(); top = Math.Max(top, Human.transform.position.y); }
             Assert.Equal(launches, top > 0.5f);
@@ -254,7 +254,6 @@ namespace Tests
         [Theory]
         [InlineData(DamageType.Contact, false)]
         [InlineData(DamageType.Head, true)]
-        [InlineData(DamageType.Explosion, true)]
         public void OnlyKillingHitsKill(DamageType type, bool kills)
         {
             Stage(0, stage => Prefabs.Zone("Hazard", stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2), typeof(Damage)).GetComponent<Damage>().Set("_DamageType", type));

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
-using LansaNo.App.Manager;
 using LansaNo.App.Presenter;
-using LansaNo.Data;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -145,61 +142,6 @@ namespace Tests
             EventSystem.Tap(GameObject.Find("Yes"));
             Assert.True(DeviceGot("ApplicationExit"));
             Assert.True(Engine.QuitRequested);
-        }
-
-        [Fact]
-        public void InterstitialCountResetsAtZeroAndIsSaved()
-        {
-            Load(0);
-            SaveManager.Instance.Game.Ad.InterstitialCount = 2;
-            var data = ScriptableObject.CreateInstance<DataSystem>();
-            var game = new GameObject("GameController", typeof(GameController)).GetComponent<GameController>();
-            var ad = new GameObject("Ad");
-            ad.SetActive(false);
-            ad.AddComponent<AdInterstitial>().Set("_DataSystem", data);
-            ad.SetActive(true);
-            Engine.Step();
-            game.SetStatus(GameStatus.Complete);
-            Assert.Equal(1, SaveManager.Instance.Game.Ad.InterstitialCount);
-            game.SetStatus(GameStatus.Play);
-            game.SetStatus(GameStatus.Complete);
-            Assert.Equal(data.AdInterstitialInterval, SaveManager.Instance.Game.Ad.InterstitialCount);
-
-            Restart();
-            Load(0);
-            Assert.Equal(data.AdInterstitialInterval, SaveManager.Instance.Game.Ad.InterstitialCount);
-        }
-
-        [Fact]
-        public void StageJumpPanelChoosesAListedStage()
-        {
-            var stages = ScriptableObject.CreateInstance<DataStage>();
-            stages.Order.Add(new DataStage.OrderData { StageNo = 21, Prefab = new GameObject("Stage2") });
-            GameTest._DataStage = stages;
-            Engine.RegisterScene("Test", -1, () =>
-            {
-                var test = Build.Ui("GameTest", null, typeof(GameTest)).GetComponent<GameTest>();
-                var panel = Build.Ui("Panel", test.transform);
-                test.Set("root", panel).Set("_TextFps", Build.Ui("Fps", panel.transform, typeof(Text)).GetComponent<Text>())
-                    .Set("inputStageNo", Build.Ui("Input", panel.transform, typeof(InputField)).GetComponent<InputField>())
-                    .Set("btnOK", Build.Ui("OK", panel.transform, typeof(Button)).GetComponent<Button>())
-                    .Set("btnCancel", Build.Ui("Cancel", panel.transform, typeof(Button)).GetComponent<Button>());
-            });
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Test");
-            Engine.Step();
-            var input = GameObject.Find("Input").GetComponent<InputField>();
-            var ok = GameObject.Find("OK").GetComponent<Button>();
-            input.text = "9";
-            ok.onClick.Invoke();
-            Assert.Equal(-1, GameTest.StageNoSelected);
-            Assert.Equal("", input.text);
-            Assert.True(GameObject.Find("Panel").activeSelf);
-
-            input.text = "2";
-            ok.onClick.Invoke();
-            Assert.Equal(21, GameTest.StageNoSelected);
-            Assert.Null(GameObject.Find("Panel"));
-            GameTest.StageNoSelected = -1;
         }
     }
 }

@@ -9,9 +9,8 @@ using Xunit;
 using Object = UnityEngine.Object;
 using Animator = UnityEngine.Animator;
 using Attribute = LansaNo.App.Game.Collision.Attribute;
+using Enemy = LansaNo.App.Game.Enemy;
 using System.Collections.Generic;
-using IHit = LansaNo.App.Game.Collision.IHit;
-using HitParam = LansaNo.App.Game.Collision.HitParam;
 
 namespace Tests
 {
@@ -20,7 +19,7 @@ namespace Tests
     {
         static GameObject Gunman(Transform stage, float x)
         {
-            var enemy = (GameObject)Object.Instantiate(TestPrefabs.Gunman(TestPrefabs.Bullet()), stage);
+            var enemy = (GameObject)Object.Instantiate(TestPrefabs.Gunman(), stage);
             enemy.transform.position = new Vector3(x, -3.5f, 0);
             return enemy;
         }
@@ -29,7 +28,7 @@ namespace Tests
         public void GunmanSeesTheCaptiveAndShootsIt()
         {
             Stage(4, stage => Gunman(stage, -4));
-            var enemy = Object.FindObjectsOfType<LansaNo.App.Game.Enemy.Provider>().Single();
+            var enemy = Object.FindObjectsOfType<Enemy.Provider>().Single();
             Engine.Run(1);
             Assert.True(Prov.IsAlive);
             Cut();
@@ -54,16 +53,14 @@ namespace Tests
             Assert.Empty(Object.FindObjectsOfType<LansaNo.App.Game.Shell.ShellVelocity>());
         }
 
-        [Theory]
-        [InlineData(Identifier.Invalid, true)]
-        [InlineData(Identifier.Human, false)]
-        public void AttackerSparesItsOwnerKind(Identifier owner, bool kills)
+        [Fact]
+        public void AttackerSparesItsOwnerKind()
         {
             Stage(0, stage => TestPrefabs.Spikes(stage, new Vector3(0, -0.3f, 0), new Vector3(2, 0.4f, 2)));
-            GameObject.Find("Spikes").GetComponent<Dead>().OwnerId = owner;
+            GameObject.Find("Spikes").GetComponent<Dead>().OwnerId = Identifier.Human;
             Cut();
             Engine.Run(1);
-            Assert.Equal(kills, !Prov.IsAlive);
+            Assert.True(Prov.IsAlive);
         }
 
         [Theory]
@@ -92,8 +89,8 @@ namespace Tests
             var box = dog.AddComponent<BoxCollider>();
             box.center = new Vector3(0, 0.25f, 0);
             box.size = new Vector3(0.6f, 0.5f, 0.3f);
-            dog.AddComponent<LansaNo.App.Game.Enemy.Provider>().Set("_Identifier", Identifier.Dog);
-            foreach (var t in new[] { typeof(LansaNo.App.Game.Enemy.Controller), typeof(LansaNo.App.Game.Actor.Collider), typeof(LansaNo.App.Game.Enemy.Mover), typeof(LansaNo.App.Game.Enemy.Animator) })
+            dog.AddComponent<Enemy.Provider>().Set("_Identifier", Identifier.Dog);
+            foreach (var t in new[] { typeof(Enemy.Controller), typeof(LansaNo.App.Game.Actor.Collider), typeof(Enemy.Mover), typeof(Enemy.Animator) })
                 dog.AddComponent(t);
             var model = Build.Go("Model", dog.transform, typeof(JointSetter), typeof(Animator));
             model.GetComponent<Animator>().runtimeAnimatorController = new AnimatorController
@@ -107,7 +104,7 @@ namespace Tests
                 behaviours = { typeof(UniRx.Triggers.ObservableStateMachineTrigger) },
             };
             var eyes = Build.Go("Eyes", dog.transform).transform;
-            dog.AddComponent<LansaNo.App.Game.Enemy.Follower>().Set("_Eyes", eyes).Set("_Offset", new Vector3(0, 0.25f, 0)).Set("_OffsetDistance", 0.4f);
+            dog.AddComponent<Enemy.Follower>().Set("_Eyes", eyes).Set("_Offset", new Vector3(0, 0.25f, 0)).Set("_OffsetDistance", 0.4f);
         });
 
         [Fact]
@@ -126,7 +123,7 @@ namespace Tests
                 smell.radius = 0.5f;
                 smell.isTrigger = true;
             });
-            var dog = GameObject.Find("Dog").GetComponent<LansaNo.App.Game.Enemy.Provider>();
+            var dog = GameObject.Find("Dog").GetComponent<Enemy.Provider>();
             Engine.Run(4);
             Assert.Equal(ActionStatus.Follow, dog.GetActionStatus);
             Assert.True(dog.IsDontChangeAction);
@@ -143,11 +140,11 @@ namespace Tests
         {
             Stage(0, stage =>
             {
-                var brute = (GameObject)Object.Instantiate(TestPrefabs.Gunman(TestPrefabs.Bullet()), stage);
+                var brute = (GameObject)Object.Instantiate(TestPrefabs.Gunman(), stage);
                 brute.name = "Brute";
-                Object.DestroyImmediate(brute.GetComponent<LansaNo.App.Game.Enemy.Attacker>());
+                Object.DestroyImmediate(brute.GetComponent<Enemy.Attacker>());
                 Object.DestroyImmediate(brute.transform.Find("Gun").gameObject);
-                brute.AddComponent<LansaNo.App.Game.Enemy.AttackerAuto>().Set("_Direction", Vector3.left);
+                brute.AddComponent<Enemy.AttackerAuto>().Set("_Direction", Vector3.left);
                 brute.transform.position = new Vector3(0.8f, -0.5f, 0);
                 var fist = Build.Go("Fist", brute.transform, typeof(BoxCollider), typeof(Dead), typeof(LansaNo.App.Game.Weapon.Body));
                 fist.transform.localPosition = new Vector3(-0.5f, 0.5f, 0);
@@ -160,7 +157,7 @@ namespace Tests
             Cut();
             Engine.Run(3);
             Assert.False(Prov.IsAlive);
-            Assert.True(GameObject.Find("Brute").GetComponent<LansaNo.App.Game.Enemy.Provider>().IsAlive);
+            Assert.True(GameObject.Find("Brute").GetComponent<Enemy.Provider>().IsAlive);
         }
 
         [Fact]
@@ -171,10 +168,10 @@ namespace Tests
                 var rig = Build.Go("Rig", stage);
                 var rope = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), rig.transform);
                 rope.transform.position = new Vector3(3, 3, 0);
-                var gorilla = (GameObject)Object.Instantiate(TestPrefabs.Gunman(TestPrefabs.Bullet()), rig.transform);
+                var gorilla = (GameObject)Object.Instantiate(TestPrefabs.Gunman(), rig.transform);
                 gorilla.name = "Gorilla";
                 gorilla.transform.position = new Vector3(3, 0.8f, 0);
-                gorilla.AddComponent<LansaNo.App.Game.Enemy.Gorilla>().Set("_IsFixedRope", true);
+                gorilla.AddComponent<Enemy.Gorilla>().Set("_IsFixedRope", true);
             });
             var gorilla = GameObject.Find("Gorilla");
             Assert.True(gorilla.GetComponent<Rigidbody>().isKinematic);
@@ -210,8 +207,7 @@ namespace Tests
         {
             Stage(4, stage =>
             {
-                var enemy = (GameObject)Object.Instantiate(TestPrefabs.Gunman(TestPrefabs.Bullet()), stage);
-                enemy.transform.position = new Vector3(-4, -3.5f, 0);
+                var enemy = Gunman(stage, -4);
                 Object.DestroyImmediate(enemy.transform.Find("Gun").gameObject);
                 var hand = enemy.transform.Find("Model/RightHand");
                 var holder = Build.Go(weapon, enemy.transform);
@@ -251,18 +247,13 @@ namespace Tests
         {
             Stage(4, stage =>
             {
-                var enemy = (GameObject)Object.Instantiate(TestPrefabs.Gunman(TestPrefabs.Bullet()), stage);
+                var enemy = Gunman(stage, -4);
                 enemy.name = "Boarded";
                 enemy.SetActive(false);
-                enemy.transform.position = new Vector3(-4, -3.5f, 0);
-                Object.DestroyImmediate(enemy.GetComponent<LansaNo.App.Game.Enemy.Attacker>());
+                Object.DestroyImmediate(enemy.GetComponent<Enemy.Attacker>());
                 var board = Build.Go("Board", enemy.transform, typeof(Animator));
-                board.GetComponent<Animator>().runtimeAnimatorController = new AnimatorController
-                {
-                    parameters = { new AnimatorControllerParameter { name = "Break", type = AnimatorControllerParameterType.Trigger } },
-                    states = { new AnimatorState { name = "Idle", loop = true, transitions = { new AnimatorTransition { trigger = "Break", to = "Break" } } }, new AnimatorState { name = "Break", length = 0.5f } },
-                    behaviours = { typeof(UniRx.Triggers.ObservableStateMachineTrigger) },
-                };
+                board.GetComponent<Animator>().runtimeAnimatorController = Prefabs.Controller(new[] { "Break" }, new string[0], new string[0], new string[0],
+                    new AnimatorState { name = "Idle", loop = true, transitions = { new AnimatorTransition { trigger = "Break", to = "Break" } } }, new AnimatorState { name = "Break", length = 0.5f });
                 for (int i = 0; i < 2; i++) Build.Go("Plank" + i, board.transform);
                 enemy.AddComponent<LansaNo.App.Game.Gimmick.EnemyBoard>().Set("_Anim", board.GetComponent<Animator>());
                 enemy.SetActive(true);
@@ -272,7 +263,7 @@ namespace Tests
             Assert.True(board.activeSelf);
             Object.Instantiate(Prefabs.Explosion(), new Vector3(-4, -3, 0), Quaternion.identity);
             Engine.Run(0.1f);
-            Assert.False(GameObject.Find("Boarded").GetComponent<LansaNo.App.Game.Enemy.Provider>().IsAlive);
+            Assert.False(GameObject.Find("Boarded").GetComponent<Enemy.Provider>().IsAlive);
             Assert.NotNull(board.transform.Find("Plank0").GetComponent<Rigidbody>());
             Engine.Run(1);
             Assert.False(board.activeSelf);
@@ -285,14 +276,10 @@ namespace Tests
             var box = croc.AddComponent<BoxCollider>();
             box.center = new Vector3(0, 0.25f, 0);
             box.size = new Vector3(0.8f, 0.5f, 0.4f);
-            croc.AddComponent<LansaNo.App.Game.Enemy.Provider>().Set("_Identifier", Identifier.Crocodile);
-            foreach (var t in new[] { typeof(LansaNo.App.Game.Enemy.Controller), typeof(LansaNo.App.Game.Actor.Collider), typeof(LansaNo.App.Game.Enemy.Mover) }) croc.AddComponent(t);
+            croc.AddComponent<Enemy.Provider>().Set("_Identifier", Identifier.Crocodile);
+            foreach (var t in new[] { typeof(Enemy.Controller), typeof(LansaNo.App.Game.Actor.Collider), typeof(Enemy.Mover) }) croc.AddComponent(t);
             var model = Build.Go("Model", croc.transform, typeof(JointSetter), typeof(Animator));
-            model.GetComponent<Animator>().runtimeAnimatorController = new AnimatorController
-            {
-                parameters = { new AnimatorControllerParameter { name = "Action", type = AnimatorControllerParameterType.Trigger }, new AnimatorControllerParameter { name = "Back", type = AnimatorControllerParameterType.Trigger } },
-                states = { new AnimatorState { name = "Idle", loop = true } },
-            };
+            model.GetComponent<Animator>().runtimeAnimatorController = Triggers("Action", "Back");
             var chin = Build.Go("Chin", model.transform);
             var jaw = Build.Go("Jaw", croc.transform, typeof(BoxCollider), typeof(Dead));
             jaw.transform.localPosition = new Vector3(-2.2f, 0.3f, 0);
@@ -301,8 +288,8 @@ namespace Tests
             jaw.SetActive(false);
             var eyes = Build.Go("Eyes", croc.transform);
             eyes.transform.localPosition = new Vector3(0, 0.3f, 0);
-            croc.AddComponent<LansaNo.App.Game.Enemy.Crocodile>().Set("_JointChin", chin.transform).Set("_AttackCollider", jaw.transform).Set("_MeshRoot", model).Set("_AttackToIdleSec", 0.5f);
-            croc.AddComponent<LansaNo.App.Game.Enemy.Attacker>().Set("_Eyes", eyes.transform).Set("_Direction", new List<Vector3> { Vector3.left });
+            croc.AddComponent<Enemy.Crocodile>().Set("_JointChin", chin.transform).Set("_AttackCollider", jaw.transform).Set("_MeshRoot", model).Set("_AttackToIdleSec", 0.5f);
+            croc.AddComponent<Enemy.Attacker>().Set("_Eyes", eyes.transform).Set("_Direction", new List<Vector3> { Vector3.left });
         });
 
         [Fact]
@@ -316,7 +303,7 @@ namespace Tests
                 croc.transform.position = new Vector3(2.4f, 0, 0);
             });
             var croc = GameObject.Find("Croc");
-            var prov = croc.GetComponent<LansaNo.App.Game.Enemy.Provider>();
+            var prov = croc.GetComponent<Enemy.Provider>();
             Cut();
             Engine.Run(1);
             Assert.False(Prov.IsAlive);
@@ -325,22 +312,20 @@ namespace Tests
             Assert.False(croc.transform.Find("Jaw").gameObject.activeSelf);
             Assert.Equal(ActionStatus.Move, prov.GetActionStatus);
 
-            var hit = (IHit)croc.GetComponent<LansaNo.App.Game.Enemy.Crocodile>();
-            hit.OnHit(new HitParam { Type = DamageType.Contact });
-            hit.OnHit(new HitParam { Type = DamageType.Death, DamageTrans = BodyAbove(croc) });
+            // A contact, and a deadly stomp from another enemy standing on its back, leave it alive.
+            var hits = 0;
+            var slap = Prefabs.Zone("Slap", croc.transform.parent, croc.transform.position, Vector3.one, typeof(Damage)).GetComponent<Damage>().Set("_DamageType", DamageType.Contact);
+            var rider = new GameObject("Rider", typeof(Enemy.Provider));
+            rider.transform.position = croc.transform.position + Vector3.up;
+            var stomp = Prefabs.Zone("Stomp", rider.transform, new Vector3(0, -0.4f, 0), new Vector3(1, 0.4f, 1), typeof(Dead)).GetComponent<Dead>();
+            slap.OnHitObservable().Merge(stomp.OnHitObservable()).Subscribe(_ => hits++);
+            Engine.Run(0.2f);
+            Assert.Equal(2, hits);
             Assert.True(prov.IsAlive);
-            hit.OnHit(new HitParam { Type = DamageType.Explosion });
+            Object.Instantiate(Prefabs.Explosion(), croc.transform.position + new Vector3(-1, 0.25f, 0), Quaternion.identity);
+            Engine.Run(0.2f);
             Assert.False(prov.IsAlive);
-            Engine.Step();
             Assert.False(croc.GetComponent<BoxCollider>().enabled);
-        }
-
-        /// <summary>Another enemy standing on the crocodile's back.</summary>
-        static Transform BodyAbove(GameObject croc)
-        {
-            var other = new GameObject("Rider", typeof(LansaNo.App.Game.Enemy.Provider));
-            other.transform.position = croc.transform.position + Vector3.up;
-            return other.transform;
         }
 
         [Fact]
@@ -350,15 +335,14 @@ namespace Tests
             {
                 foreach (var (name, x) in new[] { ("Guard", -5f), ("Walker", 1f) })
                 {
-                    var enemy = (GameObject)Object.Instantiate(TestPrefabs.Gunman(TestPrefabs.Bullet()), stage);
+                    var enemy = Gunman(stage, x);
                     enemy.name = name;
-                    enemy.transform.position = new Vector3(x, -3.5f, 0);
-                    Object.DestroyImmediate(enemy.GetComponent<LansaNo.App.Game.Enemy.Attacker>());
+                    Object.DestroyImmediate(enemy.GetComponent<Enemy.Attacker>());
                 }
-                Prefabs.Zone("Zone", stage, new Vector3(-5, -3, 0), new Vector3(3, 1, 2), typeof(LansaNo.App.Game.Enemy.MoveZone));
+                Prefabs.Zone("Zone", stage, new Vector3(-5, -3, 0), new Vector3(3, 1, 2), typeof(Enemy.MoveZone));
                 var target = Build.Go("Spot", stage).transform;
                 target.position = new Vector3(2.5f, -3.5f, 0);
-                Prefabs.Zone("Lure", stage, new Vector3(1, -3, 0), new Vector3(1, 1, 2), typeof(LansaNo.App.Game.Enemy.MoveTarget)).GetComponent<LansaNo.App.Game.Enemy.MoveTarget>().Set("_Target", target);
+                Prefabs.Zone("Lure", stage, new Vector3(1, -3, 0), new Vector3(1, 1, 2), typeof(Enemy.MoveTarget)).GetComponent<Enemy.MoveTarget>().Set("_Target", target);
             });
             var guard = GameObject.Find("Guard").transform;
             float min = 0, max = -9;

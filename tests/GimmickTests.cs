@@ -11,8 +11,6 @@ using UniRx;
 using UnityEngine;
 using Xunit;
 using Animator = UnityEngine.Animator;
-using IHit = LansaNo.App.Game.Collision.IHit;
-using HitParam = LansaNo.App.Game.Collision.HitParam;
 using Object = UnityEngine.Object;
 using Attribute = LansaNo.App.Game.Collision.Attribute;
 using Collider = UnityEngine.Collider;
@@ -22,8 +20,6 @@ namespace Tests
     /// <summary>The other gimmicks, each triggered as in the game.</summary>
     public class GimmickTests : StageTests
     {
-        /// <summary>An animator with these triggers and one idle state.</summary>
-        static AnimatorController Triggers(params string[] names) => Prefabs.Controller(names, new string[0], new string[0], new string[0]);
         static AnimatorController Actions() => Triggers("Action", "Back");
 
         static void StopsWhenTheStageIsOver(Transform moving)
@@ -129,8 +125,11 @@ namespace Tests
                 board.GetComponent<BreakBoard>().Set("_PrefabEffect", Engine.Asset("Debris", d => d.AddComponent<ParticleSystem>()));
             });
             var board = GameObject.Find("Board");
-            ((IHit)board.GetComponent<BreakBoard>()).OnHit(new HitParam { Type = DamageType.Death });
+            var spikes = TestPrefabs.Spikes(board.transform.parent, board.transform.position, Vector3.one).GetComponent<Dead>();
+            var hits = 0;
+            spikes.OnHitObservable().Subscribe(_ => hits++);
             Engine.Run(0.1f);
+            Assert.Equal(1, hits);
             Assert.True(board != null);
             Object.Instantiate(Prefabs.Explosion(), new Vector3(0, 0.5f, 0), Quaternion.identity);
             Engine.Run(0.2f);
@@ -178,20 +177,18 @@ namespace Tests
         }
 
         [Fact]
-        public void EffectPoolRentsPlaysAndTakesBack()
+        public void EffectPoolPlacesItsEffectsAndTakesThemBackWhenDone()
         {
             Stage(4);
             var manager = EffectManager.Instance;
-            var first = manager.Activate(EffectType.Rain, new Vector3(1, 2, 0), Quaternion.identity);
-            Assert.True(first.activeSelf);
-            Assert.Equal(new Vector3(1, 2, 0), first.transform.position);
-            Assert.True(first.GetComponent<ParticleSystem>().isPlaying);
-            var second = manager.Activate(EffectType.Rain, Vector3.zero, Quaternion.identity);
-            Assert.NotSame(first, second);
+            var holder = new GameObject("Holder").transform;
+            var effect = manager.Activate(EffectType.Rain, new Vector3(1, 2, 0), Quaternion.identity, holder);
+            Assert.Equal(new Vector3(1, 2, 0), effect.transform.position);
+            Assert.Same(holder, effect.transform.parent);
+            Assert.True(effect.GetComponent<ParticleSystem>().isPlaying);
             Engine.Run(2.5f);
-            Assert.False(first.activeSelf);
-            Assert.Same(manager.transform, first.transform.parent);
-            Assert.Contains(manager.Activate(EffectType.Rain, Vector3.zero, Quaternion.identity), new[] { first, second });
+            Assert.Same(manager.transform, effect.transform.parent);
+            Assert.Null(manager.Activate(EffectType.Max, Vector3.zero, Quaternion.identity));
         }
 
         [Fact]

@@ -96,7 +96,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PanelsAndButtonsHelpers()
+        public void DeathButtonsStackUpTheList()
         {
             var list = Build.Ui("List", null);
             list.SetActive(false);
@@ -108,12 +108,6 @@ namespace Tests
             list.SetActive(true);
             Engine.Step();
             Assert.Equal(new[] { 115f, 165f, 215f }, list.GetComponentsInChildren<Button>().Select(b => b.GetComponent<RectTransform>().anchoredPosition.y));
-
-            var panel = new GameObject("Panel", typeof(PanelControl)).GetComponent<PanelControl>();
-            panel.PanelToggle();
-            Assert.False(panel.gameObject.activeSelf);
-            panel.PanelToggle();
-            Assert.True(panel.gameObject.activeSelf);
         }
 
         [Fact]

@@ -28,9 +28,9 @@ namespace Tests
             return go;
         }
 
-        void Samples()
+        void Samples(GameController.TransitionType transition = GameController.TransitionType.Startup)
         {
-            GameController.Transition = GameController.TransitionType.Startup;
+            GameController.Transition = transition;
             Engine.RegisterScene("Samples", -1, () =>
             {
                 new GameObject("UIManager", typeof(UIManager));
@@ -165,12 +165,10 @@ namespace Tests
         [Fact]
         public void ButtonsSlideInWhenPlayStarts()
         {
-            Samples();
+            Samples(GameController.TransitionType.None);
             var buttons = Enumerable.Range(0, 2).Select(i => GameObject.Find("BtnAnim").transform.Find("Animated" + i).gameObject).ToList();
-            Engine.Run(0.5f);
             Assert.All(buttons, b => Assert.False(b.activeSelf));
-            GameController.Instance.SetStatus(GameStatus.Play);
-            Engine.Run(0.4f);
+            Engine.Run(0.3f);
             Assert.All(buttons, b => Assert.True(b.activeSelf));
             Assert.True(buttons[1].GetComponent<RectTransform>().anchoredPosition.x > 300);
             Engine.Run(1);

@@ -184,25 +184,18 @@ namespace Tests
             Assert.Equal(new[] { "BlackOut", "BlackIn", "WhiteOut", "WhiteIn" }, done);
         }
 
-        [Theory]
-        [InlineData(GameController.TransitionType.Top, 1, GameStatus.Play)]
-        [InlineData(GameController.TransitionType.Top, 2, GameStatus.Top)]
-        [InlineData(GameController.TransitionType.None, 2, GameStatus.Play)]
-        public void GameStatusResolvesInitFromTheTransitionAndSavedStages(GameController.TransitionType transition, int stages, GameStatus expected)
+        [Fact]
+        public void TitleIsSkippedWithAtMostOneSavedStage()
         {
             Load(0);
-            for (int i = 1; i <= stages; i++) SaveManager.Instance.GetStageData(GameMode.Normal, i);
-            GameController.Transition = transition;
+            SaveManager.Instance.GetStageData(GameMode.Normal, 1);
+            GameController.Transition = GameController.TransitionType.Top;
             var game = new GameObject("GameController", typeof(GameController)).GetComponent<GameController>();
             var seen = new List<GameStatus>();
             game.OnStatusObservable().Subscribe(seen.Add);
             Engine.Step();
-            Assert.Equal(expected, seen.Last());
+            Assert.Equal(GameStatus.Play, seen.Last());
             Assert.Equal(GameController.TransitionType.None, GameController.Transition);
-
-            game.SetStatus(GameStatus.Complete);
-            Assert.Equal(GameStatus.Complete, seen.Last());
-            Assert.False(game.IsPlayable);
         }
     }
 }

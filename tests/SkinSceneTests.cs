@@ -36,7 +36,7 @@ namespace Tests
             Assert.Equal(0f, VideoAlpha);
             Assert.True(GameObject.Find("PageIcons").transform.GetChild(1).GetChild(0).gameObject.activeSelf);
 
-            SaveManager.Instance.Game.AvatarSkin.EquipNo = 1;
+            Click("SkinButton", Item(1));
             Engine.Run(1);
             Assert.Equal(0f, ContentX, 0);
             Assert.Equal(1f, VideoAlpha);
@@ -100,8 +100,8 @@ namespace Tests
             Engine.Step();
             Click("SkinBack");
             Engine.Run(1);
-            Assert.Equal(1, SceneManagement.SceneManager.sceneCount - (SceneManagement.SceneManager.GetSceneByName("DontDestroyOnLoad").IsValid() ? 1 : 0));
-            Assert.False(SceneManagement.SceneManager.GetSceneByName("Skin").IsValid());
+            Assert.Equal(1, SceneManagement.SceneManager.sceneCount);
+            Assert.Equal("Stage", SceneManagement.SceneManager.GetSceneAt(0).name);
             Assert.True(stage.transform.Find("Canvas").gameObject.activeSelf);
             Assert.True(stage.GetComponentInChildren<UnityEngine.EventSystems.EventSystem>().enabled);
             Click("TopStart");

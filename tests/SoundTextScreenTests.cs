@@ -40,13 +40,6 @@ namespace Tests
             Assert.Equal(0, sound.PlaySe(SoundManager.Se.Cancel));
         }
 
-        [Fact]
-        public void SoundEffectsStaySilentWhenSwitchedOff()
-        {
-            var sound = Sound(false, true);
-            Assert.Equal(-1, sound.PlaySe(SoundManager.Se.Decide));
-            Assert.DoesNotContain(Sources("Se"), s => s.isPlaying);
-        }
 
         [Fact]
         public void MusicFadesInAndOut()
@@ -68,9 +61,11 @@ namespace Tests
         }
 
         [Fact]
-        public void MusicStaysSilentWhenSwitchedOff()
+        public void SoundStaysSilentWhenSwitchedOff()
         {
-            var sound = Sound(true, false);
+            var sound = Sound(false, false);
+            Assert.Equal(-1, sound.PlaySe(SoundManager.Se.Decide));
+            Assert.DoesNotContain(Sources("Se"), s => s.isPlaying);
             sound.PlayBgm(SoundManager.Bgm.Main, 0);
             Engine.Run(0.5f);
             var bgm = Sources("Bgm").Single();

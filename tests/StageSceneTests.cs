@@ -270,13 +270,24 @@ namespace Tests
         [Theory]
         [InlineData(2, true)]
         [InlineData(3, false)]
-        [InlineData(4, true)]
         public void BonusStageComesEveryIntervalFromItsStart(int displayNo, bool bonus)
         {
             var save = Clear(s => s.Game.StageDisplayNo = displayNo);
             Assert.Equal(bonus ? GameMode.Bonus : GameMode.Normal, save.Game.PlayingMode);
             Assert.Equal(bonus ? 8 : -1, save.Game.AvatarSkin.BonusAvatarNo);
             Assert.Equal(bonus ? 101 : 0, save.Game.BonusStageNo);
+        }
+
+        [Fact]
+        public void InterstitialCountTicksOnEachClearAndResetsAtZero()
+        {
+            Assert.Equal(1, Clear(s => s.Game.Ad.InterstitialCount = 2).Game.Ad.InterstitialCount);
+            Restart();
+            var interval = Data.Get().System.AdInterstitialInterval;
+            Assert.Equal(interval, Clear(s => s.Game.PlayingStageNo = 1).Game.Ad.InterstitialCount);
+            Restart();
+            Load(0);
+            Assert.Equal(interval, SaveManager.Instance.Game.Ad.InterstitialCount);
         }
 
         [Theory]

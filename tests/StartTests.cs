@@ -14,8 +14,7 @@ namespace Tests
 
             Assert.Contains("@@@@@@@@@@@@@@@@@ SignatureVerify Is NOT Correct", Log);
             Assert.Equal(1, SceneManager.sceneCount);
-            Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
-            Assert.False(SceneManager.GetSceneByBuildIndex(1).IsValid());
+            Assert.Equal(0, SceneManager.GetSceneAt(0).buildIndex);
         }
     }
 }

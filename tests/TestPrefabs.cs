@@ -6,6 +6,7 @@ using LansaNo.App.Game.Collision;
 using UnityEngine;
 using ActorCollider = LansaNo.App.Game.Actor.Collider;
 using Animator = UnityEngine.Animator;
+using Enemy = LansaNo.App.Game.Enemy;
 using Identifier = LansaNo.App.Game.Actor.Identifier;
 
 namespace Tests
@@ -43,12 +44,12 @@ namespace Tests
             go.AddComponent<LansaNo.App.Game.Shell.ShellVelocity>().Set("_Speed", 10f).Set("_Life", 2f);
         });
 
-        /// <summary>A gunman (Mafia): the enemy components, eyes that look left and right, and a gun firing the given shell.</summary>
-        public static GameObject Gunman(GameObject shell) => Engine.Asset("Gunman", enemy =>
+        /// <summary>A gunman (Mafia): the enemy components, eyes that look left and right, and a gun firing bullets.</summary>
+        public static GameObject Gunman() => Engine.Asset("Gunman", enemy =>
         {
-            Prefabs.Character(enemy, "Enemy", typeof(LansaNo.App.Game.Enemy.Provider), Identifier.Mafia,
-                typeof(LansaNo.App.Game.Enemy.Controller), typeof(ActorCollider), typeof(LansaNo.App.Game.Enemy.Mover), typeof(LansaNo.App.Game.Enemy.Damager), typeof(LansaNo.App.Game.Enemy.Animator));
-            enemy.GetComponent<LansaNo.App.Game.Enemy.Damager>().Set("_ResistanceAttrs", new Attr[0]);
+            Prefabs.Character(enemy, "Enemy", typeof(Enemy.Provider), Identifier.Mafia,
+                typeof(Enemy.Controller), typeof(ActorCollider), typeof(Enemy.Mover), typeof(Enemy.Damager), typeof(Enemy.Animator));
+            enemy.GetComponent<Enemy.Damager>().Set("_ResistanceAttrs", new Attr[0]);
             var model = Build.Go("Model", enemy.transform, typeof(JointSetter), typeof(Animator), typeof(AnimEvent));
             model.GetComponent<Animator>().runtimeAnimatorController = EnemyController();
             var left = Build.Go("LeftHand", model.transform).transform;
@@ -56,10 +57,10 @@ namespace Tests
             left.localPosition = right.localPosition = new Vector3(0, 0.6f, 0);
             var gun = Build.Go("Gun", enemy.transform, typeof(LansaNo.App.Game.Weapon.Gun));
             var muzzle = Build.Go("Muzzle", gun.transform);
-            gun.GetComponent<LansaNo.App.Game.Weapon.Gun>().Set("_Muzzle", muzzle).Set("_Shell", shell).Set("_LeftHand", left).Set("_RightHand", right);
+            gun.GetComponent<LansaNo.App.Game.Weapon.Gun>().Set("_Muzzle", muzzle).Set("_Shell", Bullet()).Set("_LeftHand", left).Set("_RightHand", right);
             var eyes = Build.Go("Eyes", enemy.transform);
             eyes.transform.localPosition = new Vector3(0, 0.7f, 0);
-            enemy.AddComponent<LansaNo.App.Game.Enemy.Attacker>().Set("_Eyes", eyes.transform).Set("_Direction", new List<Vector3> { Vector3.left, Vector3.right });
+            enemy.AddComponent<Enemy.Attacker>().Set("_Eyes", eyes.transform).Set("_Direction", new List<Vector3> { Vector3.left, Vector3.right });
         });
 
         /// <summary>A deadly box: a kinematic trigger with Collision.Dead.</summary>

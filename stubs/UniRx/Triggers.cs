@@ -76,11 +76,9 @@ namespace UniRx.Triggers
             public int LayerIndex { get; }
             public OnStateInfo(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { Animator = animator; StateInfo = stateInfo; LayerIndex = layerIndex; }
         }
-        Subject<OnStateInfo> _enter, _update, _exit;
-        public override void OnStateEnter(Animator a, AnimatorStateInfo s, int l) => _enter?.OnNext(new OnStateInfo(a, s, l));
+        Subject<OnStateInfo> _update, _exit;
         public override void OnStateUpdate(Animator a, AnimatorStateInfo s, int l) => _update?.OnNext(new OnStateInfo(a, s, l));
         public override void OnStateExit(Animator a, AnimatorStateInfo s, int l) => _exit?.OnNext(new OnStateInfo(a, s, l));
-        public IObservable<OnStateInfo> OnStateEnterAsObservable() => _enter ??= new Subject<OnStateInfo>();
         public IObservable<OnStateInfo> OnStateUpdateAsObservable() => _update ??= new Subject<OnStateInfo>();
         public IObservable<OnStateInfo> OnStateExitAsObservable() => _exit ??= new Subject<OnStateInfo>();
     }

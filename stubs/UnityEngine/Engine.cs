@@ -85,8 +85,6 @@ namespace UnityEngine
         internal static int SceneIndex(string name) => _byName.TryGetValue(name, out var e) ? e.index : -1;
         internal static string SceneName(int index) => _byIndex.TryGetValue(index, out var n) ? n : null;
         internal static IEnumerable<SceneData> LoadedScenes => _scenes.Where(s => s != _dontDestroy);
-        internal static SceneData Active => _active;
-        internal static void SetActive(SceneData s) => _active = s;
 
         internal static AsyncOperation QueueLoad(string name, LoadSceneMode mode)
         {

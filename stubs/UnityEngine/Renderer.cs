@@ -15,7 +15,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+        internal readonly Dictionary<string, object> _values = new Dictionary<string, object>();
         public Shader shader;
         public Color color = Color.white;
         Material() { }
@@ -26,7 +26,6 @@ namespace UnityEngine
         public void SetMatrix(string name, Matrix4x4 value) => _values[name] = value;
         public void SetTexture(int id, Texture value) => _values["#" + id] = value;
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
-        public Texture GetTexture(int id) => _values.TryGetValue("#" + id, out var v) ? v as Texture : null;
     }
 
     public class MaterialPropertyBlock

@@ -31,7 +31,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => _data?.buildIndex ?? -1;
         public bool isLoaded => _data != null && _data.isLoaded;
         public int handle => _data?.handle ?? 0;
-        public bool IsValid() => _data != null;
         public GameObject[] GetRootGameObjects() => _data?.roots.ToArray() ?? new GameObject[0];
         public static bool operator ==(Scene a, Scene b) => a._data == b._data;
         public static bool operator !=(Scene a, Scene b) => a._data != b._data;
@@ -42,10 +41,8 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static int sceneCount => Engine.LoadedScenes.Count();
-        public static Scene GetActiveScene() => new Scene(Engine.Active);
         public static Scene GetSceneAt(int index) => new Scene(Engine.LoadedScenes.ElementAt(index));
         public static Scene GetSceneByName(string name) => new Scene(Engine.LoadedScenes.FirstOrDefault(s => s.name == name));
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(Engine.LoadedScenes.FirstOrDefault(s => s.buildIndex == index));
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(Engine.SceneName(sceneBuildIndex), mode);
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(sceneName, mode);
