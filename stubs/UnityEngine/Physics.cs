@@ -238,17 +238,19 @@ namespace UnityEngine
             var bodies = Engine.AllComponents().OfType<Rigidbody>().ToList();
             var held = Held(bodies);
             var colliders = Colliders();
-            var welds = Engine.AllComponents().OfType<FixedJoint>().Where(j => j.connectedBody != null && j.connectedBody.gameObject.activeInHierarchy && j.GetComponent<Rigidbody>() is Rigidbody r && !r.isKinematic).ToList();
-            var followers = new HashSet<Rigidbody>(welds.Select(j => j.GetComponent<Rigidbody>()));
+            var welds = Engine.AllComponents().OfType<FixedJoint>().Select(j => (body: j.GetComponent<Rigidbody>(), joint: j))
+                .Where(w => w.joint.connectedBody != null && w.joint.connectedBody.gameObject.activeInHierarchy && w.body != null && !w.body.isKinematic).ToList();
+            var followers = new HashSet<Rigidbody>(welds.Select(w => w.body));
             foreach (var body in bodies)
             {
                 var (dv, dw) = (body._dv, body._dw);
                 body._dv = body._dw = Vector3.zero;
                 if (body._moveTo is Vector3 to) { body.transform.position = to; body._moveTo = null; if (body.isKinematic) continue; }
                 if (followers.Contains(body)) continue;
-                if (!body.isKinematic && !HasFreeAncestor(body, held)) Turn(body, body.angularVelocity + dw, dt);
+                var carried = HasFreeAncestor(body, held);
+                if (!body.isKinematic && !carried) Turn(body, body.angularVelocity + dw, dt);
                 if (held.Contains(body)) { if (!body.isKinematic) body.velocity = Vector3.zero; continue; }
-                if (HasFreeAncestor(body, held)) continue;
+                if (carried) continue;
                 body.velocity += dv;
                 if (body.useGravity) body.velocity += gravity * dt;
                 if (body.drag > 0) body.velocity *= 1 / (1 + body.drag * dt);
@@ -260,7 +262,7 @@ namespace UnityEngine
                 body.velocity = v;
                 Move(body, v * dt, colliders);
             }
-            foreach (var j in welds) Follow(j.GetComponent<Rigidbody>(), j);
+            foreach (var (weldedBody, joint) in welds) Follow(weldedBody, joint);
             Contacts(colliders);
         }
 
