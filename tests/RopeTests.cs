@@ -106,15 +106,18 @@ namespace Tests
         [Fact]
         public void CutOfOneOfTwoWeldedRopesSetsTheOtherLooseAndStopsItsPullerButKeepsTheCrate()
         {
-            Ropes(() =>
+            Ropes(() => Object.Instantiate(Engine.Asset("Rig", rig =>
             {
                 var crate = Crate(0);
-                Rope("Left", -1, crate);
+                crate.transform.SetParent(rig.transform);
+                Rope("Left", -1, crate).transform.SetParent(rig.transform);
+                var rope = Rope("Right", 1, crate);
+                rope.transform.SetParent(rig.transform);
                 var puller = new GameObject("Puller", typeof(Rigidbody), typeof(Puller));
-                puller.transform.SetParent(Rope("Right", 1, crate).transform);
+                puller.transform.SetParent(rope.transform);
                 puller.GetComponent<Rigidbody>().useGravity = false;
                 puller.GetComponent<Puller>().Set("_PowerCurve", AnimationCurve.Linear(0, 1, 2, 1)).Set("_IntervalSec", 0f);
-            });
+            })));
             var right = GameObject.Find("Right").GetComponentsInChildren<RopeChain>(true);
             var pulled = GameObject.Find("Puller").GetComponent<Rigidbody>();
             Assert.False(right.Last().GetComponent<Collider>().enabled);
