@@ -16,9 +16,9 @@ namespace Tests
     {
         public RopeTests() => GameController.Transition = GameController.TransitionType.None;
 
-        static GameObject Rope(string name, float x, GameObject post)
+        static GameObject Rope(string name, float x, GameObject post, Transform parent = null)
         {
-            var rope = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"));
+            var rope = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), parent);
             rope.name = name;
             rope.transform.position = new Vector3(x, 3, 0);
             rope.GetComponent<Rope>().Set("_PostJoint", post);
@@ -110,11 +110,9 @@ namespace Tests
             {
                 var crate = Crate(0);
                 crate.transform.SetParent(rig.transform);
-                Rope("Left", -1, crate).transform.SetParent(rig.transform);
-                var rope = Rope("Right", 1, crate);
-                rope.transform.SetParent(rig.transform);
+                Rope("Left", -1, crate, rig.transform);
                 var puller = new GameObject("Puller", typeof(Rigidbody), typeof(Puller));
-                puller.transform.SetParent(rope.transform);
+                puller.transform.SetParent(Rope("Right", 1, crate, rig.transform).transform);
                 puller.GetComponent<Rigidbody>().useGravity = false;
                 puller.GetComponent<Puller>().Set("_PowerCurve", AnimationCurve.Linear(0, 1, 2, 1)).Set("_IntervalSec", 0f);
             })));
