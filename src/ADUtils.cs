@@ -92,12 +92,12 @@ public class ADUtils
     {
         Debug.Log("ADUtils: sound->mute " + isMute);
 
-        // The handler is cleared after its first use, so only one call goes through it.
+        // The handler is cleared after the unmute, so the mute and unmute of one video go through it.
         if (callbackSoundMute != null)
         {
             Debug.Log("ADUtils: set mute by callback");
             callbackSoundMute(isMute);
-            callbackSoundMute = null;
+            if (!isMute) callbackSoundMute = null;
             return;
         }
 

@@ -7,10 +7,10 @@ public class MyAD_Plaque
     /// </summary>
     public static void ShowAD(string adName, int level = -1)
     {
-        // The level is effectively required: with the default of -1 the ad is skipped.
-        if (!string.IsNullOrEmpty(adName) && level > -1)
+        // With the default of -1 the level restriction is skipped.
+        if (!string.IsNullOrEmpty(adName))
         {
-            if (ADUtils.IsAdBeOpenInLevel(adName, level) == false)
+            if (level > -1 && ADUtils.IsAdBeOpenInLevel(adName, level) == false)
             {
                 return;
             }

@@ -58,6 +58,14 @@ namespace Tests
                 Assert.Equal(new[] { true, false }, ready);
                 Assert.Equal(new[] { true, false, false }, played);
                 Assert.False(video.isReady);
+
+                var handled = new List<bool>();
+                audio.mute = true;
+                Android.Ads.Ready = true;
+                ADUtils.OpenAdVideo("test_reward", m => handled.Add(m));
+                Engine.Run(0.1f);
+                Assert.Equal(new[] { true, false }, handled);
+                Assert.True(audio.mute);
             }
             finally { GameTest.isTestAd = true; }
         }
@@ -72,9 +80,9 @@ namespace Tests
             Assert.True(DeviceGot("AdAdapter.ShowAd Insert (shown and closed)"));
             Assert.True(DeviceGot("AdAdapter.ShowAd Native (shown and closed)"));
 
-            MyAD_Plaque.ShowAD("exit_game", -1);
-            Assert.False(DeviceGot("openAd exit_game"));
             Android.Ads.OpenInLevel = false;
+            MyAD_Plaque.ShowAD("exit_game", -1);
+            Assert.True(DeviceGot("openAd exit_game"));
             MyAD_Plaque.ShowAD("level_fail", 3);
             Assert.True(DeviceGot("isAdBeOpenInLevel level_fail 3 -> False"));
             Assert.False(DeviceGot("openAd level_fail"));

@@ -20,12 +20,12 @@ namespace Tests
     public class ScreenTests : Play
     {
         /// <summary>A scene as Base expects it: camera, event system and a fading canvas under the Base object.</summary>
-        static GameObject BaseScene(string name, bool withSceneManager)
+        static GameObject BaseScene(string name, bool withSceneManager, bool withInput = true)
         {
             if (withSceneManager) new GameObject("SceneManager", typeof(SceneManager));
             var root = new GameObject(name, typeof(Base));
             Build.Go("Camera", root.transform, typeof(Camera));
-            Build.Go("EventSystem", root.transform, typeof(EventSystem));
+            if (withInput) Build.Go("EventSystem", root.transform, typeof(EventSystem));
             Build.Ui("Canvas", root.transform, typeof(Canvas), typeof(CanvasGroup));
             return root;
         }
@@ -71,6 +71,23 @@ namespace Tests
             Singleton<SceneManager>.Instance.Back();
             Assert.All(a.transform.Cast<Transform>(), t => Assert.True(t.gameObject.activeSelf));
             Assert.False(Input("A").enabled);
+            Engine.Run(1);
+            Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.sceneCount);
+            Assert.True(Input("A").enabled);
+        }
+
+        [Fact]
+        public void ASceneWithoutInputIsShownAndLeft()
+        {
+            Engine.RegisterScene("A", -1, () => BaseScene("A", true));
+            Engine.RegisterScene("C", -1, () => BaseScene("C", false, false));
+            UnityEngine.SceneManagement.SceneManager.LoadScene("A");
+            Engine.Run(0.1f);
+            Singleton<SceneManager>.Instance.Change("C", false);
+            Engine.Run(1);
+            Assert.All(GameObject.Find("A").transform.Cast<Transform>(), t => Assert.False(t.gameObject.activeSelf));
+
+            Singleton<SceneManager>.Instance.Back();
             Engine.Run(1);
             Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.sceneCount);
             Assert.True(Input("A").enabled);
@@ -144,6 +161,37 @@ namespace Tests
             Engine.Run(1);
             Assert.Equal(0, closed);
             Assert.True(GameObject.Find("UIBase").transform.Find("Root").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void PopupOpenedAgainWhileClosingStaysOpen()
+        {
+            PopupScene();
+            UIManager.Instance.Show("UIBase");
+            Engine.Run(0.5f);
+            GameObject.Find("UIBase").GetComponent<UIBase>().Close();
+            Engine.Step();
+            var calls = new List<string>();
+            UIManager.Instance.Show("UIBase", new PopupParam().SetOpen(() => calls.Add("open")).SetClose(() => calls.Add("close")));
+            Engine.Run(0.5f);
+            Assert.True(GameObject.Find("UIBase").transform.Find("Root").gameObject.activeSelf);
+            Assert.Equal(1f, GameObject.Find("UIBase").GetComponentInChildren<CanvasGroup>().alpha);
+            Assert.Equal(new[] { "open" }, calls);
+        }
+
+        [Fact]
+        public void ButtonTextDimsWithItsCanvasGroup()
+        {
+            var group = Build.Ui("Group", null, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
+            var text = Build.Ui("Label", Build.Ui("Box", group.transform).transform, typeof(Text)).GetComponent<Text>();
+            text.gameObject.AddComponent<ButtonChildText>().Set("_CanvasGroup", group);
+            Engine.Step();
+            group.interactable = false;
+            Engine.Step();
+            Assert.Equal(0.5f, text.color.a);
+            group.interactable = true;
+            Engine.Step();
+            Assert.Equal(1f, text.color.a);
         }
 
         [Fact]

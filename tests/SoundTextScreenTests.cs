@@ -58,6 +58,20 @@ namespace Tests
             Engine.Run(0.6f);
             Assert.False(bgm.isPlaying);
             Assert.Equal(-1, sound.PlayingBgm);
+
+            // Played at once into a slot whose fade is still running.
+            sound.PlayBgm(SoundManager.Bgm.Main, 1);
+            sound.StopBgm(SoundManager.Bgm.Main, 1);
+            sound.PlayBgm(SoundManager.Bgm.Main, 0);
+            Engine.Run(1.1f);
+            Assert.True(bgm.isPlaying);
+            sound.StopBgm(SoundManager.Bgm.Main, 1);
+            sound.PlayBgm(SoundManager.Bgm.Main, 1);
+            sound.StopBgm(SoundManager.Bgm.Main, 0);
+            sound.PlayBgm(SoundManager.Bgm.Main, 0);
+            Engine.Run(1.1f);
+            Assert.True(bgm.isPlaying);
+            Assert.Equal(1f, bgm.volume);
         }
 
         [Fact]

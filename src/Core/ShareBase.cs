@@ -126,8 +126,10 @@ namespace LansaNo.Core
 			cam.targetTexture = null;
 
 			Destroy(go);
+			Destroy(renderTex);
 
 			var ba = tex.EncodeToPNG();
+			Destroy(tex);
 
 			File.WriteAllBytes(_SharePath, ba);
 
@@ -151,7 +153,7 @@ namespace LansaNo.Core
 			var footerH = Screen.height - headerH;
 
 			var tex = new Texture2D(Screen.width, footerH, TextureFormat.RGB24, false);
-			tex.ReadPixels(new Rect(0, headerH, Screen.width, footerH), 0, 0);
+			tex.ReadPixels(new Rect(0, 0, Screen.width, footerH), 0, 0);
 			tex.Apply();
 
 

@@ -183,6 +183,7 @@ namespace LansaNo.Core
             }
             else
             {
+                data.VolFade = VolumeFade.None;
                 data.Source.volume = _DefaultBgmVolume * _BgmConfigVolume;
             }
         }
@@ -209,6 +210,7 @@ namespace LansaNo.Core
             }
             else
             {
+                data.VolFade = VolumeFade.None;
                 data.Source.Stop();
             }
         }

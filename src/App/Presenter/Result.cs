@@ -38,9 +38,11 @@ namespace LansaNo.App.Presenter
 
                 var ps = eft.GetComponentInChildren<ParticleSystem>();
 
-                // Pressing Start or Skin hides the effect only if its particles are still active.
-                // OnFinished runs first so the effect's finish handlers still fire.
+                // The first press of Start or Skin after this open hides the effect, only if its
+                // particles are still active. OnFinished runs first so the effect's finish handlers
+                // still fire.
                 stopEffectStream
+                    .Take(1)
                     .Where(_ => ps.gameObject.activeSelf)
                     .Subscribe(_ =>
                     {

@@ -116,7 +116,7 @@ namespace LansaNo.App.Presenter
 			if (bar)
 			{
 				var scaler = GetComponentInParent<CanvasScaler>();
-				bar.size = scaler.referenceResolution.x / (scaler.referenceResolution.x + items.Count * width + (items.Count - 1) * layout.spacing);
+				bar.size = scaler.referenceResolution.x / (scaler.referenceResolution.x + items.Count * width - layout.spacing);
 				this.LateUpdateAsObservable()
 					.Subscribe(_ =>
 					{

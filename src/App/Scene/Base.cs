@@ -44,7 +44,7 @@ namespace LansaNo.App.Scene
         {
           // The incoming scene takes the transition priority and stays without input until Showed.
           camera.depth = x.Priority;
-          es.enabled = false;
+          if (es) es.enabled = false;
           _Param = x.Param;
           if (cg)
           {
@@ -68,7 +68,7 @@ namespace LansaNo.App.Scene
         .Subscribe(x =>
         {
           camera.depth = defaultDepth;
-          es.enabled = true;
+          if (es) es.enabled = true;
         })
         .AddTo(this);
       // Another scene is now shown: children that were active are recorded and hidden.
@@ -79,14 +79,15 @@ namespace LansaNo.App.Scene
           SetActiveChild(false);
         })
         .AddTo(this);
-      // Only a scene that still has input reacts, so one already covered is not faded twice.
+      // Only a scene that still has input, or has none at all, reacts, so one already covered is
+      // not faded twice.
       _Stream.Where(x => x.Event == SceneEvent.Hide)
         .Where(x => !x.Name.Equals(name))
-        .Where(_ => es.enabled)
+        .Where(_ => !es || es.enabled)
         .Subscribe(x =>
         {
           camera.depth = x.Priority;
-          es.enabled = false;
+          if (es) es.enabled = false;
           if (cg)
           {
             LeanTween.alphaCanvas(cg, 0f, FadeSec).setOnComplete(()=>
@@ -114,7 +115,7 @@ namespace LansaNo.App.Scene
         .AddTo(this);
       _Stream.Where(x => x.Event == SceneEvent.Hidden)
         .Where(x => x.Name.Equals(name))
-        .Subscribe(_ => es.enabled = true)
+        .Subscribe(_ => { if (es) es.enabled = true; })
         .AddTo(this);
       // 破棄
       this.OnDestroyAsObservable().Subscribe(_ => scene.Remove(name));

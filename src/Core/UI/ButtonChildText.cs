@@ -32,7 +32,7 @@ namespace LansaNo.Core.UI
 				.Subscribe(delegate
 				{
 					isEnabled = false;
-					text.SetColorA(_Button.colors.disabledColor.a);
+					text.SetColorA(((bool)_Button ? _Button.colors : ColorBlock.defaultColorBlock).disabledColor.a);
 					if ((bool)outline)
 					{
 						outline.enabled = false;

@@ -190,7 +190,9 @@ namespace LansaNo.Core.UI
 		{
 			if (_CanvasGroup != null)
 			{
-				// Start from transparent even if an earlier fade was cut short.
+				// Start from transparent even if an earlier fade was cut short; a close still fading
+				// is dropped, so it can't hide this open.
+				LeanTween.cancel(_CanvasGroup.gameObject);
 				_CanvasGroup.alpha = 0;
 				_IsTransition = true;
 				LeanTween.alphaCanvas(_CanvasGroup, 1, AnimSec).setOnComplete(() =>
