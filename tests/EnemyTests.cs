@@ -136,6 +136,27 @@ namespace Tests
         }
 
         [Fact]
+        public void DogTakesOnlyTheFoodItsBoxTouches()
+        {
+            Stage(4, stage =>
+            {
+                var dog = (GameObject)Object.Instantiate(Dog(), stage);
+                dog.name = "Dog";
+                dog.transform.position = new Vector3(-4, -3.5f, 0);
+                var food = Build.Go("Meat", stage, typeof(Rigidbody), typeof(BoxCollider), typeof(Attribute));
+                food.transform.position = new Vector3(-3.5f, -3.35f, 0);
+                food.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                food.GetComponent<Attribute>().Set("_Attrs", new[] { Attr.Foods });
+            });
+            var dog = GameObject.Find("Dog").GetComponent<Enemy.Provider>();
+            Engine.Run(1);
+            Assert.NotEqual(ActionStatus.Follow, dog.GetActionStatus);
+            GameObject.Find("Meat").transform.position = new Vector3(-3.8f, -3.35f, 0);
+            Engine.Run(0.5f);
+            Assert.Equal(ActionStatus.Follow, dog.GetActionStatus);
+        }
+
+        [Fact]
         public void BruteStrikesEveryIntervalWithItsFist()
         {
             Stage(0, stage =>

@@ -169,7 +169,7 @@ namespace LansaNo.App.Game.Enemy
             updateStream
                 .Do(_ =>
                 {
-                    num = Physics.OverlapBoxNonAlloc(transform.position + boxCollider.center, boxCollider.size, results, Quaternion.identity, mask, QueryTriggerInteraction.Collide);
+                    num = Physics.OverlapBoxNonAlloc(transform.position + boxCollider.center, boxCollider.size * 0.5f, results, Quaternion.identity, mask, QueryTriggerInteraction.Collide);
                 })
                 .Where(_ => num > 0)
                 .Where(_ =>

@@ -53,7 +53,7 @@ namespace LansaNo.App.Game.Enemy
                         transform.SetParent(defaultParent);
                         prov.Rigid.AddForce(Vector3.down * 3, ForceMode.VelocityChange);
                     })
-                    ;
+                    .AddTo(this);
 
                 // The action lock is held from here until the drop clears it.
                 prov.IsDontChangeAction = true;

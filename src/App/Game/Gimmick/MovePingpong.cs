@@ -101,7 +101,8 @@ namespace LansaNo.App.Game.Gimmick
 				.Subscribe(x => 
 				{
 					isPlayable = x == LansaNo.App.Manager.GameStatus.Play;
-				});
+				})
+				.AddTo(this);
 			}
 		}
 	}

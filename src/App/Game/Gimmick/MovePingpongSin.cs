@@ -61,13 +61,13 @@ namespace LansaNo.App.Game.Gimmick
 			/// 中間点基準にする
 			if (Mathf.Abs(_Sec.x) > Mathf.Epsilon)
 			{
-				// basePos is shifted back by the starting offset, so the starting phase leaves the
-				// object where it was placed.
-				basePos.x -= Mathf.Sin(Mathf.Deg2Rad * ((timerX * (1.0f / _Sec.x)) * 360)) * _Range.x * 0.5f;
+				// basePos is shifted back by the rotated starting offset, so the starting phase leaves
+				// the object where it was placed.
+				basePos -= Quat * new Vector3(Mathf.Sin(Mathf.Deg2Rad * ((timerX * (1.0f / _Sec.x)) * 360)) * _Range.x * 0.5f, 0, 0);
 			}
 			if (Mathf.Abs(_Sec.y) > Mathf.Epsilon)
 			{
-				basePos.y -= Mathf.Sin(Mathf.Deg2Rad * ((timerY * (1.0f / _Sec.y)) * 360)) * _Range.y * 0.5f;
+				basePos -= Quat * new Vector3(0, Mathf.Sin(Mathf.Deg2Rad * ((timerY * (1.0f / _Sec.y)) * 360)) * _Range.y * 0.5f, 0);
 			}
 
 			UnityEngine.Events.UnityAction updatePos = () =>
@@ -130,7 +130,8 @@ namespace LansaNo.App.Game.Gimmick
 				.Subscribe(x =>
 				{
 					isPlayable = (x <= Manager.GameStatus.Quest);
-				});
+				})
+				.AddTo(this);
 			}
 		}
 	}

@@ -80,7 +80,8 @@ namespace LansaNo.App.Game.Rope
 			gameController.OnStatusObservable()
 				.Where(x => x == GameStatus.GameOver)
 				.Where(_ => fixedJoint != null)
-				.Subscribe(_ => fixedJoint.autoConfigureConnectedAnchor = false);
+				.Subscribe(_ => fixedJoint.autoConfigureConnectedAnchor = false)
+				.AddTo(this);
 		}
 
 		void IHit.OnHit(HitParam param)

@@ -31,7 +31,7 @@ namespace LansaNo.App.Game.Shell
 
             // 移動
             this.FixedUpdateAsObservable()
-                .Where(_ => rigid.isKinematic)
+                .Where(_ => !rigid.isKinematic)
                 .Subscribe(_ =>
                 {
                     rigid.velocity = transform.forward * _Speed;

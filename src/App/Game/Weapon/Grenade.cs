@@ -37,8 +37,8 @@ namespace LansaNo.App.Game.Weapon
         {
             // The hand is chosen from IsAttackL.
             this.transform.parent = prov.IsAttackL
-                ? this._RightHand
-                : this._LeftHand;
+                ? this._LeftHand
+                : this._RightHand;
             this.transform.localPosition = Vector3.zero;
             this.transform.localRotation = Quaternion.identity;
             this.gameObject.SetActiveChild(true);
