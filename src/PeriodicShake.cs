@@ -8,10 +8,12 @@ public class PeriodicShake : MonoBehaviour
     public float speed = 3f;
     public float magnitude = 0.1f;
     public bool test = false;
+    // Kept while a shake runs, so a restarted shake still moves around the camera's own place.
+    Vector3? originalCamPos;
 
     public void PlayShake()
     {
-        // Only one shake runs at a time, and a new call restarts it.
+        // Only one shake runs at a time, and a new call restarts it from the same position.
         StopAllCoroutines();
         StartCoroutine("Shake");
     }
@@ -32,7 +34,7 @@ public class PeriodicShake : MonoBehaviour
         // Random phases give each shake a different path.
         float randomStartX = Random.Range(-1000f, 1000f);
         float randomStartY = Random.Range(-1000f, 1000f);
-        Vector3 originalCamPos = Camera.main.transform.position;
+        originalCamPos = originalCamPos ?? Camera.main.transform.position;
 
         while (elapsed < duration)
         {
@@ -46,11 +48,12 @@ public class PeriodicShake : MonoBehaviour
             float y = Mathf.Cos(beta);
             x *= magnitude * damper;
             y *= magnitude * damper;
-            // x and y are the offsets themselves, and only z comes from the starting position.
-            Camera.main.transform.position = new Vector3(x, y, originalCamPos.z);
+            // x and y are offsets from the starting position.
+            Camera.main.transform.position = originalCamPos.Value + new Vector3(x, y, 0);
             yield return null;
         }
 
-        Camera.main.transform.position = originalCamPos;
+        Camera.main.transform.position = originalCamPos.Value;
+        originalCamPos = null;
     }
 }

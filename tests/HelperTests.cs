@@ -114,14 +114,16 @@ namespace Tests
         public void ShakeMovesTheCameraAndPutsItBack()
         {
             var cam = Scenes.MainCamera();
-            cam.transform.position = new Vector3(0, 0, -10);
+            var place = new Vector3(1, 2, -10);
+            cam.transform.position = place;
             var shake = new GameObject("Shaker", typeof(PeriodicShake)).GetComponent<PeriodicShake>();
             shake.test = true;
             Engine.Run(0.2f);
-            Assert.NotEqual(new Vector3(0, 0, -10), cam.transform.position);
-            Assert.True(cam.transform.position.magnitude < 10.2f);
-            Engine.Run(0.5f);
-            Assert.Equal(new Vector3(0, 0, -10), cam.transform.position);
+            Assert.NotEqual(place, cam.transform.position);
+            Assert.True((cam.transform.position - place).magnitude < 0.2f);
+            shake.PlayShake();
+            Engine.Run(0.6f);
+            Assert.Equal(place, cam.transform.position);
         }
 
         [Fact]

@@ -125,10 +125,11 @@ namespace Tests
         public void PanelsOpenAndClose(string panel)
         {
             Samples();
-            var closed = false;
-            UIManager.Instance.Show(panel, new PopupParam().SetClose(() => closed = true));
+            bool opened = false, closed = false;
+            UIManager.Instance.Show(panel, new PopupParam().SetOpen(() => opened = true).SetClose(() => closed = true));
             Engine.Run(0.5f);
             Assert.True(Root(panel).activeSelf);
+            Assert.True(opened);
             Assert.Equal(0, Root(panel).GetComponent<RectTransform>().anchoredPosition.magnitude, 2);
             GameObject.Find(panel).GetComponent<UIBase>().Close();
             Engine.Run(0.5f);

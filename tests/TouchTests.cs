@@ -98,6 +98,23 @@ namespace Tests
         }
 
         [Fact]
+        public void PerspectiveDragStartsAndEndsOnlyOnItsPlane()
+        {
+            // A plane the camera's rays cross above the middle of the screen and miss below it.
+            var drag = Add<DragPerspective>(d => d.Set("_PlaneNormal", new Vector3(0, 10, -1)).Set("_PlaneD", -0.995f));
+            var seen = new List<string>();
+            void See(string s) { if (seen.LastOrDefault() != s) seen.Add(s); }
+            drag.OnDragStart().Subscribe(_ => See("start"));
+            drag.OnDrag().Subscribe(_ => See("drag"));
+            drag.OnDragEnd().Subscribe(_ => See("end"));
+            Down(320, 300); Move(320, 900); Up(320, 900);
+            Assert.Empty(seen);
+            Down(320, 800); Move(320, 900); Up(320, 300);
+            Down(320, 800); Move(320, 900); Up(320, 900);
+            Assert.Equal(new[] { "start", "drag", "start", "drag", "end" }, seen);
+        }
+
+        [Fact]
         public void DragsReportStartMoveAndEndInTheirCoordinates()
         {
             var providers = new IObservableDragStart[]

@@ -204,6 +204,7 @@ namespace LansaNo.Develop
 
             // Rebinds the canvas whenever its camera becomes null. If Camera.main is also null, it
             // retries on the next frame.
+            _Canvas = GetComponentInChildren<Canvas>();
             this.UpdateAsObservable()
                 .Where( _ => _Canvas.worldCamera == null)
                 .Subscribe(_ => { _Canvas.worldCamera = Camera.main; });

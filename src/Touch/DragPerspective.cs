@@ -41,10 +41,10 @@ namespace LansaNo.Touch
             // マウスボタンを押した時を流すstream
             var streamMouseDown = this.UpdateAsObservable()
                 .Where(_ => Input.GetMouseButtonDown(0))
-                // つぎのDoで内容を伝えるためにboolをtrueにしておく
-                .Do(_ => isMouseDown = true)
                 .Select(_ => Camera.main.ScreenPointToRay(Input.mousePosition))
                 .Where(ray => plane.Raycast(ray, out enter))
+                // つぎのDoで内容を伝えるためにboolをtrueにしておく
+                .Do(_ => isMouseDown = true)
                 .Do(ray => _StreamDragStart.OnNext(ray.GetPoint(enter)));
 
             // マウスボタンを離した時のstream
@@ -52,8 +52,8 @@ namespace LansaNo.Touch
                 .Where(_ => Input.GetMouseButtonUp(0))
                 .Where(_ => isMouseDown)
                 .Select(_ => Camera.main.ScreenPointToRay(Input.mousePosition))
-                .Where(ray => plane.Raycast(ray, out enter))
-                .Do(ray => _StreamDragEnd.OnNext(ray.GetPoint(enter)))
+                // A release off the plane ends the drag without an end point.
+                .Do(ray => { if (plane.Raycast(ray, out enter)) _StreamDragEnd.OnNext(ray.GetPoint(enter)); })
                 .Do(_ => isMouseDown = false)
                 .Select(_=>true);
 

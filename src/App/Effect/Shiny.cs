@@ -68,6 +68,7 @@ namespace LansaNo.App.Effect
       });
 
       GetComponent<MeshFilter>().sharedMesh = mesh;
+      this.OnDestroyAsObservable().Subscribe(_ => Destroy(mesh));
     }
 
     /// <summary>

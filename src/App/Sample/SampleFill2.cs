@@ -74,14 +74,18 @@ namespace LansaNo.App.Sample
         }
 
         /// <summary>
-        /// Starts one canvas width to the right and slides to x = 0 over AnimSec (0.1 s).
+        /// Starts one canvas width to the right and slides to x = 0 over AnimSec (0.1 s), then
+        /// calls cb.
         /// </summary>
         protected override void OpenAnim(UnityEngine.Events.UnityAction cb)
         {
             var rt = _UI.GetRectTransform();
             rt.SetAnchoredPositionX(_CanvasSize.x);
 
-            LeanTween.moveX(rt, 0.0f, AnimSec);
+            LeanTween.moveX(rt, 0.0f, AnimSec).setOnComplete(() =>
+            {
+                cb.Invoke();
+            });
         }
 
         /// <summary>

@@ -34,14 +34,18 @@ namespace LansaNo.App.Sample
         }
 
         /// <summary>
-        /// Starts one canvas height up and slides down to y = 0 over AnimSec (0.2 s).
+        /// Starts one canvas height up and slides down to y = 0 over AnimSec (0.2 s), then calls
+        /// cb.
         /// </summary>
         protected override void OpenAnim(UnityEngine.Events.UnityAction cb)
         {
             var rt = _UI.GetRectTransform();
             rt.SetAnchoredPositionY(_CanvasSize.y);
 
-            LeanTween.moveY(rt, 0.0f, AnimSec);
+            LeanTween.moveY(rt, 0.0f, AnimSec).setOnComplete(() =>
+            {
+                cb.Invoke();
+            });
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace LansaNo.App.Sample
 		{
 			var rt = _UI.GetRectTransform();
 			rt.SetAnchoredPositionY(_CanvasSize.y);
-			LeanTween.moveY(rt, 0, AnimSec);
+			LeanTween.moveY(rt, 0, AnimSec).setOnComplete(()=>cb());
 		}
 		protected override void CloseAnim(UnityEngine.Events.UnityAction cb)
 		{
@@ -90,7 +90,8 @@ namespace LansaNo.App.Sample
 		}
 		public void OnButtoniOS2()
 		{
-			Plugins.Taptic(_Amplitude);
+			int value;
+			if (int.TryParse(_iOSSystemId.text, out value)) Plugins.Taptic(value);
 		}
 	}
 }

@@ -31,7 +31,8 @@ namespace LansaNo.App.Sample
 			// by one each second.
 			var score = 0;
 			Observable.Interval(TimeSpan.FromSeconds(1))
-				.Subscribe(_ => _StreamScore.OnNext(score++));
+				.Subscribe(_ => _StreamScore.OnNext(score++))
+				.AddTo(this);
 
 			// Each fade is passed as the previous fade's callback, so they run as a chain rather
 			// than all at once.
