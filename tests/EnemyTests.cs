@@ -107,18 +107,25 @@ namespace Tests
             dog.AddComponent<Enemy.Follower>().Set("_Eyes", eyes).Set("_Offset", new Vector3(0, 0.25f, 0)).Set("_OffsetDistance", 0.4f);
         });
 
+        /// <summary>The dog at x -4 on the floor, and a piece of meat at x.</summary>
+        static GameObject DogAndMeat(Transform stage, float x)
+        {
+            var dog = (GameObject)Object.Instantiate(Dog(), stage);
+            dog.name = "Dog";
+            dog.transform.position = new Vector3(-4, -3.5f, 0);
+            var food = Build.Go("Meat", stage, typeof(Rigidbody), typeof(BoxCollider), typeof(Attribute));
+            food.transform.position = new Vector3(x, -3.35f, 0);
+            food.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+            food.GetComponent<Attribute>().Set("_Attrs", new[] { Attr.Foods });
+            return food;
+        }
+
         [Fact]
         public void DogFollowsFoodAndGivesUpWhenItFlies()
         {
             Stage(4, stage =>
             {
-                var dog = (GameObject)Object.Instantiate(Dog(), stage);
-                dog.name = "Dog";
-                dog.transform.position = new Vector3(-4, -3.5f, 0);
-                var food = Build.Go("Meat", stage, typeof(Rigidbody), typeof(BoxCollider), typeof(Attribute));
-                food.transform.position = new Vector3(-1, -3.35f, 0);
-                food.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
-                food.GetComponent<Attribute>().Set("_Attrs", new[] { Attr.Foods });
+                var food = DogAndMeat(stage, -1);
                 var smell = Build.Go("Smell", food.transform, typeof(SphereCollider)).GetComponent<SphereCollider>();
                 smell.radius = 0.5f;
                 smell.isTrigger = true;
@@ -138,16 +145,7 @@ namespace Tests
         [Fact]
         public void DogTakesOnlyTheFoodItsBoxTouches()
         {
-            Stage(4, stage =>
-            {
-                var dog = (GameObject)Object.Instantiate(Dog(), stage);
-                dog.name = "Dog";
-                dog.transform.position = new Vector3(-4, -3.5f, 0);
-                var food = Build.Go("Meat", stage, typeof(Rigidbody), typeof(BoxCollider), typeof(Attribute));
-                food.transform.position = new Vector3(-3.5f, -3.35f, 0);
-                food.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
-                food.GetComponent<Attribute>().Set("_Attrs", new[] { Attr.Foods });
-            });
+            Stage(4, stage => DogAndMeat(stage, -3.5f));
             var dog = GameObject.Find("Dog").GetComponent<Enemy.Provider>();
             Engine.Run(1);
             Assert.NotEqual(ActionStatus.Follow, dog.GetActionStatus);
