@@ -2,16 +2,13 @@ using System;
 
 namespace LansaNo.Data
 {
-    /// <summary>
-    /// Closed subclasses give Unity a concrete int or float range type to serialize.
-    /// </summary>
-    [Serializable]
-    public class MinMaxDataInt : MinMaxData<int>
-    {
-    }
-
-    [Serializable]
-    public class MinMaxDataFloat : MinMaxData<float>
-    {
-    }
+	/// <summary>
+	/// Nothing here keeps Min at or below Max.
+	/// </summary>
+	[Serializable]
+	public class MinMaxData<T>
+	{
+		public T Min;
+		public T Max;
+	}
 }
