@@ -60,7 +60,6 @@ public class PlatformAndroid : PlatformInterface
     /// </summary>
     public void OpenAd(string adName)
     {
-        AndroidJavaObject androidJavaObject = this.m_curActivity;
         string typesAD;
         if (adName == "banner")
         {
@@ -94,12 +93,12 @@ public class PlatformAndroid : PlatformInterface
                 typesAD
             });
         }
-        if (androidJavaObject == null)
+        if (this.m_curActivity == null)
         {
             return;
         }
         // The activity receives the caller's original adName, not the mapped adapter name.
-        androidJavaObject.Call("openAd", new object[]
+        this.m_curActivity.Call("openAd", new object[]
         {
             adName
         });
@@ -107,18 +106,17 @@ public class PlatformAndroid : PlatformInterface
 
     public void CloseAd(string adName)
     {
-        AndroidJavaObject curActivity = this.m_curActivity;
         // The adapter is called before the activity check, so closing reaches it even without an
         // activity.
         PlatformAndroid.AdAdapter.CallStatic("CloseAd", new object[]
         {
             adName
         });
-        if (curActivity == null)
+        if (this.m_curActivity == null)
         {
             return;
         }
-        curActivity.Call("closeAd", new object[]
+        this.m_curActivity.Call("closeAd", new object[]
         {
             adName
         });

@@ -9,7 +9,6 @@ public class PlatformUtils
 
     public static void SetKeyEnable()
     {
-        PlatformInterface platform = PlatformUtils.platform;
         if (platform == null)
         {
             return;
@@ -45,7 +44,6 @@ public class PlatformUtils
     /// </summary>
     public static string GetChannel()
     {
-        PlatformInterface platform = PlatformUtils.platform;
         if (platform == null)
         {
             return null;
@@ -54,12 +52,10 @@ public class PlatformUtils
     }
     public static bool IsSupportExit()
     {
-        PlatformInterface platform = PlatformUtils.platform;
         return platform != null && platform.IsSupportExit();
     }
     public static void OpenExitGame()
     {
-        PlatformInterface platform = PlatformUtils.platform;
         if (platform == null)
         {
             return;
@@ -68,7 +64,6 @@ public class PlatformUtils
     }
     public static void ApplicationExit()
     {
-        PlatformInterface platform = PlatformUtils.platform;
         if (platform == null)
         {
             return;
@@ -77,7 +72,6 @@ public class PlatformUtils
     }
     public static void ShockPhone()
     {
-        PlatformInterface platform = PlatformUtils.platform;
         if (platform == null)
         {
             return;
@@ -86,7 +80,6 @@ public class PlatformUtils
     }
     public static void OnIconClicked(int id)
     {
-        PlatformInterface platform = PlatformUtils.platform;
         if (platform == null)
         {
             return;
@@ -98,7 +91,6 @@ public class PlatformUtils
     /// </summary>
     public static string GetIconURL(int id)
     {
-        PlatformInterface platform = PlatformUtils.platform;
         if (platform == null)
         {
             return null;
@@ -107,7 +99,6 @@ public class PlatformUtils
     }
     public static int GetIconCount()
     {
-        PlatformInterface platform = PlatformUtils.platform;
         if (platform == null)
         {
             return 0;
@@ -117,7 +108,6 @@ public class PlatformUtils
 
     public static void OpenPrivacyPolicy()
     {
-        PlatformInterface platform = PlatformUtils.platform;
         if (platform == null)
         {
             return;
@@ -126,7 +116,6 @@ public class PlatformUtils
     }
     public static bool IsAudit()
     {
-        PlatformInterface platform = PlatformUtils.platform;
         return platform != null && platform.IsAudit();
     }
 }

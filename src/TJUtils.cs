@@ -18,7 +18,6 @@ public class TJUtils
     public static void TJCustomEvent(string eventId)
     {
         Debug.Log("TJManager: " + "打点" + eventId + " <<<<<<<< ");
-        PlatformInterface platform = TJUtils.platform;
         if (platform == null)
         {
             return;
@@ -37,7 +36,6 @@ public class TJUtils
             TJUtils.TJCustomEvent(eventId);
             return;
         }
-        PlatformInterface platform = TJUtils.platform;
         if (platform == null)
         {
             return;
@@ -54,7 +52,6 @@ public class TJUtils
         {
             return;
         }
-        PlatformInterface platform = TJUtils.platform;
         if (platform == null)
         {
             return;
@@ -76,7 +73,6 @@ public class TJUtils
             " -- count: ",
             TJUtils.count
         }));
-        PlatformInterface platform = TJUtils.platform;
         if (platform == null)
         {
             return;
@@ -94,7 +90,6 @@ public class TJUtils
             score = "";
         }
         Debug.Log("TJManager: " + "结束游戏 " + level + " - score : " + score);
-        PlatformInterface platform = TJUtils.platform;
         if (platform == null)
         {
             return;
@@ -109,7 +104,6 @@ public class TJUtils
             score = "";
         }
         Debug.Log("TJManager: " + "失败游戏 " + level + " - score : " + score);
-        PlatformInterface platform = TJUtils.platform;
         if (platform == null)
         {
             return;
@@ -120,7 +114,6 @@ public class TJUtils
     public static void FinishName(string name)
     {
         Debug.Log("TJManager: " + "退出到合集主页");
-        PlatformInterface platform = TJUtils.platform;
         if (platform == null)
         {
             return;
