@@ -205,13 +205,13 @@ public class ADUtils
         int resolut_width = width * Screen.width;
         int resolut_height = height * Screen.height;
         int resolut_x = x * Screen.width;
-        int resolut_y = (int)(y * Screen.height);
+        int resolut_y = y * Screen.height;
 
         // A WINSIZE_Width or WINSIZE_Height of zero throws DivideByZeroException.
         width = resolut_width / WINSIZE_Width;
         height = resolut_height / WINSIZE_Height;
         x = resolut_x / WINSIZE_Width;
-        y = (int)(resolut_y / WINSIZE_Height);
+        y = resolut_y / WINSIZE_Height;
 
         ADUtils.OpenAdYuanSheng(adName, width, height , x, y);
     }

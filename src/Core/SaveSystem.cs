@@ -97,7 +97,7 @@ namespace LansaNo.Core
 
 				using (var fileStream = new FileStream(Utility.Utility.GetPath(GameFile), FileMode.Create, FileAccess.ReadWrite))
 				{
-					fileStream.Write(data, 0, (int)data.Length);
+					fileStream.Write(data, 0, data.Length);
 					// The hash is taken from the encrypted bytes just written, the same bytes Load
 					// hashes.
 					fileStream.Position = 0;
@@ -111,9 +111,9 @@ namespace LansaNo.Core
 				}
 			}
 
-			using (var reader = new BinaryWriter(new FileStream(Utility.Utility.GetPath(SystemFile), FileMode.Create, FileAccess.Write)))
+			using (var writer = new BinaryWriter(new FileStream(Utility.Utility.GetPath(SystemFile), FileMode.Create, FileAccess.Write)))
 			{
-				_System.Save(reader);
+				_System.Save(writer);
 				_System.IsLoaded = true;
 			}
 
@@ -158,7 +158,7 @@ namespace LansaNo.Core
 					}
 
 					var org = new byte[fileStream.Length];
-					fileStream.Read(org, 0, (int)org.Length);
+					fileStream.Read(org, 0, org.Length);
 
 					fileStream.Position = 0;
 

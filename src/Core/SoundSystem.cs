@@ -75,15 +75,15 @@ namespace LansaNo.Core
                 _BgmData[i] = new BgmData();
             }
 
-            var go01 = new GameObject("Bgm");
-            go01.transform.SetParent(transform);
+            var bgmRoot = new GameObject("Bgm");
+            bgmRoot.transform.SetParent(transform);
             // One pool per BGM id; the position in _PoolBgm is the id that PlayBgm takes.
             foreach (var data in _PoolBgm)
             {
                 var list = new List<AudioSource>();
                 for (int i = 0; i < data.Num; i++)
                 {
-                    var source = go01.AddComponent<AudioSource>();
+                    var source = bgmRoot.AddComponent<AudioSource>();
                     // Each source gets its own instance of the clip.
                     source.clip = Instantiate(data.Clip);
                     source.playOnAwake = false;
@@ -93,8 +93,8 @@ namespace LansaNo.Core
                 _Bgm.Add(list);
             }
 
-            var go02 = new GameObject("Se");
-            go02.transform.SetParent(transform);
+            var seRoot = new GameObject("Se");
+            seRoot.transform.SetParent(transform);
             // The position in _PoolSe is the SE type; Num sources allow that many overlapping
             // plays of it.
             foreach (var data in _PoolSe)
@@ -102,7 +102,7 @@ namespace LansaNo.Core
                 var list = new List<AudioSource>();
                 for (int i = 0; i < data.Num; i++)
                 {
-                    var source = go02.AddComponent<AudioSource>();
+                    var source = seRoot.AddComponent<AudioSource>();
                     source.clip = Instantiate(data.Clip);
                     source.playOnAwake = false;
                     source.loop = data.IsLoop;
@@ -155,7 +155,7 @@ namespace LansaNo.Core
             }
 
             // Flips between slot 0 and slot 1.
-            _CurrentBgmIndex = (int)Mathf.Repeat((int)(_CurrentBgmIndex + 1), _BgmData.Length);
+            _CurrentBgmIndex = (int)Mathf.Repeat(_CurrentBgmIndex + 1, _BgmData.Length);
             if (_BgmData[_CurrentBgmIndex].Source != null)
             {
                 if (_BgmData[_CurrentBgmIndex].Source.isPlaying)

@@ -7,11 +7,11 @@ namespace LansaNo.Core.Effect
 	public class EffectPool : ObjectPool<EffectBase>
 	{
 		private readonly GameObject _Prefab;
-		private readonly Transform _ParenTransform;
+		private readonly Transform _ParentTransform;
 
-		public EffectPool(Transform parenTransform, GameObject prefab)
+		public EffectPool(Transform parentTransform, GameObject prefab)
 		{
-			_ParenTransform = parenTransform;
+			_ParentTransform = parentTransform;
 			_Prefab = prefab;
 		}
 
@@ -21,8 +21,8 @@ namespace LansaNo.Core.Effect
 		/// </summary>
 		protected override EffectBase CreateInstance()
 		{
-			var go = (GameObject)UnityEngine.Object.Instantiate(_Prefab);
-			go.transform.SetParent(_ParenTransform);
+			var go = UnityEngine.Object.Instantiate(_Prefab);
+			go.transform.SetParent(_ParentTransform);
 			return go.GetComponent<EffectBase>();
 		}
 	}

@@ -27,23 +27,23 @@ namespace LansaNo.Core.UI
 			bool isEnabled = Interactable;
 			// Passes only frames where the state differs from the last applied one, so each change
 			// is applied once.
-			var b = this.UpdateAsObservable().Where((Unit _) => isEnabled != Interactable);
-			b.Where((Unit _) => isEnabled).Where((Unit _) => !Interactable)
+			var changed = this.UpdateAsObservable().Where((Unit _) => isEnabled != Interactable);
+			changed.Where((Unit _) => isEnabled).Where((Unit _) => !Interactable)
 				.Subscribe(delegate
 				{
 					isEnabled = false;
-					text.SetColorA(((bool)_Button ? _Button.colors : ColorBlock.defaultColorBlock).disabledColor.a);
-					if ((bool)outline)
+					text.SetColorA((_Button ? _Button.colors : ColorBlock.defaultColorBlock).disabledColor.a);
+					if (outline)
 					{
 						outline.enabled = false;
 					}
 				});
-			b.Where((Unit _) => !isEnabled).Where((Unit _) => Interactable)
+			changed.Where((Unit _) => !isEnabled).Where((Unit _) => Interactable)
 				.Subscribe(delegate
 				{
 					isEnabled = true;
 					text.SetColorA(1f);
-					if ((bool)outline)
+					if (outline)
 					{
 						outline.enabled = true;
 					}
@@ -55,7 +55,7 @@ namespace LansaNo.Core.UI
 			get
 			{
 				// When set, the canvas group alone decides; the button's own flag is then ignored.
-				if ((bool)_CanvasGroup)
+				if (_CanvasGroup)
 				{
 					return _CanvasGroup.interactable;
 				}
