@@ -221,7 +221,7 @@ namespace LansaNo.Develop
             }
             // The layout is authored for 640x1136 and scaled per axis. On 1080x1920 the scale is
             // about 1.69 on each axis.
-            GUIUtility.ScaleAroundPivot(new Vector2(Screen.width/640.0f, Screen.height/1136.0f), Vector2.zero);
+            GUIUtility.ScaleAroundPivot(new Vector2(Screen.width/(float)Utility.Resolution.DefaultWidth, Screen.height/(float)Utility.Resolution.DefaultHeight), Vector2.zero);
 
             var state = new GUIStyleState();
             var style = new GUIStyle();

@@ -15,7 +15,7 @@ namespace LansaNo.Ext
         /// <summary>
         /// A separate scratch value for size, so size calls do not touch the color scratch.
         /// </summary>
-        static Vector2 _ChacheVec2 = new Vector2();
+        static Vector2 _CacheVec2 = new Vector2();
 
         ///<summary>
         /// SetColorのstaticmethod
@@ -110,10 +110,10 @@ namespace LansaNo.Ext
         {
             // size only affects drawing when the draw mode is Sliced or Tiled. The current height
             // is kept.
-            _ChacheVec2.x = x;
-            _ChacheVec2.y = sprite.size.y;
+            _CacheVec2.x = x;
+            _CacheVec2.y = sprite.size.y;
 
-            sprite.size = _ChacheVec2;
+            sprite.size = _CacheVec2;
         }
 
 
@@ -123,10 +123,10 @@ namespace LansaNo.Ext
         public static void SetSizeY(this SpriteRenderer sprite, float y)
         {
             // The current width is kept.
-            _ChacheVec2.x = sprite.size.x;
-            _ChacheVec2.y = y;
+            _CacheVec2.x = sprite.size.x;
+            _CacheVec2.y = y;
 
-            sprite.size = _ChacheVec2;
+            sprite.size = _CacheVec2;
         }
     }
 }
