@@ -5,7 +5,7 @@ using LansaNo.Core;
 namespace LansaNo.App.Manager
 {
 	/// <summary>
-	/// „Ç≤„Éº„É†È†òÂüü‰∏ÄÊã¨ÁÆ°ÁêÜ
+	/// ゲーム領域一括管理
 	/// </summary>
 	[DisallowMultipleComponent]
 	public class GameController : Singleton<GameController>
@@ -24,7 +24,7 @@ namespace LansaNo.App.Manager
 		ReactiveProperty<GameStatus> _StatusStream { get; } = new ReactiveProperty<GameStatus>();
 
 		/// <summary>
-		/// „Çµ„Éº„Éê„ÉºÁ¢∫Ë™ç„Çπ„ÉÜ„Éº„Çø„Çπ‰∏≠ or Gameover„Ç≠„É£„É≥„Çª„É´Âá¶ÁêÜ‰∏≠Ôºâ
+		/// サーバー確認ステータス中 or Gameoverキャンセル処理中）
 		/// </summary>
 		public bool IsPlayable
 		{
@@ -35,11 +35,11 @@ namespace LansaNo.App.Manager
 		}
 
 		/// <summary>
-		/// Èô£Á∑£„ÅÆNoÔºàÂÜÖÈÉ®ÁÆ°ÁêÜ„Å™„ÅÆ„ÅßÈ†ÜÁï™„ÅØÁ¥®‰ªò„Åã„Å™„ÅÑ„ÄÇ„Ç∑„Éº„ÉâÂÄ§Ôºâ
+		/// 陣緣のNo（内部管理なので順番は紨付かない。シード値）
 		/// </summary>
 		public int StageNo { get; set; }
 		/// <summary>
-		/// Èô£Á∑£„ÅÆNoÔºàË°®Á§∫„Åô„Çã„ÅÆ„ÅßÊé°Áï™Á¥®‰ªò„Åç„ÄÇ„Ç∑„Éº„ÉâÂÄ§Ôºâ
+		/// 陣緣のNo（表示するので採番紨付き。シード値）
 		/// </summary>
 		public int StageDisplayNo { get; set; }
 		public GameMode Mode { get; set; }
@@ -121,7 +121,7 @@ namespace LansaNo.App.Manager
 		#endregion
 
 		/// <summary>
-		/// „Çπ„ÉÜ„Éº„Çø„ÇπË®≠ÂÆö
+		/// ステータス設定
 		/// </summary>
 		/// <param name="status"></param>
 		public void SetStatus(GameStatus status)
@@ -132,7 +132,7 @@ namespace LansaNo.App.Manager
 		}
 
 		/// <summary>
-		/// „Çπ„ÉÜ„Éº„Çø„ÇπOb
+		/// ステータスOb
 		/// </summary>
 		/// <returns></returns>
 		public System.IObservable<GameStatus> OnStatusObservable()

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace LansaNo.App.Pooler
 {
     /// <summary>
-    /// PoolObjectÁ¥êÊú®„Å•„ÅëËß£Èô§
+    /// PoolObject紐木づけ解除
     /// </summary>
     public class Holder : ObjectBase<Param>, IHolder
 	{

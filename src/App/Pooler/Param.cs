@@ -4,20 +4,20 @@ using LansaNo.Utility;
 namespace LansaNo.App.Pooler
 {
 	/// <summary>
-	/// PoolObject„Å∏„ÅÆ‰∏éÂÄ§
+	/// PoolObjectへの与値
 	/// </summary>
 	public class Param
 	{
 		/// <summary>
-		/// Êèè‰ªñ‰ΩçÁΩÆ
+		/// 描他位置
 		/// </summary>
 		public Vector3 WorldPos { get; set; }
 		/// <summary>
-		/// Holder„ÅÆÁîüÊàêÂÖÉ„ÅåÊúü‰æÖ„Åô„Çã„Ç¢„Çª„ÉÉ„Éà
+		/// Holderの生成元が期侅するアセット
 		/// </summary>
 		public object Asset { get; set; }
 		/// <summary>
-		/// ÁµÇ‰∫ÜÊôÇ„ÅÆ„Ç≥„Éº„É´„Éê„ÉÉ„ÇØ
+		/// 終了時のコールバック
 		/// </summary>
 		public FinishDelegate Finish { get; set; }
 		/// <summary>

@@ -5,7 +5,7 @@ using UniRx;
 namespace LansaNo.App.Pooler
 {
     /// <summary>
-    /// PoolObjectÁÆ°ÁêÜ
+    /// PoolObject管理
     /// </summary>
     public class Pooler : Pooler<Holder, Param>
 	{

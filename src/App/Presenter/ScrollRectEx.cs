@@ -10,7 +10,7 @@ using System;
 namespace LansaNo.App.Presenter
 {
     /// <summary>
-    /// PageËá™Âãï„Çπ„ÇØ„É≠„Éº„É´
+    /// Page自動スクロール
     /// </summary>
     public class ScrollRectEx : ScrollRect
 	{

@@ -10,31 +10,31 @@ using LansaNo.Data;
 namespace LansaNo.App.Presenter
 {
     /// <summary>
-    /// SkinÈ†ÖÁõÆ
+    /// Skin項目
     /// </summary>
     public class SkinItem : MonoBehaviour
 	{
 		public DataAvatar.SkinData Data { get; set; }
 
-		// Ëß£Â∏ÉÊÉÖÂ†±
+		// 解布情報
 		[SerializeField] private Transform _Unlock;
-		// ÂÆüÁ∏æËß£Êîæ
+		// 実績解放
 		[SerializeField] private Transform _Special;
-		// ÈÄöÂ∏∏„Éá„Éê„ÉÉ„ÇØ
+		// 通常デバック
 		[SerializeField] private Transform _UnlockMesh;
-		// Áâπ„Éá„Éê„ÉÉ„ÇØ
+		// 特デバック
 		[SerializeField] private Transform _SpecialMesh;
-		// Áâπ„Éá„Éê„ÉÉ„Ç∞ÔºàÊ™ªÔºâ
+		// 特デバッグ（檻）
 		[SerializeField] private Transform _SpecialCage;
-		// Ë£ÖÂÇô‰∏≠
+		// 装備中
 		[SerializeField] private Transform _Active;
-		// „É≠„ÉÉ„ÇØ
+		// ロック
 		[SerializeField] private Image _Lock;
-		// „Ç´„Çπ„Çø„É†„Ç∑„Çß„Éº„ÉÄ„ÉºÔºà„Ç∑„É´„Ç®„ÉÉ„ÉàÊèèÁîªÔºâ
+		// カスタムシェーダー（シルエット描画）
 		[SerializeField] private Shader _Shader;
-		// ÁîªÂÉèÔºàËß£ÊîæÔºâ
+		// 画像（解放）
 		[SerializeField] private Sprite _SpriteUnlockSp;
-		// ÁîªÂÉèÔºàÈççÂ∫ßÔºâ
+		// 画像（鍍座）
 		[SerializeField] private Sprite _SpriteLockSp;
 
 		private void Start()
@@ -61,7 +61,7 @@ namespace LansaNo.App.Presenter
 			}
 
 			{
-				// ÈÄöÂ∏∏„Éá„Éê„ÉÉ„ÇØ
+				// 通常デバック
 				var mesh = Instantiate(Data.Prefab, _UnlockMesh.parent);
 				mesh.transform.localPosition = _UnlockMesh.localPosition;
 				mesh.transform.localRotation = _UnlockMesh.localRotation;
@@ -104,17 +104,17 @@ namespace LansaNo.App.Presenter
 					});
 			}
 
-			// ÂÆüÁ∏æËß£Êîæ
+			// 実績解放
 			if (Data.Lock == DataAvatar.LockType.Special)
 			{
-				// ÂÆüÁ∏æËß£Êîæ
-				// „Éá„Éê„ÉÉ„ÇØ
+				// 実績解放
+				// デバック
 				var mesh = Instantiate(Data.Prefab, _SpecialMesh.parent);
 				mesh.transform.localPosition = _SpecialMesh.localPosition;
 				mesh.transform.localRotation = _SpecialMesh.localRotation;
 				mesh.transform.localScale = _SpecialMesh.localScale;
 
-				// Ê™ª
+				// 檻
 				mesh.GetComponentInChildren<Renderer>().materials.ToList().ForEach(x =>
 				{
 					x.shader = _Shader;
@@ -130,13 +130,13 @@ namespace LansaNo.App.Presenter
 
 				DestroyImmediate(_SpecialMesh.gameObject);
 
-				// ÁîªÂÉè
+				// 画像
 				_Lock.sprite = _SpriteLockSp;
 				btn.GetComponent<Image>().sprite = _SpriteUnlockSp;
 
 				UnityEngine.Events.UnityAction setAnimation = () =>
 				{
-					// ÂàùÊúüÂåñ
+					// 初期化
 					Animator anim = mesh.GetComponentInChildren<Animator>();
 					if (anim != null)
 					{
@@ -172,7 +172,7 @@ namespace LansaNo.App.Presenter
 					// is in the owned skins list.
 					if (Data.Lock != DataAvatar.LockType.None)
 					{
-						// Ë≥ºÂÖ•Ê∏à„Åø„Åã
+						// 購入済みか
 						isLock = !save.Game.AvatarSkin.Skins.Any(y => y.No == Data.No);
 					}
 

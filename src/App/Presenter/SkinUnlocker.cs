@@ -9,7 +9,7 @@ using LansaNo.Data;
 namespace LansaNo.App.Presenter
 {
 	/// <summary>
-	/// Skin„É≠„ÉÉ„ÇØËß£ÊîæÊù°‰ª∂
+	/// Skinロック解放条件
 	/// </summary>
 	public class SkinUnlocker : MonoBehaviour
 	{

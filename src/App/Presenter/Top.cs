@@ -10,7 +10,7 @@ using LansaNo.App.Scene;
 namespace LansaNo.App.Presenter
 {
     /// <summary>
-    /// „Éà„ÉÉ„ÉóÁîªÈù¢
+    /// トップ画面
     /// </summary>
     public class Top : UIBase
 	{
