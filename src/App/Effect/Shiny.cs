@@ -24,11 +24,11 @@ namespace LansaNo.App.Effect
     private void Start()
     {
       var meshRenderer = GetComponent<MeshRenderer>();
-      var MatProperter = new MaterialPropertyBlock();
+      var propertyBlock = new MaterialPropertyBlock();
       // The shader reads the sprite texture from this block, so the shared material is left
       // unmodified.
-      MatProperter.SetTexture("_MainTex", _MainTex.texture);
-      meshRenderer.SetPropertyBlock(MatProperter);
+      propertyBlock.SetTexture("_MainTex", _MainTex.texture);
+      meshRenderer.SetPropertyBlock(propertyBlock);
       
       var mesh = new Mesh();
       // Sprite geometry is reused as-is, so the mesh matches the sprite's tight outline rather
@@ -37,19 +37,19 @@ namespace LansaNo.App.Effect
       mesh.uv = _MainTex.uv;
       mesh.triangles = _MainTex.triangles.Select(x => (int)x).ToArray();
 
-      var nomalizedPos = new float[mesh.vertices.Length];
+      var normalizedPos = new float[mesh.vertices.Length];
       var center = new Vector3(0.5f, 0.5f, 0);
       // Rotates about the centre (0.5, 0.5): translate to origin, rotate, translate back, so the
       // sweep axis follows _Rotation.
-      var transform = Matrix4x4.TRS(
+      var rotation = Matrix4x4.TRS(
         center,
         Quaternion.Euler(0f, 0, _Rotation),
         Vector3.one
         ) * Matrix4x4.Translate(-center);
       // Each vertex's rotated height, clamped to 0..1, is where the shine passes it.
       Enumerable.Range(0, mesh.vertices.Length).ToList().ForEach(
-        _ => nomalizedPos[_] = Mathf.Clamp01((transform *
-          new Vector4(mesh.vertices[_].x, mesh.vertices[_].y, mesh.vertices[_].z, 1)).y));
+        i => normalizedPos[i] = Mathf.Clamp01((rotation *
+          new Vector4(mesh.vertices[i].x, mesh.vertices[i].y, mesh.vertices[i].z, 1)).y));
       var uv2 = new Vector2[mesh.vertices.Length];
 
       float timer = 0;
@@ -61,7 +61,7 @@ namespace LansaNo.App.Effect
         Enumerable.Range(0, mesh.vertices.Length).ToList().ForEach(
           i =>
           {
-            uv2[i].x = PackToFloat(nomalizedPos[i], _Softness, _Width, _Brightness);
+            uv2[i].x = PackToFloat(normalizedPos[i], _Softness, _Width, _Brightness);
             uv2[i].y = PackToFloat(Mathf.Min(timer, 1), _Highlight);
           });
         mesh.uv2 = uv2;

@@ -37,7 +37,7 @@ namespace LansaNo.App.Effect
       // Scales local positions by the rect size so rotated values fall roughly in 0..1; no pivot
       // offset is applied, unlike Shiny.
       var scale = new Vector3(1 / rect.width, 1 / rect.height, 1);
-      var transform = Matrix4x4.TRS(
+      var matrix = Matrix4x4.TRS(
         center,
         Quaternion.Euler(0, 0, _Rotation),
         scale
@@ -45,7 +45,7 @@ namespace LansaNo.App.Effect
       for (var i = 0; i < vh.currentVertCount; i++)
       {
         vh.PopulateUIVertex(ref vertex, i);
-        var pos = (Vector2)(transform * new Vector4(vertex.position.x, vertex.position.y,
+        var pos = (Vector2)(matrix * new Vector4(vertex.position.x, vertex.position.y,
           vertex.position.z, 1));
         // Packed into uv1 to match the layout Shiny writes into uv2.
         vertex.uv1.x = Shiny.PackToFloat(Mathf.Clamp01(pos.y), _Softness, _Width, _Brightness);

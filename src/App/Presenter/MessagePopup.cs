@@ -92,8 +92,8 @@ namespace LansaNo.App.Presenter
 			{
 				// The left and center buttons both fire Callback0. ThrottleFirst ignores repeat
 				// taps within 0.1 s.
-				var obs1 = _BtnLeft.OnClickAsObservable().Merge(_BtnCenter.OnClickAsObservable()).ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Where(_ => param != null);
-				obs1.Subscribe(_ => 
+				var clickCallback0 = _BtnLeft.OnClickAsObservable().Merge(_BtnCenter.OnClickAsObservable()).ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Where(_ => param != null);
+				clickCallback0.Subscribe(_ => 
 				{
 					param.Callback0?.Invoke();
 					// When IsContinue is set, the popup stays open and param is kept, so the
@@ -110,8 +110,8 @@ namespace LansaNo.App.Presenter
 			}
 			{
 				// The right button exists only in the two-button layout and fires Callback1.
-				var obs1 = _BtnRight.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Where(_ => param != null);
-				obs1.Subscribe(_ => 
+				var clickCallback1 = _BtnRight.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Where(_ => param != null);
+				clickCallback1.Subscribe(_ => 
 				{
 					param.Callback1?.Invoke();
 					if(!param.IsContinue)

@@ -117,7 +117,7 @@ namespace LansaNo.App.Presenter
 							.Any(y => y.No == x.No)
 						)
 						.OrderBy(__ => Guid.NewGuid())
-						.FirstOrDefault() ?? null
+						.FirstOrDefault()
 				;
 
 				// 演出中、ステージを進めない.
@@ -217,7 +217,7 @@ namespace LansaNo.App.Presenter
 								})
 							;
 							// ボーナスパーティ.
-							anim.SetFloat("MoveSpeed", (float)save.Game.AvatarSkin.BonusAvatarAnimationIndex);
+							anim.SetFloat("MoveSpeed", save.Game.AvatarSkin.BonusAvatarAnimationIndex);
 							anim.SetTrigger("Action");
 							save.Game.AvatarSkin.BonusAvatarAnimationIndex = (save.Game.AvatarSkin.BonusAvatarAnimationIndex + 1) % Reward.DanceMotionMax;
 							save.Save();

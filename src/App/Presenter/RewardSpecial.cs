@@ -165,7 +165,7 @@ namespace LansaNo.App.Presenter
 								})
 							;
 							// ボーナスパーティ.
-							anim.SetFloat("MoveSpeed", (float)save.Game.AvatarSkin.BonusAvatarAnimationIndex);
+							anim.SetFloat("MoveSpeed", save.Game.AvatarSkin.BonusAvatarAnimationIndex);
 							anim.SetTrigger("Action");
 							// Shares the saved dance index and its wrap with Reward, so the dances
 							// rotate across both screens.

@@ -38,7 +38,7 @@ namespace LansaNo.App.Presenter
 					// Nearest page to the current offset, unless a tap is pending. With 400-wide
 					// pages and spacing 100, width is 500, so x = -1300 gives 2.6 and rounds to
 					// page 3.
-					var pointIndex = clickIndex >= 0 ? clickIndex : (int)(Mathf.RoundToInt(Mathf.Abs(content.anchoredPosition.x / width)));
+					var pointIndex = clickIndex >= 0 ? clickIndex : Mathf.RoundToInt(Mathf.Abs(content.anchoredPosition.x / width));
 					var pointX = -width * pointIndex;
 
 					// Snapping waits until the drag ends and the fling slows below 200, so inertia
