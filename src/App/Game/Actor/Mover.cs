@@ -47,7 +47,7 @@ namespace LansaNo.App.Game.Actor
         private void Start()
         {
             var prov = GetComponent<Provider>();
-            var gameCtrr = GameController.Instance;
+            var game = GameController.Instance;
             bool isMove = false;
             ActionData currentAction = null;
 

@@ -16,10 +16,10 @@ namespace LansaNo.App.Game.Actor
 
         private void Start()
         {
-            var gameCtrr = GameController.Instance;
+            var game = GameController.Instance;
             bool isValid = false;
-            gameCtrr.OnStatusObservable()
-                .Subscribe(x => isValid = (int)x <= (int)GameStatus.Auto);
+            game.OnStatusObservable()
+                .Subscribe(x => isValid = x <= GameStatus.Auto);
 
             // Checked every frame; also fires once at start for the skin already equipped.
             SaveManager.Instance.Game.ObserveEveryValueChanged(x => x.AvatarSkin.EquipNo)

@@ -40,7 +40,7 @@ namespace LansaNo.App.Game.Enemy
             base.Start();
 
             var prov = GetComponent<Provider>();
-            var anim_beh = prov.Anim.GetBehaviour<ObservableStateMachineTrigger>();
+            var animBehaviour = prov.Anim.GetBehaviour<ObservableStateMachineTrigger>();
 
             // Enemies start grounded in the animator, matching the IsGrounded default set by the
             // controller.
@@ -69,7 +69,7 @@ namespace LansaNo.App.Game.Enemy
 
             // Only an Attack-tagged state that has played at least 90% of its length ends the
             // attack, so leaving an attack state early does not raise AttackEnd.
-            anim_beh?.OnStateExitAsObservable()
+            animBehaviour?.OnStateExitAsObservable()
                 .Where(_ => prov.IsAttack)
                 .Where(x => x.StateInfo.IsTag("Attack"))
                 .Where(x => x.StateInfo.normalizedTime >= 0.9f)
@@ -90,7 +90,7 @@ namespace LansaNo.App.Game.Enemy
 
             // While an Eat-tagged state plays, Follow keeps driving MoveSpeed from the provider
             // each frame. Any other action status clears Eat so the state can exit.
-            anim_beh?.OnStateUpdateAsObservable()
+            animBehaviour?.OnStateUpdateAsObservable()
                 .Where(x => x.StateInfo.IsTag("Eat"))
                 .Where(_ => prov.IsFine)
                 .Subscribe(_ =>

@@ -43,7 +43,7 @@ namespace LansaNo.App.Game.Gimmick
         {
             // Only _Collider can point at another object; every fallback below resolves to this
             // same gameObject.
-            var coll = (GameObject)null;
+            GameObject coll = null;
             
             if (_Collider != null)
             {

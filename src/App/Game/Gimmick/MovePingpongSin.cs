@@ -56,18 +56,18 @@ namespace LansaNo.App.Game.Gimmick
 			Vector2 pos = Vector2.zero;
 
 			/// 変位方向
-			Quaternion Quat = Quaternion.Euler(0, 0, _Angle);
+			Quaternion rotation = Quaternion.Euler(0, 0, _Angle);
 
 			/// 中間点基準にする
 			if (Mathf.Abs(_Sec.x) > Mathf.Epsilon)
 			{
 				// basePos is shifted back by the rotated starting offset, so the starting phase leaves
 				// the object where it was placed.
-				basePos -= Quat * new Vector3(Mathf.Sin(Mathf.Deg2Rad * ((timerX * (1.0f / _Sec.x)) * 360)) * _Range.x * 0.5f, 0, 0);
+				basePos -= rotation * new Vector3(Mathf.Sin(Mathf.Deg2Rad * ((timerX * (1.0f / _Sec.x)) * 360)) * _Range.x * 0.5f, 0, 0);
 			}
 			if (Mathf.Abs(_Sec.y) > Mathf.Epsilon)
 			{
-				basePos -= Quat * new Vector3(0, Mathf.Sin(Mathf.Deg2Rad * ((timerY * (1.0f / _Sec.y)) * 360)) * _Range.y * 0.5f, 0);
+				basePos -= rotation * new Vector3(0, Mathf.Sin(Mathf.Deg2Rad * ((timerY * (1.0f / _Sec.y)) * 360)) * _Range.y * 0.5f, 0);
 			}
 
 			UnityEngine.Events.UnityAction updatePos = () =>
@@ -83,7 +83,7 @@ namespace LansaNo.App.Game.Gimmick
 				{
 					pos.y = Mathf.Sin(Mathf.Deg2Rad * ((timerY * (1.0f / _Sec.y)) * 360)) * _Range.y * 0.5f;
 				}
-				pos = basePos + Quat * pos;
+				pos = basePos + rotation * pos;
 
 				if (rigid != null)
 				{

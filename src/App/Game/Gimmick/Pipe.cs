@@ -49,7 +49,7 @@ namespace LansaNo.App.Game.Gimmick
 			Actor.IWarp warp = null;
 			// The entry's trigger collider is looked up once at start; it is null if the entry has
 			// none.
-			var collier = _Enter.GetComponents<Collider>().FirstOrDefault(x => x.isTrigger);
+			var enterTrigger = _Enter.GetComponents<Collider>().FirstOrDefault(x => x.isTrigger);
 			_Enter.OnTriggerEnterAsObservable()
 				.Do(x =>
 				{
@@ -66,7 +66,7 @@ namespace LansaNo.App.Game.Gimmick
 						EnterE = _EnterU.position,
 						ExitS = _ExitU.position,
 						ExitE = _ExitT.position,
-						Collider = collier
+						Collider = enterTrigger
 					};
 					warp.Start(param);
 				});

@@ -87,12 +87,12 @@ namespace LansaNo.App.Game.Gimmick
 					_StopStream.OnNext(x);
 
 					// くっつく先の情報格納
-					var orderp = _Rigid.transform.forward;
-					var colliproxy = x;
-					var flag = x.GetComponentInParent<Actor.Provider>() != null;
-					var freate = _StickOffsetRateOnObject;
+					var forward = _Rigid.transform.forward;
+					var stickCollider = x;
+					var isActor = x.GetComponentInParent<Actor.Provider>() != null;
+					var offsetRate = _StickOffsetRateOnObject;
 					// Actor の場合
-					if (flag)
+					if (isActor)
 					{
 						// The nearest enabled solid collider is taken from the hit's children, and
 						// otherwise from its parent's children; First throws when neither has one.
@@ -107,21 +107,21 @@ namespace LansaNo.App.Game.Gimmick
 								.Where(y => !y.isTrigger)
 								.ToList();
 						}
-						colliproxy = list
+						stickCollider = list
 							.OrderBy(y => Vector3.SqrMagnitude(y.ClosestPoint(_Rigid.transform.position) - _Rigid.transform.position))
 							.First();
 						// Parenting at local zero puts the sticker at that collider's origin, so
 						// it follows the character.
-						_Rigid.transform.SetParent(colliproxy.transform);
+						_Rigid.transform.SetParent(stickCollider.transform);
 						_Rigid.transform.localPosition = Vector3.zero;
 
 						if(x.GetComponentInParent<Actor.Provider>().Identifier == Actor.Identifier.Actor)
 						{
-							freate = _StickOffsetRateOnActor;
+							offsetRate = _StickOffsetRateOnActor;
 						}
 						else
 						{
-							freate = _StickOffsetRateOnEnemy;
+							offsetRate = _StickOffsetRateOnEnemy;
 						}
 					}
 					// Actor 以外の場合
@@ -129,10 +129,10 @@ namespace LansaNo.App.Game.Gimmick
 					{
 						// Without a Rigidbody the sticker stays kinematic in place; with one, a
 						// joint ties it to that body and physics moves it.
-						var coooo = x.GetComponentInParent<Rigidbody>();
-						if(coooo != null)
+						var hitRigid = x.GetComponentInParent<Rigidbody>();
+						if(hitRigid != null)
 						{
-							_Rigid.gameObject.AddComponent<FixedJoint>().connectedBody = coooo;
+							_Rigid.gameObject.AddComponent<FixedJoint>().connectedBody = hitRigid;
 							_Rigid.isKinematic = false;
 						}
 					}
@@ -140,8 +140,8 @@ namespace LansaNo.App.Game.Gimmick
 					_Rigid.GetComponentInChildren<TrailRenderer>().enabled = false;
 					// Z is zeroed so the pullback stays in the XY plane. For example, forward
 					// (0.6, 0, 0.8) with rate 0.3 moves it by (-0.18, 0, 0).
-					orderp.z = 0.0f;
-					_Rigid.transform.position += -orderp * freate;
+					forward.z = 0.0f;
+					_Rigid.transform.position += -forward * offsetRate;
 				})
 				.AddTo(this);
 		}

@@ -59,8 +59,8 @@ namespace LansaNo.App.Game.Rope
                     var yaw = Mathf.Atan2(delta.y, delta.x) * Mathf.Rad2Deg;
                     var viewer = (x - Camera.main.transform.position).normalized;
                     var pitch = Mathf.Atan2(viewer.x, viewer.z) * Mathf.Rad2Deg;
-                    var harfSize = new Vector3(delta.magnitude * 0.5f, 0.01f, 2f);
-                    var hitColliders = Physics.OverlapBox(center, harfSize, Quaternion.Euler(0, pitch, yaw), mask);
+                    var halfSize = new Vector3(delta.magnitude * 0.5f, 0.01f, 2f);
+                    var hitColliders = Physics.OverlapBox(center, halfSize, Quaternion.Euler(0, pitch, yaw), mask);
                     if(hitColliders.Length != 0)
                     {
                         // Every Rope collider in the box is hit once per move event, so one rope
