@@ -47,7 +47,7 @@ namespace Host
         /// <summary>A rope from (x, 3) down to what hangs at its tip.</summary>
         static void Hang(Transform stage, GameObject post, float x)
         {
-            var rope = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), stage);
+            var rope = Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), stage);
             rope.name = "Rope " + post.name;
             rope.transform.localPosition = new Vector3(x, 3, 0);
             rope.GetComponent<Rope>().Set("_PostJoint", post);
@@ -56,7 +56,7 @@ namespace Host
         /// <summary>The captive, hanging at x with its "help me" bubble.</summary>
         static GameObject Captive(Transform stage, DataAvatar avatars, float x)
         {
-            var human = (GameObject)Object.Instantiate(Prefabs.Human(avatars), stage);
+            var human = Object.Instantiate(Prefabs.Human(avatars), stage);
             human.name = "Human";
             human.transform.localPosition = new Vector3(x, 0.8f, 0);
             var help = Build.Go("Helpme", human.transform, typeof(Animator), typeof(Helpme));
@@ -94,7 +94,7 @@ namespace Host
             Prefabs.Block("Ledge", stage.transform, new Vector3(0, -1, 0), new Vector3(4, 1, 2));
             Captive(stage.transform, avatars, -1);
             Prefabs.Goal(stage.transform, new Vector3(-0.5f, 0, 0));
-            var cage = (GameObject)Object.Instantiate(Prefabs.Cage(avatars), stage.transform);
+            var cage = Object.Instantiate(Prefabs.Cage(avatars), stage.transform);
             cage.name = "Cage";
             cage.transform.localPosition = new Vector3(2.5f, 0.8f, 0);
             Hang(stage.transform, cage, 2.5f);

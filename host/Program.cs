@@ -34,20 +34,20 @@ namespace Host
             return 0;
         }
 
-        static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+        static float ParseFloat(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-        static void Command(string[] w)
+        static void Command(string[] words)
         {
-            switch (w[0])
+            switch (words[0])
             {
-                case "wait": Engine.Run(F(w[1])); break;
+                case "wait": Engine.Run(ParseFloat(words[1])); break;
                 case "show": Show(); break;
-                case "click": Click(string.Join(" ", w, 1, w.Length - 1)); break;
-                case "drag": Drag(new Vector3(F(w[1]), F(w[2])), new Vector3(F(w[3]), F(w[4]))); break;
-                case "tap": Drag(new Vector3(F(w[1]), F(w[2])), new Vector3(F(w[1]), F(w[2]))); break;
-                case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
-                case "type": Type(w[1], string.Join(" ", w, 2, w.Length - 2)); break;
-                default: Console.WriteLine("? unknown command: " + w[0]); break;
+                case "click": Click(string.Join(" ", words, 1, words.Length - 1)); break;
+                case "drag": Drag(new Vector3(ParseFloat(words[1]), ParseFloat(words[2])), new Vector3(ParseFloat(words[3]), ParseFloat(words[4]))); break;
+                case "tap": Drag(new Vector3(ParseFloat(words[1]), ParseFloat(words[2])), new Vector3(ParseFloat(words[1]), ParseFloat(words[2]))); break;
+                case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
+                case "type": Type(words[1], string.Join(" ", words, 2, words.Length - 2)); break;
+                default: Console.WriteLine("? unknown command: " + words[0]); break;
             }
         }
 

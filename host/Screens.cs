@@ -2,6 +2,7 @@ using System;
 using LansaNo.App.Presenter;
 using LansaNo.App.Scene;
 using LansaNo.Core.UI;
+using LansaNo.Utility;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -56,7 +57,7 @@ namespace Host
             Build.Go("EventSystem", stage.transform, typeof(EventSystem));
             Scenes.Cutter(stage.transform);
             var canvas = Build.Ui("Canvas", stage.transform, typeof(Canvas), typeof(CanvasGroup), typeof(CanvasScaler)).transform;
-            canvas.GetComponent<CanvasScaler>().referenceResolution = new Vector2(640, 1136);
+            canvas.GetComponent<CanvasScaler>().referenceResolution = new Vector2(Resolution.DefaultWidth, Resolution.DefaultHeight);
 
             var hud = Build.Ui("Hud", canvas, typeof(CanvasGroup));
             hud.SetActive(false);
@@ -116,7 +117,7 @@ namespace Host
             camera.depth = 1;
             Build.Go("EventSystem", skin.transform, typeof(EventSystem));
             var canvas = Build.Ui("Canvas", skin.transform, typeof(Canvas), typeof(CanvasGroup), typeof(CanvasScaler)).transform;
-            canvas.GetComponent<CanvasScaler>().referenceResolution = new Vector2(640, 1136);
+            canvas.GetComponent<CanvasScaler>().referenceResolution = new Vector2(Resolution.DefaultWidth, Resolution.DefaultHeight);
             var scroll = Build.Ui("Scroll", canvas);
             scroll.SetActive(false);
             var content = Build.Ui("Content", scroll.transform, typeof(HorizontalLayoutGroup));

@@ -40,10 +40,10 @@ namespace Tests
                 var stage = new GameObject("Stage").transform;
                 Prefabs.Block("Floor", stage, new Vector3(0, -4, 0), new Vector3(20, 1, 2));
                 Prefabs.Block("Ledge", stage, new Vector3(0, -1, 0), new Vector3(2, 1, 2));
-                var h = (GameObject)Object.Instantiate(human, stage);
+                var h = Object.Instantiate(human, stage);
                 h.name = "Human";
                 h.transform.position = new Vector3(x, 0.8f, 0);
-                var rope = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), stage);
+                var rope = Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), stage);
                 rope.transform.position = new Vector3(x, 3, 0);
                 rope.GetComponent<Rope>().Set("_PostJoint", h);
                 build?.Invoke(stage);
@@ -67,7 +67,7 @@ namespace Tests
         protected void Cut() => Swipe(Human.transform.position.x - 1, 2.5f, Human.transform.position.x + 1, 2.5f);
     }
 
-    /// <summary>The captive's jobs.</summary>
+    /// <summary>What the captive does.</summary>
     public class ActorTests : StageTests
     {
         [Fact]

@@ -19,7 +19,7 @@ namespace Tests
     {
         static GameObject Gunman(Transform stage, float x)
         {
-            var enemy = (GameObject)Object.Instantiate(TestPrefabs.Gunman(), stage);
+            var enemy = Object.Instantiate(TestPrefabs.Gunman(), stage);
             enemy.transform.position = new Vector3(x, -3.5f, 0);
             return enemy;
         }
@@ -110,7 +110,7 @@ namespace Tests
         /// <summary>The dog at x -4 on the floor, and a piece of meat at x.</summary>
         static GameObject DogAndMeat(Transform stage, float x)
         {
-            var dog = (GameObject)Object.Instantiate(Dog(), stage);
+            var dog = Object.Instantiate(Dog(), stage);
             dog.name = "Dog";
             dog.transform.position = new Vector3(-4, -3.5f, 0);
             var food = Build.Go("Meat", stage, typeof(Rigidbody), typeof(BoxCollider), typeof(Attribute));
@@ -159,7 +159,7 @@ namespace Tests
         {
             Stage(0, stage =>
             {
-                var brute = (GameObject)Object.Instantiate(TestPrefabs.Gunman(), stage);
+                var brute = Object.Instantiate(TestPrefabs.Gunman(), stage);
                 brute.name = "Brute";
                 Object.DestroyImmediate(brute.GetComponent<Enemy.Attacker>());
                 Object.DestroyImmediate(brute.transform.Find("Gun").gameObject);
@@ -185,9 +185,9 @@ namespace Tests
             Stage(-1, stage =>
             {
                 var rig = Build.Go("Rig", stage);
-                var rope = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), rig.transform);
+                var rope = Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), rig.transform);
                 rope.transform.position = new Vector3(3, 3, 0);
-                var gorilla = (GameObject)Object.Instantiate(TestPrefabs.Gunman(), rig.transform);
+                var gorilla = Object.Instantiate(TestPrefabs.Gunman(), rig.transform);
                 gorilla.name = "Gorilla";
                 gorilla.transform.position = new Vector3(3, 0.8f, 0);
                 gorilla.AddComponent<Enemy.Gorilla>().Set("_IsFixedRope", true);
@@ -317,7 +317,7 @@ namespace Tests
             Stage(0, stage =>
             {
                 Prefabs.Block("Bank", stage, new Vector3(2.4f, -0.5f, 0), new Vector3(1.2f, 1, 2));
-                var croc = (GameObject)Object.Instantiate(Crocodile(), stage);
+                var croc = Object.Instantiate(Crocodile(), stage);
                 croc.name = "Croc";
                 croc.transform.position = new Vector3(2.4f, 0, 0);
             });

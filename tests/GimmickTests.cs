@@ -37,7 +37,7 @@ namespace Tests
             Stage(0);
             Cut();
             Engine.Run(1.5f);
-            var bomb = (GameObject)Object.Instantiate(Engine.Asset("Bomb", go =>
+            var bomb = Object.Instantiate(Engine.Asset("Bomb", go =>
             {
                 go.AddComponent<Rigidbody>();
                 go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
@@ -72,10 +72,10 @@ namespace Tests
             Stage(4, stage =>
             {
                 new GameObject("UIManager", typeof(UIManager));
-                var cage = (GameObject)Object.Instantiate(Prefabs.Cage(Avatars), stage);
+                var cage = Object.Instantiate(Prefabs.Cage(Avatars), stage);
                 cage.name = "Cage";
                 cage.transform.position = new Vector3(-3, 0.8f, 0);
-                var rope = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), stage);
+                var rope = Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), stage);
                 rope.transform.position = new Vector3(-3, 3, 0);
                 rope.GetComponent<Rope>().Set("_PostJoint", cage);
                 SaveManager.Instance.Game.AvatarSkin.BonusAvatarNo = 8;
@@ -373,7 +373,7 @@ namespace Tests
         public void StickingShellStopsInTheWall()
         {
             Stage(4, stage => Prefabs.Block("Wall", stage, new Vector3(-1, -3, 0), new Vector3(0.2f, 1, 2)));
-            var arrow = (GameObject)Object.Instantiate(Engine.Asset("Arrow", go =>
+            var arrow = Object.Instantiate(Engine.Asset("Arrow", go =>
             {
                 go.layer = LayerMask.NameToLayer("Shell");
                 go.AddComponent<Rigidbody>().useGravity = false;

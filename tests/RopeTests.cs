@@ -18,7 +18,7 @@ namespace Tests
 
         static GameObject Rope(string name, float x, GameObject post, Transform parent = null)
         {
-            var rope = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), parent);
+            var rope = Object.Instantiate(Resources.Load<GameObject>("Rope/Rope"), parent);
             rope.name = name;
             rope.transform.position = new Vector3(x, 3, 0);
             rope.GetComponent<Rope>().Set("_PostJoint", post);
