@@ -101,18 +101,18 @@ namespace UniRx.Triggers
 
     public class ObservableDestroyTrigger : ObservableTriggerBase
     {
-        bool _destroyed;
+        bool _destroyRaised;
         Subject<Unit> _destroy;
         readonly List<IDisposable> _disposeOnDestroy = new List<IDisposable>();
         void OnDestroy()
         {
-            _destroyed = true;
+            _destroyRaised = true;
             _destroy?.OnNext(Unit.Default);
             _destroy?.OnCompleted();
             foreach (var d in _disposeOnDestroy) d.Dispose();
         }
-        public IObservable<Unit> OnDestroyAsObservable() => _destroyed ? Observable.ReturnUnit() : Stream(ref _destroy);
-        public void AddDisposableOnDestroy(IDisposable d) { if (_destroyed) d.Dispose(); else _disposeOnDestroy.Add(d); }
+        public IObservable<Unit> OnDestroyAsObservable() => _destroyRaised ? Observable.ReturnUnit() : Stream(ref _destroy);
+        public void AddDisposableOnDestroy(IDisposable d) { if (_destroyRaised) d.Dispose(); else _disposeOnDestroy.Add(d); }
     }
 
     public static class ObservableTriggerExtensions
