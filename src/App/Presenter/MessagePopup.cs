@@ -92,7 +92,7 @@ namespace LansaNo.App.Presenter
 			{
 				// The left and center buttons both fire Callback0. ThrottleFirst ignores repeat
 				// taps within 0.1 s.
-				var clickCallback0 = _BtnLeft.OnClickAsObservable().Merge(_BtnCenter.OnClickAsObservable()).ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Where(_ => param != null);
+				var clickCallback0 = _BtnLeft.OnClickAsObservable().Merge(_BtnCenter.OnClickAsObservable()).ThrottleFirst(TimeSpan.FromSeconds(Utility.Utility.ClickInterval)).Where(_ => param != null);
 				clickCallback0.Subscribe(_ => 
 				{
 					param.Callback0?.Invoke();
@@ -110,7 +110,7 @@ namespace LansaNo.App.Presenter
 			}
 			{
 				// The right button exists only in the two-button layout and fires Callback1.
-				var clickCallback1 = _BtnRight.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Where(_ => param != null);
+				var clickCallback1 = _BtnRight.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(Utility.Utility.ClickInterval)).Where(_ => param != null);
 				clickCallback1.Subscribe(_ => 
 				{
 					param.Callback1?.Invoke();

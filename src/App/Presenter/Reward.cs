@@ -236,7 +236,7 @@ namespace LansaNo.App.Presenter
 
 			// 動画再生.
 			this._BtnGet.OnClickAsObservable()
-				.ThrottleFirst(TimeSpan.FromSeconds(0.1f))
+				.ThrottleFirst(TimeSpan.FromSeconds(Utility.Utility.ClickInterval))
 				.Where(_ => this.IsShow)
 				.Where(_ => this._Page1.gameObject.activeSelf)
 				.Subscribe(_ =>
@@ -249,7 +249,7 @@ namespace LansaNo.App.Presenter
 
 			// 次へ.
 			this._BtnNoThx.OnClickAsObservable()
-				.ThrottleFirst(TimeSpan.FromSeconds(0.1f))
+				.ThrottleFirst(TimeSpan.FromSeconds(Utility.Utility.ClickInterval))
 				.Where(_ => this.IsShow)
 				.Where(_ => this._Page1.gameObject.activeSelf)
 				.Subscribe(_ =>

@@ -37,7 +37,7 @@ namespace LansaNo.App.Sample
                 var button = alertObj.GetButton();
                 if (null != button)
                 {
-                    button.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Subscribe(_ =>
+                    button.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(Utility.Utility.ClickInterval)).Subscribe(_ =>
                     {
                         // The callback target is passed as the object's name and the method's
                         // name, not as a reference.
@@ -52,7 +52,7 @@ namespace LansaNo.App.Sample
                 var button = reviewObj.GetButton();
                 if(null != button)
                 {
-                    button.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Subscribe(_ =>
+                    button.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(Utility.Utility.ClickInterval)).Subscribe(_ =>
                     {
                         Plugins.ShowReviewPage("YOUR_STORE_APP_ID");
                     });

@@ -18,7 +18,7 @@ namespace LansaNo.App.Scene
     {
       // ThrottleFirst drops clicks within 0.1 s of the first, so one tap changes the scene once.
       gameObject.GetButton().OnClickAsObservable()
-        .ThrottleFirst(TimeSpan.FromSeconds(0.1f))
+        .ThrottleFirst(TimeSpan.FromSeconds(Utility.Utility.ClickInterval))
         .Do(_ => SoundManager.Instance?.PlaySe(SoundManager.Se.Decide))
         .Subscribe(_ =>
         {

@@ -43,7 +43,7 @@ namespace LansaNo.App.Scene
 
             // Once Back is pressed, both buttons ignore further clicks.
             var isTransitioning = false;
-            _BtnBack.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Where(_ => !isTransitioning).Subscribe(_ =>
+            _BtnBack.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(Utility.Utility.ClickInterval)).Where(_ => !isTransitioning).Subscribe(_ =>
             {
                 isTransitioning = true;
                 Singleton<SceneManager>.Instance.Back();
@@ -116,7 +116,7 @@ namespace LansaNo.App.Scene
 				GAUtility.SendRewardRandom(save.Game.AvatarSkin.GARandomRewardCount);
             });
 
-            _BtnVideo.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Where(_ => !isTransitioning).Subscribe(_ =>
+            _BtnVideo.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(Utility.Utility.ClickInterval)).Where(_ => !isTransitioning).Subscribe(_ =>
             {
                 myAD.ShowAD();
             });
